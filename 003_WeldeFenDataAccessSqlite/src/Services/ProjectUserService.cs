@@ -1,0 +1,71 @@
+using WeldeFen.Base.Project;
+using System;
+using System.Data.SQLite;
+
+namespace WeldeFen.DataAccess.Sqlite.Services
+{
+    public class ProjectUserService : ProjectUserBaseService
+    {
+        public ProjectUserService(string connectionString) : base(new SQLiteConnection(connectionString))
+        {
+
+        }
+
+        protected override Query AcceptProjectInvitationQuery(bool invitationAccepted)
+        {
+            return Query.New(new {InvitationAccepted=true },
+                $"UPDATE ProjectUser " +
+                $"SET InvitationAccepted = @InvitationAccepted" +
+                $" WHERE Id = @Id");
+        }
+
+        protected override Query GetInsertQuery(ProjectUser projectuser)
+        {
+            return Query.New(new { Id=Guid.NewGuid(),UserId = projectuser.UserId, ProjectId = projectuser.ProjectId , InvitationAccepted=false,InvitationDate=DateTime.UtcNow}, 
+            $"INSERT INTO ProjectUser (Id, UserId, ProjectId, InvitationAccepted, InvitationDate) VALUES " +
+                $"(@Id, @UserId, @ProjectId, @InvitationAccepted, @InvitationDate)");
+            
+        }
+
+
+
+        protected override Query GetUserProjectInvitationsQuery(bool invitationAccepted = false)
+        {
+            return Query.New(new
+            {
+                InvitationAccepted = invitationAccepted
+            },
+                $"SELECT * FROM ProjectUser " +
+                $"WHERE InvitationAccepted = @InvitationAccepted");
+        }
+
+        protected override Query GetAllQuery()
+        {
+            return Query.New($"SELECT * FROM ProjectUser");
+        }
+
+        protected override Query GetByIdQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"SELECT * FROM ProjectUser WHERE Id=@Id");
+        }
+
+        protected override Query GetDeleteQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"DELETE FROM ProjectUser WHERE Id=@Id");
+        }
+
+        protected override Query GetProjectUsersAsyncQuery(Guid projectId)
+        {
+            return Query.New(new { ProjectId = projectId }, $"Select * FROM ProjectUser WHERE ProjectId=@ProjectId");
+        }
+
+        protected override Query GetUserProjectsQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"SELECT * FROM ProjectUser WHERE UserId=@Id");
+
+        }
+
+    }
+
+
+}

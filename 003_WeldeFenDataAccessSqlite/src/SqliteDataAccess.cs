@@ -1,0 +1,7 @@
+namespace WeldeFen.DataAccess.Sqlite
+{
+    public class SqliteDataAccess
+    {
+        public SqliteDataAccess() { }
+    }
+}

@@ -1,0 +1,38 @@
+using WeldeFen.Base.Material;
+
+namespace WeldeFen.Base.CrossSection;
+
+/// <summary>
+/// All dimensions are in metres. Name shows them in mm.
+/// </summary>
+public class CrossSectionCHS : CrossSectionPipeBase
+{
+    public override string Name => $"CFCHS{Diameter*1000}X{Thickness*1000}";
+
+    /// <summary>
+    /// Copy shares the Material instance, while DeepClone clones it. DeepClone throws if Material
+    /// is null.
+    /// </summary>
+    public override ICrossSection Copy()
+    {
+        return new CrossSectionCHS()
+        {
+            Diameter = this.Diameter,
+            Thickness = this.Thickness,
+            Material = this.Material,
+            Comment = this.Comment
+        };
+    }
+
+    public override object DeepClone()
+    {
+        var pipe = new CrossSectionCHS()
+        {
+            Diameter  = this.Diameter,
+            Thickness = this.Thickness,
+            Material = (IMaterial)this.Material.DeepClone(),
+            Comment = this.Comment
+        };
+        return pipe;
+    }
+}

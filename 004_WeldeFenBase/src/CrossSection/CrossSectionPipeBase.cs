@@ -1,0 +1,35 @@
+using System;
+using WeldeFen.Base.Material;
+using Rhino.Geometry;
+
+namespace WeldeFen.Base.CrossSection;
+
+    /// <summary>
+    /// Diameter is the outer diameter. The stiffness and centroid properties are never assigned, so
+    /// they are always 0.
+    /// </summary>
+    public abstract class CrossSectionPipeBase : CrossSectionBase
+    {
+        public double Diameter { get; set; }
+        public double Thickness { get; set; }
+
+        /// <summary>
+        /// This is the annulus area. Example: D = 0.1 and t = 0.005 give about 1.492e-3 m².
+        /// </summary>
+        public override double A => (Math.Pow(Diameter, 2)-Math.Pow(Diameter-2*Thickness, 2))*Math.PI/4;
+
+        public override double Iy { get; }
+        public override double Ix { get; }
+        public override double Iz { get; }
+        public override Point2d Centroid { get; }
+
+        public override double GetHeight()
+        {
+            return Diameter;
+        }
+
+        public override double GetWidth()
+        {
+            return Diameter;
+        }
+    }

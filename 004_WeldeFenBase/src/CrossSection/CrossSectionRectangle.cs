@@ -1,0 +1,64 @@
+using System;
+using System.Security.Permissions;
+using WeldeFen.Base.Material;
+using Rhino.Geometry;
+
+namespace WeldeFen.Base.CrossSection;
+
+    /// <summary>
+    /// Height runs along local z and Width along local y. Both are in metres.
+    /// </summary>
+    public class CrossSectionRectangle : CrossSectionBase, ICrossSectionRectangle
+    {
+        public double Height { get; set; }
+        public double Width { get; set; }
+        public override string Name => $"Rectangle {Height*1000}/{Width*1000}";
+        public override double A => Height*Width;
+        /// <summary>
+        /// Example: Width 0.2 and Height 0.4 give 0.2·0.064/12 ≈ 1.067e-3 m⁴.
+        /// </summary>
+        public override double Iy => Width*Math.Pow(Height,3)/12;
+        public override double Iz => Height*Math.Pow(Width,3)/12;
+        /// <summary>
+        /// Ix is never assigned, so it is always 0.
+        /// </summary>
+        public override double Ix { get;}
+        /// <summary>
+        /// The centroid is measured from the lower-left corner.
+        /// </summary>
+        public override Point2d Centroid => new Point2d(Width/2, Height/2);
+
+        /// <summary>
+        /// Copy shares the Material instance, while DeepClone clones it and throws if Material is
+        /// null.
+        /// </summary>
+        public override ICrossSection Copy()
+        {
+            return new CrossSectionRectangle()
+            {
+                Height = this.Height,
+                Width = this.Width,
+                Material = this.Material,
+                Comment = this.Comment
+            };
+        }
+        public override object DeepClone()
+        {
+            var rect = new CrossSectionRectangle()
+            {
+                Height = this.Height,
+                Width = this.Width,
+                Material = (IMaterial)this.Material.DeepClone(),
+                Comment = this.Comment
+            };
+            return rect;
+        }
+        public override double GetHeight()
+        {
+            return Height;
+        }
+        public override double GetWidth()
+        {
+            return Width;
+        }
+    }

@@ -1,0 +1,63 @@
+using WeldeFen.Base.Material;
+using Newtonsoft.Json;
+using Rhino.Geometry;
+using WeldeFen.Base.General;
+
+namespace WeldeFen.Base.CrossSection
+{
+    /// <summary>
+    /// Section described by height, corbel height and two flange widths; GetWidth reports the
+    /// bottom flange width.
+    /// </summary>
+    public class CrossSectionUZ : CrossSectionBase
+    {
+        /// <summary>
+        /// Name order is height, bottom flange, corbel height, top flange, with values scaled by
+        /// 1000.
+        /// </summary>
+        public override string Name => $"UZ {Height*1000}/{BottomFlangeWidth*1000}/{CorbelHeight*1000}/{TopFlangeWidth*1000}";
+        public double Height { get; set; }
+        public double CorbelHeight { get; set; }
+        public double BottomFlangeWidth { get; set; }
+        public double TopFlangeWidth { get; set; }
+        /// <summary>
+        /// Shallow about the material: both copies point to the same instance.
+        /// </summary>
+        public override ICrossSection Copy()
+        {
+            return new CrossSectionUZ()
+            {
+                Height = Height,
+                CorbelHeight = CorbelHeight,
+                BottomFlangeWidth = BottomFlangeWidth,
+                TopFlangeWidth = TopFlangeWidth,
+                Material = Material,
+                Comment = Comment
+            };
+        }
+        /// <summary>
+        /// Clones the material as well; a null Material throws.
+        /// </summary>
+        public override object DeepClone()
+        {
+            return new CrossSectionUZ()
+            {
+                Height = Height,
+                CorbelHeight = CorbelHeight,
+                BottomFlangeWidth = BottomFlangeWidth,
+                TopFlangeWidth = TopFlangeWidth,
+                Material = Material.DeepClone() as IMaterial,
+                Comment = Comment
+            };
+        }
+        public override double GetHeight()
+        {
+            return Height;
+        }
+
+        public override double GetWidth()
+        {
+            return BottomFlangeWidth;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using WeldeFen.Base.Material;
+using Newtonsoft.Json;
+using Rhino.Geometry;
+using WeldeFen.Base.General;
+
+namespace WeldeFen.Base.CrossSection
+{
+    /// <summary>
+    /// Section with separate top and bottom flanges; GetWidth reports the bottom flange width.
+    /// </summary>
+    public class CrossSectionWQ : CrossSectionBase
+    {
+        /// <summary>
+        /// The name lists the bottom flange first, then web thickness, height and the top flange,
+        /// all scaled by 1000.
+        /// </summary>
+        public override string Name => $"WQ {BottomFlangeWidth*1000}/{BottomFlangeThickness*1000}/{WebThickness*1000}/{Height*1000}/{TopFlangeWidth*1000}/{TopFlangeThickness*1000}";
+        public double Height { get; set; }
+        public double WebThickness { get; set; }
+        public double TopFlangeThickness { get; set; }
+        public double BottomFlangeThickness { get; set; }
+        public double BottomFlangeWidth { get; set; }
+        public double TopFlangeWidth { get; set; }
+        /// <summary>
+        /// Material is shared between the source and the copy.
+        /// </summary>
+        public override ICrossSection Copy()
+        {
+            return new CrossSectionWQ()
+            {
+                Height = Height,
+                WebThickness = WebThickness,
+                TopFlangeThickness = TopFlangeThickness,
+                BottomFlangeThickness = BottomFlangeThickness,
+                BottomFlangeWidth = BottomFlangeWidth,
+                TopFlangeWidth = TopFlangeWidth,
+                Material = Material,
+                Comment = Comment
+            };
+        }
+        /// <summary>
+        /// Independent copy, including a cloned material; Material must not be null.
+        /// </summary>
+        public override object DeepClone()
+        {
+            return new CrossSectionWQ()
+            {
+                Height = Height,
+                WebThickness = WebThickness,
+                TopFlangeThickness = TopFlangeThickness,
+                BottomFlangeThickness = BottomFlangeThickness,
+                BottomFlangeWidth = BottomFlangeWidth,
+                TopFlangeWidth = TopFlangeWidth,
+                Material = Material.DeepClone() as IMaterial,
+                Comment = Comment
+            };
+        }
+        public override double GetHeight()
+        {
+            return Height;
+        }
+
+        public override double GetWidth()
+        {
+            return BottomFlangeWidth;
+        }
+    }
+}

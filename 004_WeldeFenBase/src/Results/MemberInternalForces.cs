@@ -1,0 +1,65 @@
+using WeldeFen.Base.Analysis;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+namespace WeldeFen.Base.Results
+{
+    /// <summary>
+    /// List of internal force stations for one member under one load group.
+    /// </summary>
+    public class MemberInternalForces : List<MemberInternalForce>
+    {
+        /// <summary>
+        /// Serialized in place of the ignored LoadGroup reference so the link survives a JSON round
+        /// trip. When unset, it is filled lazily from LoadGroup.Id.
+        /// </summary>
+        [JsonProperty]
+        [FastDeepCloner.NoneCloneable]
+        private Guid LoadGroupGuid
+        {
+            get
+            {
+                if (_loadGroupGuid == default && LoadGroup != null)
+                    _loadGroupGuid = LoadGroup.Id;
+                return _loadGroupGuid;
+            }
+            set { _loadGroupGuid = value; }
+        }
+        /// <summary>
+        /// Serialized in place of the ignored Member reference. When unset, it is filled lazily
+        /// from Member.Id.
+        /// </summary>
+        [JsonProperty]
+        [FastDeepCloner.NoneCloneable]
+        private Guid MemberGuid
+        {
+            get
+            {
+                if (_memberGuid == default && Member != null)
+                    _memberGuid = Member.Id;
+                return _memberGuid;
+            }
+            set { _memberGuid = value; }
+        }
+
+        private Guid _loadGroupGuid;
+        private Guid _memberGuid;
+
+        /// <summary>
+        /// Not serialized; after deserialization only LoadGroupGuid is restored, and this stays
+        /// null until set.
+        /// </summary>
+        [JsonIgnore]
+        public LoadGroup LoadGroup { get; set; }
+        [JsonIgnore]
+        public MemberBase Member { get; set; }
+
+        public MemberInternalForces() { }
+        public MemberInternalForces(MemberBase member, LoadGroup loadGroup)
+        {
+            Member = member;
+            LoadGroup = loadGroup;
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using WeldeFen.Base.Identity;
+using WeldeFen.Base.Project;
+using WeldeFen.Base.Utility;
+using WeldeFen.DataAccess.Contracts;
+using WeldeFen.DataAccess.Sql.Services;
+using WeldeFen.DataAccess.Sqlite.Services;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace WeldeFen.DataAccess.Sync
+{
+    /// <summary>
+    /// Writes go to the central database and then always to the local one; reads try the central
+    /// database and fall back to the local one only when it throws.
+    /// </summary>
+    public class SyncProjectUserService : IProjectUserService, IDisposable
+    {
+        private readonly IProjectUserService _remoteProjectUserService;
+        private readonly IProjectUserService _localProjectUserService;
+
+        public SyncProjectUserService(string remoteConnectionString, string localConnectionString)
+        {
+            _remoteProjectUserService = new Sql.Services.ProjectUserService(remoteConnectionString);
+            _localProjectUserService = new Sqlite.Services.ProjectUserService(localConnectionString);
+        }
+
+        public async Task<bool> InviteUserToProjectAsync(ProjectUser projectUser)
+        {
+            // A failure in the central write is logged and swallowed, so the local write still
+            // runs and its result is what the caller gets.
+            try
+            {
+                await _remoteProjectUserService.InviteUserToProjectAsync(projectUser);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while inviting user to project remotely: " + ex.Message);
+            }
+            // The central result is discarded, so true here says nothing about whether the central
+            // database took the invitation.
+            return await _localProjectUserService.InviteUserToProjectAsync(projectUser);
+        }
+
+        public async Task<bool> AcceptProjectInvitationAsync(bool invitationAccepted)
+        {
+            try
+            {
+                await _remoteProjectUserService.AcceptProjectInvitationAsync(invitationAccepted);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while accepting project invitation remotely: " + ex.Message);
+            }
+            return await _localProjectUserService.AcceptProjectInvitationAsync(invitationAccepted);
+        }
+
+        public async Task<IEnumerable<ProjectUser>> GetUserProjectInvitationsAsync(bool invitationAccepted = false)
+        {
+            try
+            {
+                // Falls back only on an exception; an empty result from the central database is
+                // returned as is, without reading the local copy.
+                return await _remoteProjectUserService.GetUserProjectInvitationsAsync(invitationAccepted);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while retrieving user project invitations remotely: " + ex.Message);
+                return await _localProjectUserService.GetUserProjectInvitationsAsync(invitationAccepted);
+            }
+        }
+
+        /// <summary>
+        /// The casts throw InvalidCastException if either service does not implement IDisposable;
+        /// the local one is not disposed if the first call throws.
+        /// </summary>
+        public void Dispose()
+        {
+            ((IDisposable)_remoteProjectUserService).Dispose();
+            ((IDisposable)_localProjectUserService).Dispose();
+        }
+
+        public async Task<IEnumerable<ProjectUser>> GetProjectUsersAsync(Guid projectId)
+        {
+            try
+            {
+                return await _remoteProjectUserService.GetProjectUsersAsync(projectId);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while retrieving user project invitations remotely: " + ex.Message);
+                return await _localProjectUserService.GetProjectUsersAsync(projectId);
+            }
+        }
+
+        /// <summary>
+        /// Reads only the local database, so projects known only to the central database are not
+        /// returned.
+        /// </summary>
+        public async Task<IEnumerable<ProjectUser>> GetUserProjects(Guid Id)
+        {
+            return await _localProjectUserService.GetUserProjects(Id);
+
+        }
+
+        /// <summary>
+        /// Removes only from the local copy; the central database keeps the member.
+        /// </summary>
+        public async Task<bool> RemoveProjectUserAsync(Guid Id) => await _localProjectUserService.RemoveProjectUserAsync(Id);
+    }
+}

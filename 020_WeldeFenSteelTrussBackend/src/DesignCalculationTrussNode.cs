@@ -1,0 +1,104 @@
+using WeldeFen.Base.Analysis;
+using WeldeFen.Base.Design;
+using WeldeFen.Base.Enums;
+using WeldeFen.Base.Results;
+using WeldeFen.Calculation;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace WeldeFen.SteelTruss.Backend
+{
+    /// <summary>
+    /// Builds one set of joint checks per ultimate limit state load combination and runs them all
+    /// at construction.
+    /// </summary>
+    public class DesignCalculationsTrussNode : DesignCalculations
+    {
+        public DesignCalculationsTrussNode(TrussNode hostNode, AnalysisResults results)
+        {
+            foreach (var result in results.LoadCombinations)
+            {
+                LoadCombination loadCombination = hostNode.AnalysisModel.Loads.LoadCombinations.GetByGuid(result.Key).Value;
+                // Only ULS combinations are checked; other combination types add no entry.
+                if (loadCombination.LoadCombinationType == LoadCombinationType.ULS)
+                {
+                    // Forces are read before the key check below, so a missing chord member id
+                    // would already throw inside GetMemberForces.
+                    GetMemberForces(hostNode, result, out MemberInternalForce chord1Force, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force);
+
+                    // Combinations whose results lack the first chord member get no check entry.
+                    if (result.Value.MemberInternalForces.ContainsKey(hostNode.ChordMembers[0].Item3.Id))
+                        DesignCalculationsULS.Add(loadCombination, 
+                            new DesignCalculationULS(hostNode, chord1Force, brace1Force, brace2Force));
+                }
+            }
+
+            // Calculate runs once after all combinations are added, so later additions are not
+            // calculated automatically.
+            Calculate();
+        }
+
+        /// <summary>
+        /// Picks the member-end forces at this node: the first result station when the member
+        /// starts here, the last when it ends here.
+        /// </summary>
+        private static void GetMemberForces(TrussNode hostNode, KeyValuePair<Guid, CaseResults> result, out MemberInternalForce chordForce, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force)
+        {
+            MemberInternalForce chord1ForceStart = hostNode.ChordMembers[0].Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
+                result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].Last();
+
+            MemberInternalForce chord1Force2End = null;
+            if (hostNode.ChordMembers.Count > 1)
+            {
+                chord1Force2End = hostNode.ChordMembers[1].Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
+                    result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].Last();
+            }
+            // With a single chord member its force is used directly.
+            if (chord1Force2End == null)
+            {
+                chordForce = chord1ForceStart;
+            }
+            else if (Math.Abs(chord1ForceStart.N) > Math.Abs(chord1Force2End.N))
+            {
+                chordForce = chord1ForceStart;
+            }
+            else
+            {
+                chordForce = chord1Force2End;
+            }
+
+            brace1Force = hostNode.Brace1.Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].First() :
+                result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].Last();
+            brace2Force = hostNode.Brace2.Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.Brace2.Item3.Id].First() :
+                result.Value.MemberInternalForces[hostNode.Brace2.Item3.Id].Last();
+        }
+    }
+
+    /// <summary>
+    /// Holds the four joint failure mode checks for one load combination.
+    /// </summary>
+    public class DesignCalculationULS : DesignCalculationHolder
+    {
+        public DesignCalculationULS() : base()
+        {
+
+        }
+        public DesignCalculationULS(TrussNode trussNode, MemberInternalForce Chord1Force, MemberInternalForce Brace1Force, MemberInternalForce brace2Force)
+            : base()
+        {
+            ChordPunching = new ChordPunching(trussNode, Chord1Force, Brace1Force, brace2Force);
+            BraceShearing = new BraceShearing(trussNode, Chord1Force, Brace1Force, brace2Force);
+            BraceYielding = new BraceYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
+            ChordYielding = new ChordYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
+            // All four checks share the same force objects, so they are assessed for one
+            // consistent force state.
+            DesignCalculations.AddRange(new ICalculation[] { ChordPunching, BraceShearing, BraceYielding, ChordYielding });
+        }
+
+        public BraceShearing BraceShearing { get; set; }
+        public ChordPunching ChordPunching { get; set; }
+        public BraceYielding BraceYielding { get; set; }
+        public ChordYielding ChordYielding { get; set; }
+    }
+}
