@@ -93,7 +93,10 @@ namespace WeldeFen.Base.Analysis
             {
                 throw new Exception("RefLine is not defined or has less than 2 nodes.");
             }
-            return default;
+            double length = 0;
+            for (int i = 1; i < RefLine.Nodes.Count; i++)
+                length += RefLine.Nodes[i - 1].Location.DistanceTo(RefLine.Nodes[i].Location);
+            return length;
         }
         /// <summary>
         /// Local x runs from the first to the second node. For a non-vertical member, local y is x

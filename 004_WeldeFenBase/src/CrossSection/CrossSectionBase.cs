@@ -47,6 +47,29 @@ namespace WeldeFen.Base.CrossSection;
                 this.Material = analysisModel.Objects.Materials.GetByGuid(_materialGuid).Value;
         }
 
+        /// <summary>
+        /// Area, centroid height and second moments of a shape made of rectangles that are
+        /// symmetric about the vertical axis; a rectangle with sign -1 is a void. Each part is
+        /// (width, height, bottom edge above the shape's bottom, sign).
+        /// </summary>
+        protected static (double A, double zc, double Iy, double Iz) ComposeRectangles(params (double b, double h, double z0, double sign)[] parts)
+        {
+            double a = 0, s = 0;
+            foreach (var p in parts) { a += p.sign * p.b * p.h; s += p.sign * p.b * p.h * (p.z0 + p.h / 2); }
+            double zc = s / a, iy = 0, iz = 0;
+            foreach (var p in parts)
+            {
+                iy += p.sign * (p.b * Math.Pow(p.h, 3) / 12 + p.b * p.h * Math.Pow(p.z0 + p.h / 2 - zc, 2));
+                iz += p.sign * p.h * Math.Pow(p.b, 3) / 12;
+            }
+            return (a, zc, iy, iz);
+        }
+
+        /// <summary>
+        /// Torsion constant of an open thin-walled part: length · thickness³ / 3.
+        /// </summary>
+        protected static double OpenTorsion(double b, double h) => Math.Max(b, h) * Math.Pow(Math.Min(b, h), 3) / 3;
+
         public abstract ICrossSection Copy();
         public abstract object DeepClone();
 

@@ -56,13 +56,15 @@ namespace WeldeFen.Base.CrossSection;
         }
 
         /// <summary>
-        /// These values are never assigned, so they are always 0.
+        /// Rolled I section with four root fillets of CornerRadius (section-table formulas).
         /// </summary>
-        public override double A { get; }
-        public override double Iy { get; }
-        public override double Ix { get; }
-        public override double Iz { get; }
-        public override Point2d Centroid { get; }
+        public override double A => 2 * FlangeWidth * FlangeThickness + (Height - 2 * FlangeThickness) * WebThickness + (4 - System.Math.PI) * CornerRadius * CornerRadius;
+        public override double Iy => (FlangeWidth * System.Math.Pow(Height, 3) - (FlangeWidth - WebThickness) * System.Math.Pow(Height - 2 * FlangeThickness, 3)) / 12
+            + 0.03 * System.Math.Pow(CornerRadius, 4) + 0.2146 * CornerRadius * CornerRadius * System.Math.Pow(Height - 2 * FlangeThickness - 0.4468 * CornerRadius, 2);
+        public override double Ix => (2 * FlangeWidth * System.Math.Pow(FlangeThickness, 3) + (Height - 2 * FlangeThickness) * System.Math.Pow(WebThickness, 3)) / 3;
+        public override double Iz => (2 * FlangeThickness * System.Math.Pow(FlangeWidth, 3) + (Height - 2 * FlangeThickness) * System.Math.Pow(WebThickness, 3)) / 12
+            + 0.03 * System.Math.Pow(CornerRadius, 4) + 0.2146 * CornerRadius * CornerRadius * System.Math.Pow(WebThickness + 0.4468 * CornerRadius, 2);
+        public override Point2d Centroid => new Point2d(FlangeWidth / 2, Height / 2);
         public double CornerRadius { get; set; }
         public double FlangeWidth { get; set; }
         public double FlangeThickness { get; set; }

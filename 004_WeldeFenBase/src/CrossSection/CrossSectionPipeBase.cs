@@ -5,8 +5,7 @@ using Rhino.Geometry;
 namespace WeldeFen.Base.CrossSection;
 
     /// <summary>
-    /// Diameter is the outer diameter. The stiffness and centroid properties are never assigned, so
-    /// they are always 0.
+    /// Diameter is the outer diameter.
     /// </summary>
     public abstract class CrossSectionPipeBase : CrossSectionBase
     {
@@ -18,10 +17,10 @@ namespace WeldeFen.Base.CrossSection;
         /// </summary>
         public override double A => (Math.Pow(Diameter, 2)-Math.Pow(Diameter-2*Thickness, 2))*Math.PI/4;
 
-        public override double Iy { get; }
-        public override double Ix { get; }
-        public override double Iz { get; }
-        public override Point2d Centroid { get; }
+        public override double Iy => (Math.Pow(Diameter, 4) - Math.Pow(Diameter - 2 * Thickness, 4)) * Math.PI / 64;
+        public override double Ix => 2 * Iy;
+        public override double Iz => Iy;
+        public override Point2d Centroid => new Point2d(Diameter / 2, Diameter / 2);
 
         public override double GetHeight()
         {

@@ -21,6 +21,11 @@ namespace WeldeFen.Base.CrossSection
         /// </summary>
         public override double A => (((InnerCornerRadius + Thickness / 2) * Math.PI * 2) + (Height - ((InnerCornerRadius + Thickness / 2) * 2)) * 2 + (Width - ((InnerCornerRadius + Thickness / 2) * 2)) * 2) * Thickness;
 
+        public override double Iy => SecondMoment(Height, Width);
+        public override double Iz => SecondMoment(Width, Height);
+        public override double Ix => TorsionConstant(Height, Width);
+        public override Rhino.Geometry.Point2d Centroid => new Rhino.Geometry.Point2d(Width / 2, Height / 2);
+
         /// <summary>
         /// Shares the Material instance with the source; use DeepClone for an independent material.
         /// </summary>

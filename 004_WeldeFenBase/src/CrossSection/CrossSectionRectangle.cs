@@ -20,9 +20,16 @@ namespace WeldeFen.Base.CrossSection;
         public override double Iy => Width*Math.Pow(Height,3)/12;
         public override double Iz => Height*Math.Pow(Width,3)/12;
         /// <summary>
-        /// Ix is never assigned, so it is always 0.
+        /// Torsion constant a·b³·(1/3 − 0.21·b/a·(1 − b⁴/(12·a⁴))) with a the longer side.
         /// </summary>
-        public override double Ix { get;}
+        public override double Ix
+        {
+            get
+            {
+                double a = Math.Max(Height, Width), b = Math.Min(Height, Width);
+                return a * Math.Pow(b, 3) * (1.0 / 3 - 0.21 * b / a * (1 - Math.Pow(b, 4) / (12 * Math.Pow(a, 4))));
+            }
+        }
         /// <summary>
         /// The centroid is measured from the lower-left corner.
         /// </summary>

@@ -21,6 +21,11 @@ namespace WeldeFen.Base.CrossSection
         /// </summary>
         public override double A => ((InnerCornerRadius + Thickness / 2) * Math.PI * 2 + (Height - ((InnerCornerRadius + Thickness / 2) * 2)) * 4) * Thickness;
 
+        public override double Iy => SecondMoment(Height, Height);
+        public override double Iz => Iy;
+        public override double Ix => TorsionConstant(Height, Height);
+        public override Rhino.Geometry.Point2d Centroid => new Rhino.Geometry.Point2d(Height / 2, Height / 2);
+
         /// <summary>
         /// Material is shared, not cloned.
         /// </summary>

@@ -23,6 +23,17 @@ namespace WeldeFen.Base.CrossSection
         public double FlangeWidth { get; set; }
         public double FlangeThickness { get; set; }
         /// <summary>
+        /// Bottom flange FlangeWidth × FlangeThickness with the web above it up to Height.
+        /// </summary>
+        private (double A, double zc, double Iy, double Iz) Properties => ComposeRectangles(
+            (FlangeWidth, FlangeThickness, 0, 1),
+            (WebThickness, Height - FlangeThickness, FlangeThickness, 1));
+        public override double A => Properties.A;
+        public override double Iy => Properties.Iy;
+        public override double Iz => Properties.Iz;
+        public override double Ix => OpenTorsion(FlangeWidth, FlangeThickness) + OpenTorsion(WebThickness, Height - FlangeThickness);
+        public override Point2d Centroid => new Point2d(FlangeWidth / 2, Properties.zc);
+        /// <summary>
         /// Material instance is shared with the source section.
         /// </summary>
         public override ICrossSection Copy()

@@ -21,6 +21,18 @@ namespace WeldeFen.Base.CrossSection
         public double BottomFlangeWidth { get; set; }
         public double TopFlangeWidth { get; set; }
         /// <summary>
+        /// A stem TopFlangeWidth wide from the bottom, under a corbel BottomFlangeWidth wide and
+        /// CorbelHeight deep at the top.
+        /// </summary>
+        private (double A, double zc, double Iy, double Iz) Properties => ComposeRectangles(
+            (TopFlangeWidth, Height - CorbelHeight, 0, 1),
+            (BottomFlangeWidth, CorbelHeight, Height - CorbelHeight, 1));
+        public override double A => Properties.A;
+        public override double Iy => Properties.Iy;
+        public override double Iz => Properties.Iz;
+        public override double Ix => OpenTorsion(TopFlangeWidth, Height - CorbelHeight) + OpenTorsion(BottomFlangeWidth, CorbelHeight);
+        public override Point2d Centroid => new Point2d(System.Math.Max(BottomFlangeWidth, TopFlangeWidth) / 2, Properties.zc);
+        /// <summary>
         /// Shallow about the material: both copies point to the same instance.
         /// </summary>
         public override ICrossSection Copy()

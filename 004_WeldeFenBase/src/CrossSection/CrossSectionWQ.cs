@@ -22,6 +22,30 @@ namespace WeldeFen.Base.CrossSection
         public double BottomFlangeWidth { get; set; }
         public double TopFlangeWidth { get; set; }
         /// <summary>
+        /// A bottom flange under a closed box TopFlangeWidth wide, whose void lies WebThickness
+        /// inside its sides and between the two flanges.
+        /// </summary>
+        private (double A, double zc, double Iy, double Iz) Properties => ComposeRectangles(
+            (BottomFlangeWidth, BottomFlangeThickness, 0, 1),
+            (TopFlangeWidth, Height - BottomFlangeThickness, BottomFlangeThickness, 1),
+            (TopFlangeWidth - 2 * WebThickness, Height - BottomFlangeThickness - TopFlangeThickness, BottomFlangeThickness, -1));
+        public override double A => Properties.A;
+        public override double Iy => Properties.Iy;
+        public override double Iz => Properties.Iz;
+        /// <summary>
+        /// The box by Bredt (4·Am² / ∮ds/t over its midline) plus the open bottom flange.
+        /// </summary>
+        public override double Ix
+        {
+            get
+            {
+                double b = TopFlangeWidth - WebThickness, h = Height - BottomFlangeThickness - (TopFlangeThickness + BottomFlangeThickness) / 2;
+                return 4 * System.Math.Pow(b * h, 2) / (2 * h / WebThickness + b / TopFlangeThickness + b / BottomFlangeThickness)
+                    + OpenTorsion(BottomFlangeWidth, BottomFlangeThickness);
+            }
+        }
+        public override Point2d Centroid => new Point2d(System.Math.Max(BottomFlangeWidth, TopFlangeWidth) / 2, Properties.zc);
+        /// <summary>
         /// Material is shared between the source and the copy.
         /// </summary>
         public override ICrossSection Copy()

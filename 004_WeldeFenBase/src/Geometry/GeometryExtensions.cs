@@ -172,7 +172,7 @@ namespace WeldeFen.Base.Geometry;
             return new Plane(plane.Origin, rotatedNormal);
         }
 
-        public static Vector3d CrossProduct(Vector3d vector1, Vector3d vector2)
+        public static Vector3d CrossProduct(this Vector3d vector1, Vector3d vector2)
         {
             // Calculate the cross product of the two vectors
             double crossProductX = vector1.Y * vector2.Z - vector1.Z * vector2.Y;
@@ -186,7 +186,7 @@ namespace WeldeFen.Base.Geometry;
         /// angleTolerance is in radians. If the cosine rounds to slightly over 1, Acos returns NaN
         /// and the result is 0. A zero-length vector also gives NaN.
         /// </summary>
-        public static int AreParallel(Vector3d vector1, Vector3d vector2, double angleTolerance)
+        public static int AreParallel(this Vector3d vector1, Vector3d vector2, double angleTolerance)
         {
             // Calculate the dot product of the two vectors
             double dotProduct = DotProduct(vector1, vector2);

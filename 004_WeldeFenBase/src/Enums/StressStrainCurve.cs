@@ -1,6 +1,6 @@
 using System;
 
-namespace WeldeFen.Base.Material
+namespace WeldeFen.Base.Enums
 {
     /// <summary>
     /// How stress is derived from strain.
@@ -8,6 +8,6 @@ namespace WeldeFen.Base.Material
     [Serializable]
     public enum StressStrainCurve
     {
-        BiLinear, Parabolic, Realistic
+        Linear, BiLinear, Parabolic, Realistic
     }
 }
