@@ -7,7 +7,7 @@ namespace WeldeFen.Base.CrossSection;
 /// </summary>
 public class CrossSectionCHS : CrossSectionPipeBase
 {
-    public override string Name => $"CFCHS{Diameter*1000}X{Thickness*1000}";
+    public override string Name => $"CFCHS{Mm(Diameter)}X{Mm(Thickness)}";
 
     /// <summary>
     /// Copy shares the Material instance, while DeepClone clones it. DeepClone throws if Material

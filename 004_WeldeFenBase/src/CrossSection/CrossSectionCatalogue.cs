@@ -11,6 +11,22 @@ namespace WeldeFen.Base.CrossSection;
     public static class CrossSectionCatalogue
     {
         public static Dictionary<string, ICrossSection> CrossSections { get; } = new Dictionary<string, ICrossSection>();
+
+        /// <summary>
+        /// The shipped catalogue (Resources/CrossSectionCatalogue.csv) is read once, when the
+        /// catalogue is first used; lines starting with '#' are notes.
+        /// </summary>
+        static CrossSectionCatalogue()
+        {
+            using var stream = typeof(CrossSectionCatalogue).Assembly.GetManifestResourceStream("WeldeFen.Base.Resources.CrossSectionCatalogue.csv");
+            using var reader = new System.IO.StreamReader(stream);
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                if (line.Length > 0 && !line.StartsWith("#"))
+                    FillCrossSection(line);
+            }
+        }
         
         /// <summary>
         /// value is a ';'-separated row. Too few fields throw IndexOutOfRangeException, and a field
@@ -71,7 +87,19 @@ namespace WeldeFen.Base.CrossSection;
                 };
                 CrossSections[crossSection.Name] = crossSection;
             }
-
+            else if (des == "CHSC")
+            {
+                // Circular hollow sections are keyed by their catalogue name, e.g. "CHS88.9x3.2".
+                CrossSections[name] = new CrossSectionCHS()
+                {
+                    Diameter = double.Parse(split[5], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * 0.001,
+                    Thickness = double.Parse(split[6], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * 0.001,
+                    Wy_el = double.Parse(split[20], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, -6),
+                    Wy_pl = double.Parse(split[22], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, -6),
+                    Wz_el = double.Parse(split[25], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, -6),
+                    Wz_pl = double.Parse(split[26], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture) * Math.Pow(10, -6)
+                };
+            }
             else
                 return false;
             return true;

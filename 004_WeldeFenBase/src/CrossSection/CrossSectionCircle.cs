@@ -11,14 +11,14 @@ namespace WeldeFen.Base.CrossSection;
     {
         public double Diameter { get; set; }
 
-        public override string Name => $"Circle {Diameter*1000}";
+        public override string Name => $"Circle {Mm(Diameter)}";
         public override double A => Math.Pow(Diameter, 2)*Math.PI/4;
         public override double Iy => Math.Pow(Diameter, 4)*Math.PI/64;
         /// <summary>
-        /// Ix equals Iy, so the polar value is held in Iz here.
+        /// Ix is the polar value; Iz equals Iy.
         /// </summary>
-        public override double Ix => Math.Pow(Diameter, 4)*Math.PI/64;
-        public override double Iz => Math.Pow(Diameter, 4)*Math.PI/32;
+        public override double Ix => Math.Pow(Diameter, 4)*Math.PI/32;
+        public override double Iz => Math.Pow(Diameter, 4)*Math.PI/64;
         /// <summary>
         /// The centroid is measured from the bounding-box corner, not from the centre.
         /// </summary>

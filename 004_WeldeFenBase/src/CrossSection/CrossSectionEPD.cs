@@ -7,7 +7,7 @@ namespace WeldeFen.Base.CrossSection;
 /// </summary>
 public class CrossSectionEPD : CrossSectionPipeBase
 {
-    public override string Name => $"EPD{Diameter*1000}*{Thickness*1000}";
+    public override string Name => $"EPD{Mm(Diameter)}*{Mm(Thickness)}";
     /// <summary>
     /// Copy shares the Material instance, while DeepClone clones it. DeepClone throws if Material
     /// is null.

@@ -50,7 +50,7 @@ namespace WeldeFen.Base.CrossSection;
             {
                 // When there is no name, one is built from the dimensions in mm.
                 if (_name == null)
-                    return $"IS {Height*1000}/{FlangeWidth*1000}/{WebThickness*1000}/{CornerRadius*1000}";
+                    return $"IS {Mm(Height)}/{Mm(FlangeWidth)}/{Mm(WebThickness)}/{Mm(CornerRadius)}";
                 return _name;
             }
         }

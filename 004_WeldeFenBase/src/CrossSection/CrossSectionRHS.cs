@@ -13,13 +13,14 @@ namespace WeldeFen.Base.CrossSection
     {
         public double Height { get; set; }
         public double Width { get; set; }
-        public override string Name => $"RHS {Height*1000}x{Width*1000}x{Thickness*1000}";
+        public override string Name => $"RHS {Mm(Height)}x{Mm(Width)}x{Mm(Thickness)}";
         /// <summary>
-        /// Area of the wall midline times thickness: four straight sides shortened by two corner
-        /// radii each, plus one full circle for the four rounded corners. With Height 0.1, Width
-        /// 0.05, Thickness 0.004, InnerCornerRadius 0.004, the midline corner radius is 0.006.
+        /// Area of the wall midline times thickness: four straight midline sides (outer size less
+        /// the thickness) shortened by two corner radii each, plus one full circle for the four
+        /// rounded corners. With Height 0.1, Width 0.05, Thickness 0.004, InnerCornerRadius 0.004,
+        /// the midline corner radius is 0.006.
         /// </summary>
-        public override double A => (((InnerCornerRadius + Thickness / 2) * Math.PI * 2) + (Height - ((InnerCornerRadius + Thickness / 2) * 2)) * 2 + (Width - ((InnerCornerRadius + Thickness / 2) * 2)) * 2) * Thickness;
+        public override double A => (((InnerCornerRadius + Thickness / 2) * Math.PI * 2) + (Height - Thickness - ((InnerCornerRadius + Thickness / 2) * 2)) * 2 + (Width - Thickness - ((InnerCornerRadius + Thickness / 2) * 2)) * 2) * Thickness;
 
         public override double Iy => SecondMoment(Height, Width);
         public override double Iz => SecondMoment(Width, Height);

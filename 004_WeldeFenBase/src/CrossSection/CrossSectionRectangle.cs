@@ -12,7 +12,7 @@ namespace WeldeFen.Base.CrossSection;
     {
         public double Height { get; set; }
         public double Width { get; set; }
-        public override string Name => $"Rectangle {Height*1000}/{Width*1000}";
+        public override string Name => $"Rectangle {Mm(Height)}/{Mm(Width)}";
         public override double A => Height*Width;
         /// <summary>
         /// Example: Width 0.2 and Height 0.4 give 0.2·0.064/12 ≈ 1.067e-3 m⁴.

@@ -14,12 +14,12 @@ namespace WeldeFen.Base.CrossSection
         /// <summary>
         /// Decimal commas from the current culture are turned into points in the name.
         /// </summary>
-        public override string Name => $"SHS {Height*1000}x{Height*1000}x{Thickness*1000}".Replace(',','.');
+        public override string Name => $"SHS {Mm(Height)}x{Mm(Height)}x{Mm(Thickness)}".Replace(',','.');
         /// <summary>
         /// RHS area formula with all four sides equal to Height: corner circle plus four shortened
-        /// straight sides, times the wall thickness.
+        /// straight midline sides, times the wall thickness.
         /// </summary>
-        public override double A => ((InnerCornerRadius + Thickness / 2) * Math.PI * 2 + (Height - ((InnerCornerRadius + Thickness / 2) * 2)) * 4) * Thickness;
+        public override double A => ((InnerCornerRadius + Thickness / 2) * Math.PI * 2 + (Height - Thickness - ((InnerCornerRadius + Thickness / 2) * 2)) * 4) * Thickness;
 
         public override double Iy => SecondMoment(Height, Height);
         public override double Iz => Iy;

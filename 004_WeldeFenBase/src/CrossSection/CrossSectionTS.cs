@@ -17,7 +17,7 @@ namespace WeldeFen.Base.CrossSection
         /// FlangeThickness is not part of the name, so two sections can share a name and differ in
         /// flange thickness.
         /// </summary>
-        public override string Name => $"TS {Height*1000}/{FlangeWidth*1000}/{WebThickness*1000}";
+        public override string Name => $"TS {Mm(Height)}/{Mm(FlangeWidth)}/{Mm(WebThickness)}";
         public double Height { get; set; }
         public double WebThickness { get; set; }
         public double FlangeWidth { get; set; }

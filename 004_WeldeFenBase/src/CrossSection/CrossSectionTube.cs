@@ -8,7 +8,7 @@ namespace WeldeFen.Base.CrossSection;
     /// </summary>
     public class CrossSectionTube : CrossSectionPipeBase
     {
-        public override string Name => $"TUBE{Diameter*1000}*{Thickness*1000}";
+        public override string Name => $"TUBE{Mm(Diameter)}*{Mm(Thickness)}";
 
         /// <summary>
         /// DeepClone dereferences Material, so a null Material throws there, not here.

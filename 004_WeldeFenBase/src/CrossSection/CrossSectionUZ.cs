@@ -15,7 +15,7 @@ namespace WeldeFen.Base.CrossSection
         /// Name order is height, bottom flange, corbel height, top flange, with values scaled by
         /// 1000.
         /// </summary>
-        public override string Name => $"UZ {Height*1000}/{BottomFlangeWidth*1000}/{CorbelHeight*1000}/{TopFlangeWidth*1000}";
+        public override string Name => $"UZ {Mm(Height)}/{Mm(BottomFlangeWidth)}/{Mm(CorbelHeight)}/{Mm(TopFlangeWidth)}";
         public double Height { get; set; }
         public double CorbelHeight { get; set; }
         public double BottomFlangeWidth { get; set; }

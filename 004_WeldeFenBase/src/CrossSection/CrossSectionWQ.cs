@@ -14,7 +14,7 @@ namespace WeldeFen.Base.CrossSection
         /// The name lists the bottom flange first, then web thickness, height and the top flange,
         /// all scaled by 1000.
         /// </summary>
-        public override string Name => $"WQ {BottomFlangeWidth*1000}/{BottomFlangeThickness*1000}/{WebThickness*1000}/{Height*1000}/{TopFlangeWidth*1000}/{TopFlangeThickness*1000}";
+        public override string Name => $"WQ {Mm(BottomFlangeWidth)}/{Mm(BottomFlangeThickness)}/{Mm(WebThickness)}/{Mm(Height)}/{Mm(TopFlangeWidth)}/{Mm(TopFlangeThickness)}";
         public double Height { get; set; }
         public double WebThickness { get; set; }
         public double TopFlangeThickness { get; set; }

@@ -7,7 +7,7 @@ namespace WeldeFen.Base.CrossSection;
 /// </summary>
 public class CrossSectionØ : CrossSectionPipeBase
 {
-    public override string Name => $"Ø{Diameter*1000}*{Thickness*1000}";
+    public override string Name => $"Ø{Mm(Diameter)}*{Mm(Thickness)}";
     /// <summary>
     /// Copy shares the Material instance, while DeepClone clones it. DeepClone throws if Material
     /// is null.

@@ -28,7 +28,7 @@ namespace WeldeFen.Base.Material
         };
 
         public override double Rhoo { get; } = 7850;
-        public override double v { get; } = 0.2;
+        public override double v { get; } = 0.3;
         public MaterialSteel() { }
         /// <summary>
         /// E is fixed at 210e9 Pa; fyk is taken in Pa.

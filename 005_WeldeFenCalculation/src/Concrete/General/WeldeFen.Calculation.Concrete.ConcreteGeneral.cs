@@ -21,7 +21,7 @@ namespace WeldeFen.Calculation.Concrete.General
         /// </summary>
         public static double SolveNeutralAxis(double alpha_e, double A_s, double d, double b1) 
         {
-            double a = 2 * b1 / 3;
+            double a = b1 / 2;
             double b = alpha_e * A_s;
             double c = -alpha_e * A_s * d;
 
@@ -40,9 +40,8 @@ namespace WeldeFen.Calculation.Concrete.General
             // Centroid of the transformed uncracked section, measured from the top: concrete area
             // at h/2 and steel area scaled by alpha_e at d.
             double x = (b * h * (h / 2) + A_s * d * alpha_e) / (A_s * alpha_e + b * h);
-            // Steel term here is not multiplied by alpha_e, unlike the centroid and the cracked
-            // case.
-            double EI = ((b * Math.Pow(h, 3) / 12) + (b * h * Math.Pow(h / 2 - x, 2)) + (A_s * Math.Pow(d - x, 2))) * E_c;
+            // The steel term is transformed by alpha_e, as in the centroid and the cracked case.
+            double EI = ((b * Math.Pow(h, 3) / 12) + (b * h * Math.Pow(h / 2 - x, 2)) + (alpha_e * A_s * Math.Pow(d - x, 2))) * E_c;
             return EI;
         }
     }

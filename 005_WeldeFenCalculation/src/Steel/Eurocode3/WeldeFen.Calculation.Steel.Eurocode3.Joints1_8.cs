@@ -20,9 +20,7 @@ namespace WeldeFen.Calculation.Steel.Eurocode3
             double N_V1Rd = f_yk0 * A_V / (Math.Sqrt(3) * Math.Sin(delta_1) * gamma_M5);
             double ratio_V1 = Math.Abs(N_1Ed) / N_V1Rd;
             double N_V2Rd = f_yk0 * A_V / (Math.Sqrt(3) * Math.Sin(delta_2) * gamma_M5);
-            // N_2Ed is not taken as an absolute value here, unlike N_1Ed, so a negative brace 2
-            // force gives a negative ratio that never governs the Max.
-            double ratio_V2 = N_2Ed / N_V2Rd;
+            double ratio_V2 = Math.Abs(N_2Ed) / N_V2Rd;
 
             // The larger vertical brace component sets how much shear the chord web carries, which
             // reduces its remaining axial capacity below.
@@ -45,7 +43,7 @@ namespace WeldeFen.Calculation.Steel.Eurocode3
 
             double b_eff2 = Math.Min(10 / (b_0 / t_0), 1) * b_2;
             double N2Rd = f_yk0 * t_0 / (Math.Sqrt(3) * Math.Sin(delta_2)) * (2 * h_2 / Math.Sin(delta_2) + b_2 + b_eff2) / gamma_M5;
-            double ratio_N2 = N_2Ed / N2Rd;
+            double ratio_N2 = Math.Abs(N_2Ed) / N2Rd;
 
             double utilization = Math.Max(ratio_N1, ratio_N2);
             return utilization;
@@ -67,7 +65,7 @@ namespace WeldeFen.Calculation.Steel.Eurocode3
 
             double b_eff2 = Math.Min(10 / (b_0 / t_0) * f_yk0 * t_0 / (f_yk2 * t_2), 1) * b_2;
             double N2Rd = f_yk2 * t_2 * (2 * h_2 - 4 * t_2 + b_2 + b_eff2) / gamma_M5;
-            double ratio_N2 = N_2Ed / N2Rd;
+            double ratio_N2 = Math.Abs(N_2Ed) / N2Rd;
 
             double utilization = Math.Max(ratio_N1, ratio_N2);
             return utilization;
@@ -94,7 +92,7 @@ namespace WeldeFen.Calculation.Steel.Eurocode3
             // capacity.
             double k_p1 = 1;
             double N2P = 8.9 * k_p1 * f_yk0 * Math.Pow(t_0, 2) * Math.Sqrt(beta) / Math.Sin(delta_2) * eta / gamma_M5;
-            double ratio_N2 = N_2Ed / N2P;
+            double ratio_N2 = Math.Abs(N_2Ed) / N2P;
 
             double utilization = Math.Max(ratio_N1, ratio_N2);
             return utilization;
