@@ -1,3 +1,4 @@
+using System.Linq;
 using WeldeFen.Base.CrossSection;
 using WeldeFen.Base.Misc;
 using WeldeFen.Base.Results;
@@ -69,10 +70,28 @@ namespace WeldeFen.Base.Analysis
             {
                 value.Value.SetValuesFromAnalysisModel(this);
             }
+            foreach (var value in Objects.ColumnFootings.Values)
+            {
+                value.Value.SetValuesFromAnalysisModel(this);
+            }
             // Load cases come last, once members are resolved, so member loads can point at them.
             foreach (var value in Loads.LoadCases.Values)
             {
                 value.Value.FillInMissingInformation(this);
+            }
+            foreach (var value in Loads.LoadCombinations.Values)
+            {
+                value.Value.CaseInformation.ForEach(c => c.SetValuesFromAnalysisModel(this));
+            }
+            // Results are keyed by load group and member Ids.
+            foreach (var caseResults in Results.LoadCases.Concat(Results.LoadCombinations))
+            {
+                LoadGroup loadGroup = Loads.LoadCases.ContainsGuid(caseResults.Key) ? Loads.LoadCases.GetByGuid(caseResults.Key).Value : Loads.LoadCombinations.GetByGuid(caseResults.Key).Value;
+                foreach (var forces in caseResults.Value.MemberInternalForces)
+                {
+                    forces.Value.Member = Objects.Members.GetByGuid(forces.Key).Value;
+                    forces.Value.LoadGroup = loadGroup;
+                }
             }
         }
     }

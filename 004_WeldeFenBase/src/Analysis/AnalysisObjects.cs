@@ -16,9 +16,6 @@ namespace WeldeFen.Base.Analysis
         public NumberDictionary<Numbered<Surface>> Surfaces { get; set; } = new NumberDictionary<Numbered<Surface>>();
         public NumberDictionary<Numbered<ICrossSection>> CrossSections { get; set;  } = new NumberDictionary<Numbered<ICrossSection>>();
         public NumberDictionary<Numbered<IMaterial>> Materials { get; set; } = new NumberDictionary<Numbered<IMaterial>>();
-        /// <summary>
-        /// Column footings are not resolved after loading, so their Location stays null.
-        /// </summary>
         public NumberDictionary<Numbered<ColumnFooting>> ColumnFootings { get; set; } = new NumberDictionary<Numbered<ColumnFooting>>();
         public NumberDictionary<Numbered<NodalSupport>> NodalSupports { get; set; } = new NumberDictionary<Numbered<NodalSupport>>();
         public NumberDictionary<Numbered<SetOfMembers>> SetsOfMembers { get; set; } = new NumberDictionary<Numbered<SetOfMembers>>();

@@ -41,10 +41,16 @@ namespace WeldeFen.Base.Analysis
             }
 
             /// <summary>
-            /// Not saved; it is not restored anywhere in AnalysisModel after loading.
+            /// Not saved; AnalysisModel restores it from LoadCaseGuid after loading.
             /// </summary>
             [JsonIgnore]
             public LoadCase LoadCase { get; set; }
+
+            internal void SetValuesFromAnalysisModel(AnalysisModel analysisModel)
+            {
+                if (_loadCaseGuid != default(Guid))
+                    LoadCase = analysisModel.Loads.LoadCases.GetByGuid(_loadCaseGuid).Value;
+            }
 
            
 

@@ -12,12 +12,12 @@ namespace WeldeFen.Base.Analysis
     public class NodalSupport : AnalysisObjectBase
     {
         private IEnumerable<Guid> _NodeGuids;
-        [JsonProperty]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private IEnumerable<Guid> NodeGuids
         {
             get
             {
-                return Nodes.Select(r => r.Id);
+                return Nodes.Select(r => r.Id).ToList();
             }
             set
             {

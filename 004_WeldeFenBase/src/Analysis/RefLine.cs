@@ -15,13 +15,13 @@ namespace WeldeFen.Base.Analysis
     public class RefLine : AnalysisObjectBase
     {
         private IEnumerable<Guid> _nodesGuids;
-        [JsonProperty]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private IEnumerable<Guid> NodesGuids
         {
             get
             {
                 // Saved as the node Ids in order; the order sets the member's direction.
-                return Nodes.Select(n => n.Id);
+                return Nodes.Select(n => n.Id).ToList();
             }
             set
             {

@@ -19,12 +19,12 @@ namespace WeldeFen.Base.Analysis
         /// <summary>
         /// This represents the members.
         /// </summary>
-        [JsonProperty]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private IEnumerable<Guid> MemberGuids
         {
             // Serialization reads the ids from the live Members list, not from the stored backing
             // field.
-            get => Members.Select(n => n.Id);
+            get => Members.Select(n => n.Id).ToList();
             set => _memberGuids = value;
         }
         private IEnumerable<Guid> _memberGuids ;

@@ -20,10 +20,10 @@ namespace WeldeFen.Base.Analysis
         /// Only reference line ids are written; RefLines is rebuilt from them by
         /// SetValuesFromAnalysisModel.
         /// </summary>
-        [JsonProperty]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private IEnumerable<Guid> RefLineGuids
         {
-            get => RefLines.Select(r => r.Id);
+            get => RefLines.Select(r => r.Id).ToList();
             set => _refLineGuids = value;
         }
         private IEnumerable<Guid> _refLineGuids;
@@ -39,6 +39,16 @@ namespace WeldeFen.Base.Analysis
         /// </summary>
         [JsonIgnore]
         public IMaterial Material { get; set; }
+        /// <summary>
+        /// Written in place of Material and resolved from the model's materials after reading.
+        /// </summary>
+        [JsonProperty]
+        private Guid MaterialGuid
+        {
+            get => Material?.Id ?? _materialGuid;
+            set => _materialGuid = value;
+        }
+        private Guid _materialGuid;
 
         /// <summary>
         /// Returns the <see cref="CoordinateSystem"/> for the Surface.
@@ -108,19 +118,31 @@ namespace WeldeFen.Base.Analysis
                     RefLines.Add(analysisModel.Objects.RefLines.GetByGuid(guid).Value);
                 }
             }
+            if (_materialGuid != Guid.Empty)
+                Material = analysisModel.Objects.Materials.GetByGuid(_materialGuid).Value;
         }
 
         /// <summary>
-        /// Requires Material to be set; it is excluded from serialization and is not restored here.
+        /// Requires Material to be set.
         /// </summary>
         internal double GetMass()
         {
             return Material.Rhoo * GetVolume();
         }
 
+        /// <summary>
+        /// Area enclosed by the joined reference lines times the thickness; 0 when they do not
+        /// join into one polyline.
+        /// </summary>
         private double GetVolume()
         {
-            return 0;
+            Curve[] outLine = Curve.JoinCurves(RefLines.Select(r => r.GetOutLine()), Tolerance.LinearTolerance);
+            if (outLine == null || outLine.Length != 1 || !outLine[0].TryGetPolyline(out Polyline polyline))
+                return 0;
+            Vector3d area = Vector3d.Zero;
+            for (int i = 1; i < polyline.Count; i++)
+                area += Vector3d.CrossProduct(polyline[i - 1] - Point3d.Origin, polyline[i] - Point3d.Origin);
+            return area.Length / 2 * Thickness;
         }
 
         private Curve GetOutline()

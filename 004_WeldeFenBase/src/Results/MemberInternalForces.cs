@@ -47,8 +47,8 @@ namespace WeldeFen.Base.Results
         private Guid _memberGuid;
 
         /// <summary>
-        /// Not serialized; after deserialization only LoadGroupGuid is restored, and this stays
-        /// null until set.
+        /// Not serialized; after deserialization AnalysisModel restores it, and Member, from the
+        /// result keys.
         /// </summary>
         [JsonIgnore]
         public LoadGroup LoadGroup { get; set; }
