@@ -14,11 +14,10 @@ namespace WeldeFen.DataAccess;
 public abstract class ProjectUserBaseService : BaseService<ProjectUser>, IProjectUserService
 {
     /// <summary>
-    /// The query receives only the accepted flag; it carries no user or project id, so its row
-    /// selection comes entirely from the subclass SQL.
+    /// The query receives the invitation's (ProjectUser row) id and the accepted flag.
     /// </summary>
-    protected abstract Query AcceptProjectInvitationQuery(bool invitationAccepted);
-    protected abstract Query GetUserProjectInvitationsQuery(bool invitationAccepted=false);
+    protected abstract Query AcceptProjectInvitationQuery(Guid Id, bool invitationAccepted);
+    protected abstract Query GetUserProjectInvitationsQuery(Guid userId, bool invitationAccepted=false);
     protected abstract Query GetProjectUsersAsyncQuery(Guid projectId);
     protected  abstract Query GetUserProjectsQuery(Guid Id);
     protected ProjectUserBaseService(IDbConnection dbConnection) : base(dbConnection)
@@ -36,17 +35,17 @@ public abstract class ProjectUserBaseService : BaseService<ProjectUser>, IProjec
     /// <summary>
     /// True only when the update touched at least one row.
     /// </summary>
-    public  async Task<bool> AcceptProjectInvitationAsync(bool invitationAccepted)
+    public  async Task<bool> AcceptProjectInvitationAsync(Guid Id, bool invitationAccepted)
     {
-        return await ExecuteAsync(AcceptProjectInvitationQuery(invitationAccepted));
+        return await ExecuteAsync(AcceptProjectInvitationQuery(Id, invitationAccepted));
     }
 
     /// <summary>
     /// Defaults to pending invitations (not yet accepted); pass true to list accepted ones.
     /// </summary>
-    public async Task<IEnumerable<ProjectUser>> GetUserProjectInvitationsAsync(bool invitationAccepted = false)
+    public async Task<IEnumerable<ProjectUser>> GetUserProjectInvitationsAsync(Guid userId, bool invitationAccepted = false)
     {
-        var query = GetUserProjectInvitationsQuery(invitationAccepted);
+        var query = GetUserProjectInvitationsQuery(userId, invitationAccepted);
         return await QueryAsync(query);
     }
 

@@ -54,11 +54,12 @@ namespace WeldeFen.DataAccess
         }
 
         /// <summary>
-        /// Always assigns a new Guid before insert, replacing any id on the incoming user.
+        /// Assigns a new Guid before insert when the incoming user has no id yet.
         /// </summary>
         public async Task<bool> RegisterUserAsync(User user)
         {
-            user.Id = Guid.NewGuid();
+            if (user.Id == Guid.Empty)
+                user.Id = Guid.NewGuid();
             return await AddAsync(user);
         }
 

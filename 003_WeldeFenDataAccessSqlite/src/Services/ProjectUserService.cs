@@ -11,9 +11,9 @@ namespace WeldeFen.DataAccess.Sqlite.Services
 
         }
 
-        protected override Query AcceptProjectInvitationQuery(bool invitationAccepted)
+        protected override Query AcceptProjectInvitationQuery(Guid Id, bool invitationAccepted)
         {
-            return Query.New(new {InvitationAccepted=true },
+            return Query.New(new {Id, InvitationAccepted=true },
                 $"UPDATE ProjectUser " +
                 $"SET InvitationAccepted = @InvitationAccepted" +
                 $" WHERE Id = @Id");
@@ -21,7 +21,7 @@ namespace WeldeFen.DataAccess.Sqlite.Services
 
         protected override Query GetInsertQuery(ProjectUser projectuser)
         {
-            return Query.New(new { Id=Guid.NewGuid(),UserId = projectuser.UserId, ProjectId = projectuser.ProjectId , InvitationAccepted=false,InvitationDate=DateTime.UtcNow}, 
+            return Query.New(new { Id=projectuser.Id,UserId = projectuser.UserId, ProjectId = projectuser.ProjectId , InvitationAccepted=false,InvitationDate=DateTime.UtcNow}, 
             $"INSERT INTO ProjectUser (Id, UserId, ProjectId, InvitationAccepted, InvitationDate) VALUES " +
                 $"(@Id, @UserId, @ProjectId, @InvitationAccepted, @InvitationDate)");
             
@@ -29,14 +29,20 @@ namespace WeldeFen.DataAccess.Sqlite.Services
 
 
 
-        protected override Query GetUserProjectInvitationsQuery(bool invitationAccepted = false)
+        protected override Query GetUserProjectInvitationsQuery(Guid userId, bool invitationAccepted = false)
         {
             return Query.New(new
             {
+                UserId = userId,
                 InvitationAccepted = invitationAccepted
             },
                 $"SELECT * FROM ProjectUser " +
-                $"WHERE InvitationAccepted = @InvitationAccepted");
+                $"WHERE InvitationAccepted = @InvitationAccepted AND UserId = @UserId");
+        }
+
+        protected override Query GetUpdateQuery(ProjectUser entity)
+        {
+            return Query.New(entity, $"UPDATE ProjectUser SET UserId = @UserId, ProjectId = @ProjectId, InvitationAccepted = @InvitationAccepted, InvitationDate = @InvitationDate WHERE Id = @Id");
         }
 
         protected override Query GetAllQuery()

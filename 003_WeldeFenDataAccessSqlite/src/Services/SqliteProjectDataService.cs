@@ -1,7 +1,6 @@
 using WeldeFen.Base.Db;
 using System;
 using System.Data.SQLite;
-using System.Data.SqlClient;
 
 namespace WeldeFen.DataAccess.Sqlite.Services
 {
@@ -27,6 +26,21 @@ namespace WeldeFen.DataAccess.Sqlite.Services
         {
             return Query.New(entity, $"UPDATE projectdata SET ProjectId = @ProjectId, JsonData = @JsonData,LastUpdated=@LastUpdated,LastUpdatedBy=@LastUpdatedBy WHERE Id = @Id");
 
+        }
+
+        protected override Query GetAllQuery()
+        {
+            return Query.New($"SELECT * FROM projectdata");
+        }
+
+        protected override Query GetByIdQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"SELECT * FROM projectdata WHERE Id=@Id");
+        }
+
+        protected override Query GetDeleteQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"DELETE FROM projectdata WHERE Id=@Id");
         }
     }
 }

@@ -1,8 +1,6 @@
 using WeldeFen.Base.Identity;
-using WeldeFen.DataAccess.Repository;
 using System;
 using System.Data.SQLite;
-using System.Data.SqlClient;
 
 namespace WeldeFen.DataAccess.Sqlite.Services
 {

@@ -1,6 +1,5 @@
 using WeldeFen.Base.Identity;
 using WeldeFen.Base.Project;
-using WeldeFen.Base.Utility;
 using WeldeFen.DataAccess.Contracts;
 using WeldeFen.DataAccess.Sql.Services;
 using WeldeFen.DataAccess.Sqlite.Services;
@@ -42,31 +41,31 @@ namespace WeldeFen.DataAccess.Sync
             return await _localProjectUserService.InviteUserToProjectAsync(projectUser);
         }
 
-        public async Task<bool> AcceptProjectInvitationAsync(bool invitationAccepted)
+        public async Task<bool> AcceptProjectInvitationAsync(Guid Id, bool invitationAccepted)
         {
             try
             {
-                await _remoteProjectUserService.AcceptProjectInvitationAsync(invitationAccepted);
+                await _remoteProjectUserService.AcceptProjectInvitationAsync(Id, invitationAccepted);
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Error while accepting project invitation remotely: " + ex.Message);
             }
-            return await _localProjectUserService.AcceptProjectInvitationAsync(invitationAccepted);
+            return await _localProjectUserService.AcceptProjectInvitationAsync(Id, invitationAccepted);
         }
 
-        public async Task<IEnumerable<ProjectUser>> GetUserProjectInvitationsAsync(bool invitationAccepted = false)
+        public async Task<IEnumerable<ProjectUser>> GetUserProjectInvitationsAsync(Guid userId, bool invitationAccepted = false)
         {
             try
             {
                 // Falls back only on an exception; an empty result from the central database is
                 // returned as is, without reading the local copy.
-                return await _remoteProjectUserService.GetUserProjectInvitationsAsync(invitationAccepted);
+                return await _remoteProjectUserService.GetUserProjectInvitationsAsync(userId, invitationAccepted);
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Error while retrieving user project invitations remotely: " + ex.Message);
-                return await _localProjectUserService.GetUserProjectInvitationsAsync(invitationAccepted);
+                return await _localProjectUserService.GetUserProjectInvitationsAsync(userId, invitationAccepted);
             }
         }
 

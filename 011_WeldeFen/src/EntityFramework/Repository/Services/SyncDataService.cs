@@ -1,5 +1,4 @@
 using WeldeFen.Base.Db;
-using WeldeFen.Base.Utility;
 using WeldeFen.DataAccess.Contracts;
 using WeldeFen.DataAccess.Sql.Services;
 using WeldeFen.DataAccess.Sqlite.Services;

@@ -1,0 +1,57 @@
+using WeldeFen.Base.Identity;
+using System;
+using System.Data.SqlClient;
+
+namespace WeldeFen.DataAccess.Sql.Services
+{
+    /// <summary>
+    /// SQL Server twin of SqliteUserService: the same queries over System.Data.SqlClient.
+    /// </summary>
+    public class SqlUserService : UserBaseService
+    {
+        public SqlUserService(string connectionString) : base(new SqlConnection(connectionString))
+        {
+
+        }
+
+        protected override Query AuthenticateUserQuery(string userName, string password)
+        {
+            return Query.New(new { Username = userName, Password = password }, $"SELECT * FROM [User] WHERE Email = @Username AND Password=@Password");
+        }
+        protected override Query CheckEmailExistQuery(string email)
+        {
+            return Query.New(new { Email = email }, "SELECT COUNT(*) FROM [User] WHERE Email = @Email");
+        }
+
+        protected override Query UpdatePasswordQuery(string email, string password)
+        {
+            return Query.New(new { Email = email, Password = password }, "UPDATE [User] SET Password = @Password WHERE Email = @Email");
+        }
+
+        protected override Query GetAllQuery()
+        {
+            return Query.New($"SELECT * FROM [User]");
+        }
+
+        protected override Query GetByIdQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"SELECT * FROM [User] WHERE Id=@Id");
+        }
+
+        protected override Query GetDeleteQuery(Guid id)
+        {
+            return Query.New(new { Id = id }, $"DELETE FROM [User] WHERE Id=@Id");
+        }
+
+        protected override Query GetInsertQuery(User entity)
+        {
+            return Query.New(entity, $"INSERT INTO [User] (Id, FirstName, LastName, Email, Password) VALUES (@Id, @FirstName, @LastName, @Email, @Password)");
+        }
+
+        protected override Query GetUpdateQuery(User entity)
+        {
+            return Query.New(entity, $"UPDATE [User] SET FirstName = @FirstName, LastName = @LastName, Email = @Email, Password = @Password WHERE Id = @Id");
+        }
+
+    }
+}
