@@ -52,9 +52,9 @@ namespace WeldeFen.ConcreteColumn.Backend
                 var n = N_Ed / N_u;
 
                 int i = 0;
-                // Walks the table while n is below each entry's n, so i points at the first entry
-                // not above n.
-                for (; i < _a_values.Length && n < _a_values[i].n; i++) ;
+                // Walks the table while n is above each entry's n, so i points at the first entry
+                // not below n.
+                for (; i < _a_values.Length && n > _a_values[i].n; i++) ;
                 // n above the last tabulated value clamps to a = 2.0, n at or below the first
                 // clamps to a = 1.0, and anything between is interpolated, e.g. n = 0.4 gives a =
                 // 1.25.

@@ -62,7 +62,7 @@ namespace WeldeFen.ConcreteColumn.Backend
                 // Uses the bar coordinate along the bending direction, with Y for My and X for Mz.
                 var pos = direction == MomentDirection.My ? Reinforcements[i].Location.Y : Reinforcements[i].Location.X;
                 var strain = MathHelper.LinearInterpolate(-D / 2.0, D / 2.0, botStrain, topStrain, pos);
-                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gammaRd) * Reinforcements[i].Area;
+                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
                 N += stress;
                 M += stress * (0 - pos);
             }

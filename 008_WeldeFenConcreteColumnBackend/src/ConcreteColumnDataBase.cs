@@ -184,7 +184,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             var eps_bot = eps2;
             var eps_top = eps2;
             polyline.Add(CalculateCapasityWithStrains(eps_bot, eps_top, direction));
-            var eps_yd = ReinforcementMaterial.Get_f_yd(steelPartialSafetyFactor.gammaRd) / ReinforcementMaterial.E;
+            var eps_yd = ReinforcementMaterial.Get_f_yd(steelPartialSafetyFactor.gamma_r) / ReinforcementMaterial.E;
             eps_bot = 0;
             var eps1 = eps2;
             for (int j = 0; j < divisions; j++)

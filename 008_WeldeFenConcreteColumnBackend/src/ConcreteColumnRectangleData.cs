@@ -59,7 +59,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             {
                 var pos = direction== MomentDirection.My ? Reinforcements[i].Location.Y : Reinforcements[i].Location.X;
                 var strain = MathHelper.LinearInterpolate(-l / 2, l / 2, botStrain, topStrain, pos);
-                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gammaRd) * Reinforcements[i].Area;
+                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
                 N += stress;
                 M += stress * (0 - pos);
             }

@@ -45,7 +45,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             if ((M_0_t1 - M_0_t2 < 0.10 * M_0_t1) && (M_0_t1 > 10000)) pi_sq = 8;  //Check if k_c = 0.7-0.9 instead of k_c = 1.0
 
             //Case of eccentricity factor in EN-1992. Eccentricity has to account for impefection somewhere else or we need to set an angel(not global e0!) of the structure.
-            var yd_eps_h = bucklingResistanceCalculation.HostColumn.ReinforcementMaterial.Get_eps_yd(steelPartialSafetyFactor.γ_s) /
+            var yd_eps_h = bucklingResistanceCalculation.HostColumn.ReinforcementMaterial.Get_eps_yd(steelPartialSafetyFactor.gamma_r) /
                 ((MomentAround == MomentAround.yAxis ?
                     bucklingResistanceCalculation.HostColumn.Member.CrossSection.GetHeight() / 2 + bucklingResistanceCalculation.HostColumn.i_sy :
                     bucklingResistanceCalculation.HostColumn.Member.CrossSection.GetWidth() / 2 + bucklingResistanceCalculation.HostColumn.i_sz) * 0.45); //Measured to the outer edge reinforcements.
@@ -57,7 +57,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             var A_c = A_tot - As;
             var concreteMaterial = (MaterialConcrete)bucklingResistanceCalculation.HostColumn.Member.CrossSection.Material;
             var f_cd = concreteMaterial.f_cd;
-            var f_yd = bucklingResistanceCalculation.HostColumn.ReinforcementMaterial.Get_f_yd(steelPartialSafetyFactor.γ_s);
+            var f_yd = bucklingResistanceCalculation.HostColumn.ReinforcementMaterial.Get_f_yd(steelPartialSafetyFactor.gamma_r);
             // Mechanical reinforcement ratio; f_cd is negated here and in the axial ratio below,
             // so a compressive f_cd yields positive ratios.
             var omega = (As * f_yd) / (A_c * -f_cd);
