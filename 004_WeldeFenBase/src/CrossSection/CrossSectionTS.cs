@@ -17,11 +17,22 @@ namespace WeldeFen.Base.CrossSection
         /// FlangeThickness is not part of the name, so two sections can share a name and differ in
         /// flange thickness.
         /// </summary>
-        public override string Name => $"TS {Height*1000}/{FlangeWidth*1000}/{WebThickness*1000}";
+        public override string Name => $"TS {Mm(Height)}/{Mm(FlangeWidth)}/{Mm(WebThickness)}";
         public double Height { get; set; }
         public double WebThickness { get; set; }
         public double FlangeWidth { get; set; }
         public double FlangeThickness { get; set; }
+        /// <summary>
+        /// Bottom flange FlangeWidth × FlangeThickness with the web above it up to Height.
+        /// </summary>
+        private (double A, double zc, double Iy, double Iz) Properties => ComposeRectangles(
+            (FlangeWidth, FlangeThickness, 0, 1),
+            (WebThickness, Height - FlangeThickness, FlangeThickness, 1));
+        public override double A => Properties.A;
+        public override double Iy => Properties.Iy;
+        public override double Iz => Properties.Iz;
+        public override double Ix => OpenTorsion(FlangeWidth, FlangeThickness) + OpenTorsion(WebThickness, Height - FlangeThickness);
+        public override Point2d Centroid => new Point2d(FlangeWidth / 2, Properties.zc);
         /// <summary>
         /// Material instance is shared with the source section.
         /// </summary>
