@@ -12,7 +12,6 @@ using Karamba.Geometry;
 using System.Linq;
 using Karamba.Licenses;
 using Rhino.Geometry;
-using Karamba.CrossSections.Inertias;
 using System.Drawing;
 using Karamba.Results;
 using WeldeFen.Base.Analysis;
@@ -124,7 +123,7 @@ namespace WeldeFen.KarambaLink.Backend
         {
             foreach (var memberload in loadCase.LoadContainer.MemberLoads.Values)
             {
-                if (memberload.Value.MemberLoadType == MemberLoadType.NormalLineLoad)
+                if (memberload.Value.MemberLoadType == MemberLoadType.Constant)
                 {
                     // The vector is copied into direction and then made unit length, while
                     // Magnitude.Length is still read later for the size. Unitizing a zero vector
@@ -233,14 +232,14 @@ namespace WeldeFen.KarambaLink.Backend
             License.getLicense("", "");
             var loads = new List<(string,LoadGroup)>();
 
-            if (loadGroupType == LoadGroupType.LC)
+            if (loadGroupType == LoadGroupType.LoadCase)
             {
                 foreach (var lc in _importContainer.AnalysisModel.Loads.LoadCases.Values)
                 {
                     loads.Add((String.Format("LC{0}",lc.Number),lc.Value));
                 }
             }
-            else if (loadGroupType == LoadGroupType.CO)
+            else if (loadGroupType == LoadGroupType.LoadCombination)
             {
                 foreach (var lc in _importContainer.AnalysisModel.Loads.LoadCombinations.Values)
                 {
@@ -298,7 +297,7 @@ namespace WeldeFen.KarambaLink.Backend
         {
             switch (loadGroupType)
             {
-                case LoadGroupType.LC:
+                case LoadGroupType.LoadCase:
                     if (_importContainer.AnalysisModel.Results.LoadCases.ContainsKey(id))
                     {
                         return _importContainer.AnalysisModel.Results.LoadCases[id];
@@ -310,7 +309,7 @@ namespace WeldeFen.KarambaLink.Backend
                         return caseResult;
                     }
 
-                case LoadGroupType.CO:
+                case LoadGroupType.LoadCombination:
                     if (_importContainer.AnalysisModel.Results.LoadCombinations.ContainsKey(id))
                     {
                         return _importContainer.AnalysisModel.Results.LoadCombinations[id];
@@ -456,7 +455,7 @@ namespace WeldeFen.KarambaLink.Backend
                     // as "4.0" and a 0.08 m height as "80", giving "SHSC80x4.0". The lookup throws
                     // if no such key exists.
                     var thickness = (shs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
-                    var name = $"SHSC{shs.Height * 1000}x{thickness}";
+                    var name = $"SHSC{Math.Round(shs.Height * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
                     // The catalogue instance is shared and static, so setMaterial changes that
                     // section for every model and member that uses it.
                     karambaCrossSection = CroSecCatalogue.CroSections["SHSC"]["UK"][name];
@@ -466,7 +465,7 @@ namespace WeldeFen.KarambaLink.Backend
                 {
                     var rhs = kvp.Value.Value as CrossSectionRHS;
                     var thickness = (rhs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
-                    var name = $"RHSC{rhs.Height * 1000}x{rhs.Width * 1000}x{thickness}";
+                    var name = $"RHSC{Math.Round(rhs.Height * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{Math.Round(rhs.Width * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
                     karambaCrossSection = CroSecCatalogue.CroSections["RHSC"]["UK"][name];
                     karambaCrossSection.setMaterial(_kMaterials[rhs.Material.Id]);
                 }
@@ -474,7 +473,7 @@ namespace WeldeFen.KarambaLink.Backend
                 {
                     var chs = kvp.Value.Value as CrossSectionCHS;
                     var thickness = (chs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
-                    var name = $"CHSC{chs.Diameter * 1000}x{thickness}";
+                    var name = $"CHSC{Math.Round(chs.Diameter * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
                     karambaCrossSection = CroSecCatalogue.CroSections["CHSC"]["UK"][name];
                     karambaCrossSection.setMaterial(_kMaterials[chs.Material.Id]);
                 }

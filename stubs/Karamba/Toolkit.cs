@@ -1,8 +1,8 @@
 // Stand-in for Karamba3D's scripting entry (KarambaCommon.Toolkit and its factories): builds beams,
 // supports, loads and the model from what it is given, reads the section table this stand-in ships
-// (CrossSectionTable.csv, the same SHS/RHS/CHS sizes as the WeldeFen catalogue under Karamba's names;
-// Karamba's own binary table is not here), and runs the stand-in "analysis" and section optimisation
-// (see Results.cs: element statics, no FE solver). Analysis and optimisation need a held licence.
+// (CrossSectionTable.csv, the same SHS/RHS/CHS and IPE/HEA/HEB sizes as the WeldeFen catalogue under
+// Karamba's names; Karamba's own binary table is not here), and runs the stand-in "analysis" and section
+// optimisation (see Results.cs: element statics, no FE solver). Analysis and optimisation need a held licence.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,7 +39,8 @@ namespace KarambaCommon
     {
         /// <summary>
         /// Reads the stand-in's own table (rows "family;name;country;dims in mm": height;width;thickness
-        /// for boxes, diameter;thickness for circles); path names Karamba's binary file, which is not read.
+        /// for boxes, diameter;thickness for circles, height;width;web;flange thickness for I sections);
+        /// path names Karamba's binary file, which is not read.
         /// </summary>
         public CroSecTable ReadCrossSectionTable(string path, out string info)
         {
@@ -53,9 +54,9 @@ namespace KarambaCommon
                     if (f.Length < 5 || line.StartsWith("#"))
                         continue;
                     var mm = f.Skip(3).Select(v => double.Parse(v, CultureInfo.InvariantCulture) / 1000).ToArray();
-                    table.crosecs.Add(mm.Length == 2
-                        ? new CroSec_Circle(f[0], f[1], f[2], Color.Black, null, mm[0], mm[1])
-                        : new CroSec_Box(f[0], f[1], f[2], Color.Black, null, mm[0], mm[1], mm[2]));
+                    table.crosecs.Add(mm.Length == 2 ? new CroSec_Circle(f[0], f[1], f[2], Color.Black, null, mm[0], mm[1])
+                        : mm.Length == 3 ? new CroSec_Box(f[0], f[1], f[2], Color.Black, null, mm[0], mm[1], mm[2])
+                        : new CroSec_I(f[0], f[1], f[2], Color.Black, null, mm[0], mm[1], mm[3], mm[2]));
                 }
             }
             info = $"{table.crosecs.Count} sections from the stand-in table";
