@@ -1,4 +1,3 @@
-using WeldeFen.Base.Logging;
 using WeldeFen.Base.Misc;
 using WeldeFen.MVVM;
 using System.Windows.Controls;

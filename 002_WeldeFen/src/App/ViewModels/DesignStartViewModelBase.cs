@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using FastDeepCloner;
-using WeldeFen.Base.Utilities;
 using WeldeFen.MVVM;
 using MvvmCross.Commands;
 using WeldeFen.App.Models;
