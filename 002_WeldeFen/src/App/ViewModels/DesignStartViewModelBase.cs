@@ -328,5 +328,10 @@ public abstract class DesignStartViewModelBase : BasicViewModel
     /// </summary>
     public void UpdateDesignItems()
     {
+        // Rebuilding the collection makes bound lists re-read the items, which the design and
+        // optimize views may have changed; the selection is kept.
+        var selected = SelectedDesignItem;
+        DesignItems = new ObservableCollection<DesignItemBaseModel>(DesignItems);
+        SelectedDesignItem = selected;
     }
 }
