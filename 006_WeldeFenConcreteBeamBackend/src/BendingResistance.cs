@@ -35,8 +35,8 @@ public class BendingResistance : IResistanceCalculation
 
         double bredde = beamData.CrossSection.Width;
         double d = beamData.d;
-        double f_cd = beamData.CrossSection.Material.f_cd;
-        double f_yd = beamData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.safetyFactor_Ultimate);
+        double f_cd = ((WeldeFen.Base.Material.MaterialConcrete)beamData.CrossSection.Material).f_cd;
+        double f_yd = beamData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.gamma_r);
 
 
         // konstant is the compression block depth negated (f_cd is negated), so Z = d - konstant/2

@@ -37,7 +37,7 @@ public class CrackWidthResistance : IResistanceCalculation
 
     private void IterateResistance()
     {
-        var material = this.BeamData.CrossSection.Material;
+        var material = (WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material;
         // Long-term modulus E/(1+phi), so creep raises the modular ratio and deepens the cracked
         // neutral axis.
         double E_cm_eff = material.E / (1 + this.BeamData.CreepCoefficientCalculation.CreepCoefficient);
@@ -111,7 +111,7 @@ public class CrackWidthResistance : IResistanceCalculation
 
     private void GetRealCrackWidth()
     {
-        var material = this.BeamData.CrossSection.Material;
+        var material = (WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material;
         double E_cm_eff = material.E / (1 + this.BeamData.CreepCoefficientCalculation.CreepCoefficient);
         double alpha_e_eff = this.BeamData.ReinforcementMaterial.E / E_cm_eff;
 

@@ -34,6 +34,6 @@ public class DesignCalculationSLS_QP : DesignCalculationHolder
     /// <summary>
     /// Excluded from deep cloning so copies share the beam data rather than duplicating it.
     /// </summary>
-    [FastDeepClonerIgnore]
+    [NoneCloneable]
     public RCRectBeamData BeamData { get; set; }
 }

@@ -26,7 +26,7 @@ public class MinimumBendingReinforcement : IResistanceCalculation
         double b = this.BeamData.CrossSection.Width;
         double d = this.BeamData.d;
 
-        double f_ctm = this.BeamData.CrossSection.Material.f_ctm;
+        double f_ctm = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_ctm;
         double f_yk = this.BeamData.ReinforcementMaterial.f_yk;
 
         this.As_min = General1_1.MinimumReinforcementBending(f_ctm, f_yk, b, d);

@@ -28,7 +28,7 @@ public class MinimumShearReinforcement : IResistanceCalculation
         double A_sw = this.BeamData.A_sw;
         double s = this.BeamData.s_spacing;
         double b_w = this.BeamData.CrossSection.Width;
-        double f_ck = this.BeamData.CrossSection.Material.f_ck;
+        double f_ck = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_ck;
         double f_yk = this.BeamData.ReinforcementMaterial.f_yk;
         
         this.rhoo_w = General1_1.RatioOfShearReinforcement(A_sw, s, b_w, Math.PI / 2);

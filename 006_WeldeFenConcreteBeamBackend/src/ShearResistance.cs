@@ -35,7 +35,7 @@ public class ShearResistance : IResistanceCalculation
             this.CalculateShearResistanceWithoutShearReinforcement();
         }
 
-        this.Utilization = this.MemberInternalForce.Vz / this.V_Rd;
+        this.Utilization = Math.Abs(this.MemberInternalForce.Vz) / this.V_Rd;
     }
 
     public void CalculateShearResistanceWithReinforcement()
@@ -44,9 +44,9 @@ public class ShearResistance : IResistanceCalculation
         double A_sw = this.BeamData.A_sw;
         double b_w = this.BeamData.CrossSection.Width;
         double s = this.BeamData.s_spacing;
-        double f_yd = this.BeamData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.safetyFactor_Ultimate);
-        double f_ck = this.BeamData.CrossSection.Material.f_ck;
-        double f_cd = this.BeamData.CrossSection.Material.f_cd;
+        double f_yd = this.BeamData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.gamma_r);
+        double f_ck = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_ck;
+        double f_cd = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_cd;
         
         var (v_Rd, v_Rd_max) = General1_1.ShearStrenghtReinforced(this.BeamData.Theta, A_sw, d, s, b_w, f_yd, f_ck, f_cd, 0.0);
 
@@ -62,11 +62,11 @@ public class ShearResistance : IResistanceCalculation
         // halves A_s.
         double A_sl = this.BeamData.A_s_main_tot * this.BeamData.AnchoredAsPercentage / 100;
         double b_w = this.BeamData.CrossSection.Width;
-        double f_ck = this.BeamData.CrossSection.Material.f_ck;
+        double f_ck = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_ck;
         double A = this.BeamData.CrossSection.A;
-        double f_cd = this.BeamData.CrossSection.Material.f_cd;
+        double f_cd = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).f_cd;
         // Uses the concrete material's gamma_M, not the beam's own gamma_M property.
-        double gamma_M = this.BeamData.CrossSection.Material.gamma_M;
+        double gamma_M = ((WeldeFen.Base.Material.MaterialConcrete)this.BeamData.CrossSection.Material).gamma_M;
 
         this.V_Rd = General1_1.ShearStrenghtUnreinforced(d, A_sl, b_w, f_ck, A, f_cd, gamma_M, 0.0);
     }
