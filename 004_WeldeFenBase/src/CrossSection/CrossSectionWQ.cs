@@ -14,13 +14,37 @@ namespace WeldeFen.Base.CrossSection
         /// The name lists the bottom flange first, then web thickness, height and the top flange,
         /// all scaled by 1000.
         /// </summary>
-        public override string Name => $"WQ {BottomFlangeWidth*1000}/{BottomFlangeThickness*1000}/{WebThickness*1000}/{Height*1000}/{TopFlangeWidth*1000}/{TopFlangeThickness*1000}";
+        public override string Name => $"WQ {Mm(BottomFlangeWidth)}/{Mm(BottomFlangeThickness)}/{Mm(WebThickness)}/{Mm(Height)}/{Mm(TopFlangeWidth)}/{Mm(TopFlangeThickness)}";
         public double Height { get; set; }
         public double WebThickness { get; set; }
         public double TopFlangeThickness { get; set; }
         public double BottomFlangeThickness { get; set; }
         public double BottomFlangeWidth { get; set; }
         public double TopFlangeWidth { get; set; }
+        /// <summary>
+        /// A bottom flange under a closed box TopFlangeWidth wide, whose void lies WebThickness
+        /// inside its sides and between the two flanges.
+        /// </summary>
+        private (double A, double zc, double Iy, double Iz) Properties => ComposeRectangles(
+            (BottomFlangeWidth, BottomFlangeThickness, 0, 1),
+            (TopFlangeWidth, Height - BottomFlangeThickness, BottomFlangeThickness, 1),
+            (TopFlangeWidth - 2 * WebThickness, Height - BottomFlangeThickness - TopFlangeThickness, BottomFlangeThickness, -1));
+        public override double A => Properties.A;
+        public override double Iy => Properties.Iy;
+        public override double Iz => Properties.Iz;
+        /// <summary>
+        /// The box by Bredt (4·Am² / ∮ds/t over its midline) plus the open bottom flange.
+        /// </summary>
+        public override double Ix
+        {
+            get
+            {
+                double b = TopFlangeWidth - WebThickness, h = Height - BottomFlangeThickness - (TopFlangeThickness + BottomFlangeThickness) / 2;
+                return 4 * System.Math.Pow(b * h, 2) / (2 * h / WebThickness + b / TopFlangeThickness + b / BottomFlangeThickness)
+                    + OpenTorsion(BottomFlangeWidth, BottomFlangeThickness);
+            }
+        }
+        public override Point2d Centroid => new Point2d(System.Math.Max(BottomFlangeWidth, TopFlangeWidth) / 2, Properties.zc);
         /// <summary>
         /// Material is shared between the source and the copy.
         /// </summary>
