@@ -106,7 +106,9 @@ public class CrackWidthResistance : IResistanceCalculation
             this.M_Rqp = 0.0;
             return;
         }
-        this.M_Rqp = upp;
+        // upp already holds the next midpoint; the moment that met the tolerance is the bound just
+        // set to it.
+        this.M_Rqp = w_k_test < this.BeamData.w_k_limit ? low : last_M_RQP;
     }
 
     private void GetRealCrackWidth()
