@@ -371,6 +371,9 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
             }
 
             BeamData.CrossSection.Material = newMaterial;
+            // The new material starts at gamma_M = 1.5; the beam's quality class writes its own
+            // factor into it.
+            BeamData.QualityClass = BeamData.QualityClass;
             CalculateAndPostProsess();
         }
     }
@@ -389,22 +392,22 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
                     return;
                 }
 
-                // Any string other than "1", "2" or "Acc" maps to QC_03.
+                // Any string other than "1", "2" or "Acc" maps to BombShelter.
                 if (_selectedQualityClass == "1")
                 {
-                    BeamData.QualityClass = QualityClass.QC_01;
+                    BeamData.QualityClass = QualityClass.One;
                 }
                 else if (_selectedQualityClass == "2")
                 {
-                    BeamData.QualityClass = QualityClass.QC_02;
+                    BeamData.QualityClass = QualityClass.Two;
                 }
                 else if (_selectedQualityClass == "Acc")
                 {
-                    BeamData.QualityClass = QualityClass.QC_Acc;
+                    BeamData.QualityClass = QualityClass.Acc;
                 }
                 else
                 {
-                    BeamData.QualityClass = QualityClass.QC_03;
+                    BeamData.QualityClass = QualityClass.BombShelter;
                 }
                 // An exception from the recalculation is swallowed here, so a failed calculation
                 // leaves the previous results on screen.
@@ -603,6 +606,41 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
 
     #region Construction
 
+    public ConcreteBeamDesignViewModel(ConcreteBeamMainViewModel mainViewModel, DesignStartViewModelBase designStartViewModelBase)
+    {
+        _mainViewModel = mainViewModel;
+        DesignStartViewModelBase = designStartViewModelBase;
+
+        // Combination 1 (ULS) and 2 (SLS_QP) of the module's model, as CreateDefaultItem uses them.
+        SelectedLoadGroup_ULS = _mainViewModel.AnalysisModel.Loads.LoadCombinations[1].Value;
+        SelectedLoadGroup_SLS_QP = _mainViewModel.AnalysisModel.Loads.LoadCombinations[2].Value;
+
+        As_max_Utilization = new UtilizationViewModel();
+        As_min_Utilization = new UtilizationViewModel();
+        Md_Utilization = new UtilizationViewModel();
+        Vd_Utilization = new UtilizationViewModel();
+        Asw_min_Utilization = new UtilizationViewModel();
+        Mk_cr_Utilization = new UtilizationViewModel();
+        DesignInformationViewModel = new DesignInformationViewModel();
+
+        ConcreteMaterials = new List<string> { "C12/15", "C16/20", "C20/25", "C25/30", "C30/37", "C35/45", "C40/50", "C45/55", "C50/60", "C55/67", "C60/75", "C70/85", "C80/95", "C90/105" };
+        QualityClasses = new List<string> { "1", "2", "3", "Acc" };
+
+        CrossSectionShape = new ISeries[]
+        {
+            new LineSeries<ObservablePoint>
+            {
+                Values = new ObservableCollection<ObservablePoint>(),
+                Stroke = new SolidColorPaint(SKColors.Black) { StrokeThickness = 2 },
+                Fill = null,
+                GeometrySize = 0,
+                LineSmoothness = 0,
+            }
+        };
+        XAxes = new[] { new Axis { MinLimit = 0 } };
+        YAxes = new[] { new Axis { MinLimit = 0 } };
+    }
+
     #endregion Construction
 
     #region Private methods
@@ -694,9 +732,8 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
         DesignCalculationULS cals = BeamData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS] as DesignCalculationULS;
         DesignCalculationSLS_QP cals_qp = BeamData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP] as DesignCalculationSLS_QP;
 
-        // Any quality class other than QC_01 is shown as "2", so QC_03 and QC_Acc are shown, and
-        // written back, as QC_02.
-        SelectedQualityClass = _beamData.QualityClass == QualityClass.QC_01 ? "1" : "2";
+        // Each quality class is shown as the string that SelectedQualityClass maps back to it.
+        SelectedQualityClass = _beamData.QualityClass == QualityClass.One ? "1" : _beamData.QualityClass == QualityClass.Two ? "2" : _beamData.QualityClass == QualityClass.Acc ? "Acc" : "3";
         Width = (_beamData.CrossSection.Width * 1000);
         Height = (_beamData.CrossSection.Height * 1000);
 

@@ -31,15 +31,36 @@ namespace WeldeFen.ConcreteBeam.Frontend.ViewModels
         // Methods
         protected override void CopyItem()
         {
-            // The base call appends the copy as the last item. Its three result dictionaries are
-            // then rebuilt with a deep clone per entry, so editing the copy's results leaves the
-            // selected beam untouched. Keys stay shared.
+            // The base call appends the copy as the last item. Its cloned member, cross section and
+            // material get Ids of their own and join the module's analysis model with a copy of the
+            // source's internal forces; setting the model then builds the copy's own checks.
             base.CopyItem();
+            if (this.SelectedDesignItem == null)
+            {
+                return;
+            }
+            var analysisModel = ((ConcreteBeamMainViewModel)_mainViewModel).AnalysisModel;
+            var analysisObjects = analysisModel.Objects;
             var oldBeam = ((BeamModel)this.DesignItems.Last());
-			oldBeam.BeamData.DesignCalculations.DesignCalculationsSLS_CH = ((BeamModel)this.SelectedDesignItem).BeamData.DesignCalculations.DesignCalculationsSLS_CH.ToDictionary(entry => entry.Key, entry => DeepCloner.Clone(entry.Value, FieldType.PropertyInfo));
-			oldBeam.BeamData.DesignCalculations.DesignCalculationsSLS_QP = ((BeamModel)this.SelectedDesignItem).BeamData.DesignCalculations.DesignCalculationsSLS_QP.ToDictionary(entry => entry.Key, entry => DeepCloner.Clone(entry.Value, FieldType.PropertyInfo));
-			oldBeam.BeamData.DesignCalculations.DesignCalculationsULS = ((BeamModel)this.SelectedDesignItem).BeamData.DesignCalculations.DesignCalculationsULS.ToDictionary(entry => entry.Key, entry => DeepCloner.Clone(entry.Value, FieldType.PropertyInfo));
-		}
+            MemberBase member = oldBeam.BeamData.Member;
+            Guid sourceId = member.Id;
+            member.Id = Guid.NewGuid();
+            member.CrossSection.Id = Guid.NewGuid();
+            member.CrossSection.Material.Id = Guid.NewGuid();
+            analysisObjects.Materials.Add(new Numbered<IMaterial>(analysisObjects.Materials.GetNextNumber(), member.CrossSection.Material));
+            analysisObjects.CrossSections.Add(new Numbered<ICrossSection>(analysisObjects.CrossSections.GetNextNumber(), member.CrossSection));
+            analysisObjects.Members.Add(new Numbered<MemberBase>(analysisObjects.Members.GetNextNumber(), member));
+            foreach (var caseResults in analysisModel.Results.LoadCombinations.Values)
+            {
+                if (caseResults.MemberInternalForces.TryGetValue(sourceId, out var forces))
+                {
+                    var copiedForces = new MemberInternalForces(member, forces.LoadGroup);
+                    copiedForces.AddRange(forces.Select(f => new MemberInternalForce(f.N, f.Vy, f.Vz, f.Mx, f.My, f.Mz, f.Location)));
+                    caseResults.MemberInternalForces.Add(member.Id, copiedForces);
+                }
+            }
+            oldBeam.BeamData.AnalysisModel = analysisModel;
+        }
 
         protected override DesignItemBaseModel CreateDefaultItem()
         {
@@ -86,7 +107,7 @@ namespace WeldeFen.ConcreteBeam.Frontend.ViewModels
                 Theta = 45.0 / 180 * Math.PI,
                 NoOfShearRebars = 2,
                 w_k_limit = 0.0003,
-                QualityClass = QualityClass.A,
+                QualityClass = QualityClass.Two,
                 Name = name,
             };
             return new BeamModel { BeamData = beamData };
