@@ -199,6 +199,9 @@ public class ConcreteBeamTests
             var after = read.RCBeamData[i];
             after.Calculate();
             Assert.Same(read.AnalysisModel, after.AnalysisModel);
+            // The design screen looks the checks up by the model's combinations 1 and 2.
+            Assert.True(after.DesignCalculations.DesignCalculationsULS.ContainsKey(read.AnalysisModel.Loads.LoadCombinations[1].Value));
+            Assert.True(after.DesignCalculations.DesignCalculationsSLS_QP.ContainsKey(read.AnalysisModel.Loads.LoadCombinations[2].Value));
             Assert.Equal(before.Member.Id, after.Member.Id);
             Assert.Equal(before.DesignCalculations.Utilization, after.DesignCalculations.Utilization, 12);
             Assert.Equal(Uls(before).BendingResistanceCalcs[0].M_Rd, Uls(after).BendingResistanceCalcs[0].M_Rd, 6);
