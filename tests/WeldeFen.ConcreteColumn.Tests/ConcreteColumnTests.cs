@@ -219,6 +219,38 @@ namespace WeldeFen.ConcreteColumn.Tests
             Assert.Equal(u, column.DesignCalculations.Utilization, 12);
         }
 
+        /// <summary>
+        /// The optimiser's steps: a column made on an imported member with the chosen quality class, then
+        /// recalculated after each change of bar count or diameter.
+        /// </summary>
+        [Fact]
+        public void Optimisation_RecalculatesAfterEachStepAndAppliesTheQualityClass()
+        {
+            var model = Model();
+            var member = AddMember(model, new CrossSectionRectangle { Width = 0.4, Height = 0.4 }, true, 200e3, 200e3, 100e3, -2000e3);
+            var column = new ConcreteColumnRectangleData(member, model)
+            {
+                ReinforcementMaterial = new MaterialSteel(500e6, "B500B"),
+                QualityClass = QualityClass.One,
+                NoOfRebarH = 2, NoOfRebarW = 2, MainD = 0.016, StirrupD = 0.008, c_nom = 0.035
+            };
+            Assert.Equal(1.1, column.ReinforcementMaterial.gamma_r);
+            Assert.Equal(1.35, ((MaterialConcrete)member.CrossSection.Material).gamma_M);
+
+            column.Calculate();
+            var u = column.DesignCalculations.Utilization;
+            Assert.True(u > 1);
+            column.NoOfRebarH = 4;
+            column.NoOfRebarW = 4;
+            column.Calculate();
+            Assert.Equal(12, column.Reinforcements.Count);
+            Assert.True(column.DesignCalculations.Utilization < u);
+            u = column.DesignCalculations.Utilization;
+            column.MainD = 0.025;
+            column.Calculate();
+            Assert.True(column.DesignCalculations.Utilization < u);
+        }
+
         [Fact]
         public void SaveWrapper_RoundTripGivesSameResults()
         {

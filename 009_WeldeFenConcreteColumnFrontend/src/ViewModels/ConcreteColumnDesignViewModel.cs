@@ -36,6 +36,48 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         #region Class Fields
 
         private ConcreteColumnMainViewModel _mainViewModel; 
+
+        public ConcreteColumnDesignViewModel(ConcreteColumnMainViewModel mainViewModel, DesignStartViewModelBase designStartViewModelBase)
+        {
+            _mainViewModel = mainViewModel;
+            DesignStartViewModelBase = designStartViewModelBase;
+            ColumnInternalForces = new ObservableCollection<ColumnInternalForcesViewModel>();
+            // A new column starts rectangular, as CreateDefaultItem makes it.
+            _useRectangleColumn = true;
+
+            ConcreteMaterials = new List<string> { "C12/15", "C16/20", "C20/25", "C25/30", "C30/37", "C35/45", "C40/50", "C45/55", "C50/60", "C55/67", "C60/75", "C70/85", "C80/95", "C90/105" };
+            QualityClasses = new List<string> { "1", "2", "3", "Acc" };
+
+            // Series 0 is the capacity curve and series 1 the design points of the grid rows.
+            MNCurve_y = CreateMNSeries();
+            MNCurve_z = CreateMNSeries();
+            XAxesM_y = new[] { new Axis { Name = "M_y [kNm]" } };
+            XAxesM_z = new[] { new Axis { Name = "M_z [kNm]" } };
+            YAxesM_y = new[] { new Axis { Name = "N [kN]" } };
+            YAxesM_z = new[] { new Axis { Name = "N [kN]" } };
+        }
+
+        private static ISeries[] CreateMNSeries()
+        {
+            return new ISeries[]
+            {
+                new LineSeries<ObservablePoint>
+                {
+                    Values = new ObservableCollection<ObservablePoint>(),
+                    Stroke = new SolidColorPaint(SKColors.Black) { StrokeThickness = 2 },
+                    Fill = null,
+                    GeometrySize = 0,
+                    LineSmoothness = 0,
+                    AnimationsSpeed = TimeSpan.Zero,
+                },
+                new ScatterSeries<ObservablePoint>
+                {
+                    Values = new ObservableCollection<ObservablePoint>(),
+                    Fill = new SolidColorPaint(SKColors.Red),
+                    GeometrySize = 8,
+                }
+            };
+        }
    
         #region GoBack
         /// <summary>
@@ -344,6 +386,10 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             set
             {
                 _concreteColumn = value;
+                if (_concreteColumn == null)
+                {
+                    return;
+                }
 
                 SetInitialValues();
                 SetCapacityCurves();
@@ -606,6 +652,9 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 }
         
                 ConcreteColumn.Member.CrossSection.Material = material;
+                // The new material starts at gamma_M = 1.5; the column's quality class writes its own
+                // factor into it.
+                ConcreteColumn.QualityClass = ConcreteColumn.QualityClass;
 
                 CalculateAndPostProsess();
             }
@@ -617,7 +666,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             get => _selectedQualityClass;
             set
             {
-                // Any text other than "1", "2" or "Acc" maps to NewFoundationClass.
+                // Any text other than "1", "2" or "Acc" maps to BombShelter.
                 SetProperty(ref _selectedQualityClass, value);
 
                 if (ConcreteColumn == null)
@@ -627,11 +676,11 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
                 if (_selectedQualityClass == "1")
                 {
-                    ConcreteColumn.QualityClass = QualityClass.Class1;
+                    ConcreteColumn.QualityClass = QualityClass.One;
                 }
                 else if(_selectedQualityClass == "2")
                 {
-                    ConcreteColumn.QualityClass = QualityClass.Class2;
+                    ConcreteColumn.QualityClass = QualityClass.Two;
                 }
                 else if (_selectedQualityClass == "Acc")
                 {
@@ -639,7 +688,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 }
                 else
                 {
-                    ConcreteColumn.QualityClass = QualityClass.NewFoundationClass;
+                    ConcreteColumn.QualityClass = QualityClass.BombShelter;
                 }
 
                 CalculateAndPostProsess();
@@ -707,8 +756,6 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             C_nom = ConcreteColumn.c_nom * 1000;
 
 
-            // Circle fields are not filled here, so Diameter and NoOfRebarCircle keep their
-            // previous values.
             if (ConcreteColumn is ConcreteColumnRectangleData section)
             {
                 Height = section.CrossSection.Height * 1000;
@@ -716,11 +763,17 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 NoOfReinfH = section.NoOfRebarH;
                 NoOfReinfW = section.NoOfRebarW;
             }
+            else if (ConcreteColumn is ConcreteColumnCircleData circle)
+            {
+                Diameter = circle.CrossSection.Diameter * 1000;
+                NoOfRebarCircle = circle.NoOfRebar;
+            }
+            // The shape matches the column, so the switch below finds nothing to change.
+            UseRectangleColumn = ConcreteColumn is ConcreteColumnRectangleData;
 
 
-            // Only Class1 maps to "1". Every other class shows as "2", and that value is then
-            // written back through the setter.
-            SelectedQualityClass = ConcreteColumn.QualityClass == QualityClass.Class1 ? "1" : "2" ;
+            // Each quality class is shown as the string that SelectedQualityClass maps back to it.
+            SelectedQualityClass = ConcreteColumn.QualityClass == QualityClass.One ? "1" : ConcreteColumn.QualityClass == QualityClass.Two ? "2" : ConcreteColumn.QualityClass == QualityClass.Acc ? "Acc" : "3";
 
             SelectedMaterial = ConcreteColumn.Member.CrossSection.Material.Name;
 
@@ -811,7 +864,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// type. Otherwise nothing changes. The new cross-section is registered in the model under
         /// the next number and keeps the old material. The reinforcement steel is set to 500 * 10^6
         /// = 5e8 with name "B500B". Geometry comes from the mm fields stored in this view model.
-        /// Quality class becomes Class1 or Class2 only.
+        /// Quality class becomes One or Two only.
         /// </summary>
         private void ChangeToDifferentTypeOfColumn()
         {
@@ -837,7 +890,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 // LengthOverride is always set here, whether or not the member has a reference
                 // line.
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.Class1 : QualityClass.Class2;
+                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.One : QualityClass.Two;
 
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
@@ -864,7 +917,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 newconcreteColumn.StirrupD = _stirrupD * 0.001;
                 newconcreteColumn.c_nom = _c_nom * 0.001;
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.Class1 : QualityClass.Class2;
+                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.One : QualityClass.Two;
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
                 concreteColumn = newconcreteColumn;

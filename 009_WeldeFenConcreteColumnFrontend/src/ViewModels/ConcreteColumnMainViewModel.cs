@@ -27,8 +27,8 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             AnalysisModel = new AnalysisModel();
             // Combination numbers 1 and 301 are looked up by number elsewhere, so renumbering them
             // breaks the start view model's default item.
-            AnalysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(1, new Base.Analysis.LoadCombination() { LoadCombinationType = Base.Enums.LoadCombinationType.ULS_STR_TYPE_A_1_50 }));
-            AnalysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(301, new Base.Analysis.LoadCombination() { LoadCombinationType = Base.Enums.LoadCombinationType.SLS_UN }));
+            AnalysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(1, new Base.Analysis.LoadCombination() { LoadCombinationType = Base.Enums.LoadCombinationType.ULS }));
+            AnalysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(301, new Base.Analysis.LoadCombination() { LoadCombinationType = Base.Enums.LoadCombinationType.SLS_QP }));
 
             // Every load combination needs a results entry keyed by its Id, or adding member
             // forces for a new design item has no target.

@@ -65,14 +65,29 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             {
                 if (_createAndOptimizeColumnsCommand is null)
                 {
-                    _createAndOptimizeColumnsCommand = new MvxCommand(CreateAndOptimizeColumns);
+                    _createAndOptimizeColumnsCommand = new MvxCommand(CreateAndOptimizeColumn);
                 }
                 return _createAndOptimizeColumnsCommand;
             }
         }
 
+        /// <summary>
+        /// Runs the optimisation and opens its columns as the design items. They refer to the
+        /// members of the imported model, so that model becomes the module's model, as on loading.
+        /// </summary>
         private void CreateAndOptimizeColumn()
         {
+            CreateAndOptimizeColumns();
+            // A new list makes the bound results re-read the columns.
+            ColumnData = new List<ConcreteColumnDataBase>(ColumnData);
+            RaisePropertyChanged(nameof(ColumnData));
+            if (ColumnData.Count == 0)
+                return;
+
+            var columns = new ConcreteColumnSaveWrapper() { AnalysisModel = _mainViewModel.AppModel.MainModel };
+            columns.ColumnData.AddRange(ColumnData);
+            _mainViewModel.Load(columns);
+            _mainViewModel.StartViewModel.SelectedDesignItem = _mainViewModel.StartViewModel.DesignItems.FirstOrDefault();
         }
 
         /// <summary>
@@ -123,6 +138,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     var recSection = new ConcreteColumnRectangleData(member.Value, analysisModel)
                     {
                         ReinforcementMaterial = new MaterialSteel(500 * Math.Pow(10, 6), "B500B"),
+                        QualityClass = optParams.QualityClass,
                         NoOfRebarH = optParams.NoOfRebarH.Item1,
                         NoOfRebarW = optParams.NoOfRebarW.Item1,
                         MainD = optParams.RebarSizes[0],
@@ -167,6 +183,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     var circSection = new ConcreteColumnCircleData(member.Value, analysisModel)
                     {
                         ReinforcementMaterial = new MaterialSteel(500 * Math.Pow(10, 6), "B500B"),
+                        QualityClass = optParams.QualityClass,
                         NoOfRebar = optParams.NoOfRebar.Item1,
                         MainD = optParams.RebarSizes[0],
                         StirrupD = optParams.StirrupDiameter,
@@ -216,7 +233,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         private int _stirrupDiameter = 8;
         private int _c_nom = 35;
         /// <summary>
-        /// Class 1 maps to Standard quality; any other value maps to High.
+        /// Class 1 maps to quality class One; any other value maps to Two.
         /// </summary>
         public List<int> QualityClasses { get; } = new() { 1, 2 };
         private int _selectedQualityClass = 2;
@@ -281,7 +298,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             return new OptimizationParameters(_c_nom * 0.001,
                                                 _stirrupDiameter * 0.001,
                                                 _utilizationLimit,
-                                                _selectedQualityClass == 1 ? QualityClass.Standard : QualityClass.High,
+                                                _selectedQualityClass == 1 ? QualityClass.One : QualityClass.Two,
                                                 (NoOfRebarHMin, NoOfRebarHMax),
                                                 (NoOfRebarWMin, NoOfRebarWMax),
                                                 (NoOfRebarMin, NoOfRebarMax),

@@ -57,7 +57,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
             // Two identical force rows at the start and end of the member, so the default column
             // has loads to design against.
-            mForces.Add(member.Id, new(member, loadCombination1) { new(-1000000, 0, 0, 200000, 200000, 0, 0), new(-1000000, 0, 0, 200000, 200000, 0, 1) });
+            mForces.Add(member.Id, new(member, loadCombination1) { new(-1000000, 0, 0, 0, 200000, 200000, 0), new(-1000000, 0, 0, 0, 200000, 200000, 1) });
 
             var recSection = new ConcreteColumnRectangleData(member, model)
             {
