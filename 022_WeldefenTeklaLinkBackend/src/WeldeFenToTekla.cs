@@ -297,11 +297,11 @@ namespace Weldefen.TeklaLink.Backend
         {
             switch (plane)
             {
-                case PlaneEnum.MIDDLE:
+                case PlaneEnum.Middle:
                     return Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
-                case PlaneEnum.LEFT:
+                case PlaneEnum.Left:
                     return Tekla.Structures.Model.Position.PlaneEnum.LEFT;
-                case PlaneEnum.RIGHT:
+                case PlaneEnum.Right:
                     return Tekla.Structures.Model.Position.PlaneEnum.RIGHT;
                 // Unmapped values fall back to MIDDLE instead of throwing.
                 default:
@@ -313,13 +313,13 @@ namespace Weldefen.TeklaLink.Backend
         {
             switch (rotation)
             {
-                case RotationEnum.FRONT:
+                case RotationEnum.Front:
                     return Tekla.Structures.Model.Position.RotationEnum.FRONT;
-                case RotationEnum.BELOW:
+                case RotationEnum.Below:
                     return Tekla.Structures.Model.Position.RotationEnum.BELOW;
-                case RotationEnum.BACK:
+                case RotationEnum.Back:
                     return Tekla.Structures.Model.Position.RotationEnum.BACK;
-                case RotationEnum.TOP:
+                case RotationEnum.Top:
                     return Tekla.Structures.Model.Position.RotationEnum.TOP;
                 // Unmapped values fall back to TOP.
                 default:
@@ -331,11 +331,11 @@ namespace Weldefen.TeklaLink.Backend
         {
             switch (depth)
             {
-                case DepthEnum.MIDDLE:
+                case DepthEnum.Middle:
                     return Tekla.Structures.Model.Position.DepthEnum.MIDDLE;
-                case DepthEnum.FRONT:
+                case DepthEnum.Front:
                     return Tekla.Structures.Model.Position.DepthEnum.FRONT;
-                case DepthEnum.BEHIND:
+                case DepthEnum.Behind:
                     return Tekla.Structures.Model.Position.DepthEnum.BEHIND;
                 // Unmapped values fall back to MIDDLE.
                 default:
