@@ -56,7 +56,7 @@ namespace WeldeFen.TeklaLink.Frontend.ViewModels
                 return sendToTeklaCommand;
             }
         }
-        private bool _canExecute;
+        private bool _canExecute = true;
         public bool CanExecute
         {
             get { return _canExecute; }
