@@ -1,4 +1,3 @@
-using WeldeFen.App;
 using WeldeFen.MVVM;
 using LiveChartsCore;
 using MvvmCross.Commands;
@@ -7,6 +6,11 @@ namespace WeldeFen.Freedom.Frontend.ViewModels
 {
     public class MainViewModel : BaseViewModel
     {
+        public MainViewModel()
+        {
+            GiveLoadsViewModel = new GiveLoadsViewModel();
+        }
+
         public GiveLoadsViewModel GiveLoadsViewModel { get; set; }
 
         /// <summary>

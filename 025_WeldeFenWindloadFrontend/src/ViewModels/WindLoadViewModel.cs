@@ -7,6 +7,7 @@ using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.SkiaSharpView.Painting;
 using MvvmCross.Commands;
 using SkiaSharp;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -15,12 +16,56 @@ using System.Windows.Input;
 namespace WeldeFen.Windload.Frontend.ViewModels
 {
     /// <summary>
-    /// Recalculation runs on every input setter, so inputs set before WindLoadParameters and
-    /// WallPressures are assigned would throw.
+    /// Recalculation runs on every input setter; the constructor makes WindLoadParameters,
+    /// WallPressures and the chart series before any input is set.
     /// </summary>
     public class WindLoadViewModel : BaseViewModel
     {
         private ISeries[] _windLoad;
+
+        public WindLoadViewModel()
+        {
+            WindLoadParameters = new WindloadParameters();
+            WallPressures = new WallPressureViewModel();
+            TerrainCategories = new List<string>(Enum.GetNames(typeof(TerrainCategory)));
+
+            // Series 0 to 4 are the terrain category curves, series 5 the q_p marker.
+            _windLoad = new ISeries[6];
+            for (int i = 0; i < 5; i++)
+            {
+                _windLoad[i] = new LineSeries<ObservablePoint>
+                {
+                    Name = TerrainCategories[i],
+                    Values = new ObservableCollection<ObservablePoint>(),
+                    Fill = null,
+                    GeometrySize = 0
+                };
+            }
+            _windLoad[5] = new LineSeries<ObservablePoint>
+            {
+                Name = "q_p",
+                Values = new ObservableCollection<ObservablePoint>(),
+                Fill = null,
+                Stroke = new SolidColorPaint(SKColors.Red, 2),
+                LineSmoothness = 0
+            };
+
+            XAxesWindLoad = new Axis[] { new Axis { Name = "q_p [kN/m²]", MinLimit = 0 } };
+            YAxesWindLoad = new Axis[] { new Axis { Name = "z [m]", MinLimit = 0 } };
+
+            _height = 10;
+            _windwardLenght = 10;
+            _perpToWindLenght = 20;
+            _area = 10;
+            _c_pi_plus = 0.2;
+            _c_pi_minus = -0.3;
+            _designLife = 50;
+            _terrainCategoryIndex = (int)TerrainCategory.II;
+            _terrainCategory = TerrainCategory.II;
+
+            CalculateWindLoad();
+            SetWindLoadCurves();
+        }
 
         public WindloadParameters WindLoadParameters { get; set; }
         public WallPressureParameters WallPressureParameters { get; set; }
@@ -79,11 +124,11 @@ namespace WeldeFen.Windload.Frontend.ViewModels
 
         private void SetWindLoadCurves()
         {
-            List<(double Height, double V_b, double TerrainFactor, double q_p)> list;
+            List<(double z, double q_p, double v_p, double v_m)> list;
             // Fills chart series 0 to 4 with one curve per terrain category, in the order
-            // MajesticHighLand, I, II, III, IV. Series 5 is kept for the q_p marker.
-            list = WindLoadParameters.CalculateAll_q_p_values(TerrainCategory.MajesticHighLand);
-            SetWindLoadCurve(list, 0); //Majestic
+            // Zero, I, II, III, IV. Series 5 is kept for the q_p marker.
+            list = WindLoadParameters.CalculateAll_q_p_values(TerrainCategory.Zero);
+            SetWindLoadCurve(list, 0); //0
             list = WindLoadParameters.CalculateAll_q_p_values(TerrainCategory.I);
             SetWindLoadCurve(list, 1);//1
             list = WindLoadParameters.CalculateAll_q_p_values(TerrainCategory.II);
@@ -226,7 +271,7 @@ namespace WeldeFen.Windload.Frontend.ViewModels
             values.Add(new ObservablePoint(Q_p, 0));
         }
 
-        private void SetWindLoadCurve(List<(double Height, double V_b, double TerrainFactor, double q_p)> windvalues, int index)
+        private void SetWindLoadCurve(List<(double z, double q_p, double v_p, double v_m)> windvalues, int index)
         {
             // The series values are cleared and refilled in place so the chart keeps its bound
             // collection.
@@ -234,8 +279,8 @@ namespace WeldeFen.Windload.Frontend.ViewModels
             values.Clear();
             foreach (var item in windvalues)
             {
-                // Plots V_b, not q_p, scaled by 0.001 on X against height on Y.
-                values.Add(new ObservablePoint(item.V_b * 0.001, item.Height));
+                // Plots q_p, scaled by 0.001 on X against height on Y.
+                values.Add(new ObservablePoint(item.q_p * 0.001, item.z));
             }
         }
 
