@@ -278,8 +278,8 @@ namespace WeldeFen.RhinoInterface
                 return false;
             }
             // The rotation is about world X through the origin, done before extruding and placing,
-            // so the section turns about the beam's own axis.
-            planarbrep.Rotate(beam.Position.RotationOffset, Vector3d.XAxis, Point3d.Origin);
+            // so the section turns about the beam's own axis. RotationOffset holds degrees.
+            planarbrep.Rotate(RhinoMath.ToRadians(beam.Position.RotationOffset), Vector3d.XAxis, Point3d.Origin);
             double length = beam.OutLine.Length;
             geometry = planarbrep.Faces[0].CreateExtrusion(new Line(Point3d.Origin, new Point3d(length, 0, 0)).ToNurbsCurve(), true);
 
@@ -928,11 +928,15 @@ namespace WeldeFen.RhinoInterface
                     layer.Color = layerColor;
                 }
             }
-            // Add runs even when FindName found an existing layer. IsLocked and IsVisible are set
-            // on this local Layer object, and the shown code does not commit them to the document.
-            doc.Layers.Add(layer);
+            // Add runs even when FindName found an existing layer, and then adds nothing (-1). A new
+            // layer is read back from the table, so the returned layer has its document index.
             layer.IsLocked = false;
             layer.IsVisible = true;
+            int index = doc.Layers.Add(layer);
+            if (index >= 0)
+            {
+                layer = doc.Layers[index];
+            }
             return layer;
         }
         #endregion

@@ -14,7 +14,7 @@ namespace WeldeFen.Base.Analysis
         public Vector3d ToGlobalVector3d(Plane startPlane)
         {
             Vector3d e = new Vector3d(X, Y, Z);
-            e.Transform(Transform.PlaneToPlane(startPlane, Plane.WorldXY));
+            e.Transform(Transform.PlaneToPlane(Plane.WorldXY, startPlane));
             return e;
         }
     }

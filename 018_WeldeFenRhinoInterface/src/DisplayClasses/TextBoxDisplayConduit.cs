@@ -66,7 +66,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
                 // The rectangle is centred on the anchor because the text is drawn centred at the
                 // same point.
-                var rectangle = new Rectangle(new Point((int)screenLocation.X - width / 2, (int)screenLocation.Y - height / 2),
+                var rectangle = new Rectangle(new System.Drawing.Point((int)screenLocation.X - width / 2, (int)screenLocation.Y - height / 2),
                     new Size(width, height));
                 e.Display.Draw2dRectangle(rectangle, Color.Black, 2, Color.White);
                 e.Display.Draw2dText(_displayTexts[i].Text, Color.Black, screenLocation, true, TextSize, Fontface);
