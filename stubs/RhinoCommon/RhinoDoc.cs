@@ -84,7 +84,11 @@ namespace Rhino.DocObjects.Tables
                     return -1;
                 }
             }
-            _doc.File3dm.AllLayers.Add(layer);
+            // As in Rhino, the table holds its own copy: the layer handed in stays without an index.
+            var copy = new Layer();
+            copy.CopyAttributesFrom(layer);
+            copy.Name = layer.Name;
+            _doc.File3dm.AllLayers.Add(copy);
             return _doc.File3dm.AllLayers.Count - 1;
         }
     }
