@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using FastDeepCloner;
-using WeldeFen.Base.Utilities;
 using WeldeFen.MVVM;
 using MvvmCross.Commands;
 using WeldeFen.App.Models;
@@ -329,5 +328,10 @@ public abstract class DesignStartViewModelBase : BasicViewModel
     /// </summary>
     public void UpdateDesignItems()
     {
+        // Rebuilding the collection makes bound lists re-read the items, which the design and
+        // optimize views may have changed; the selection is kept.
+        var selected = SelectedDesignItem;
+        DesignItems = new ObservableCollection<DesignItemBaseModel>(DesignItems);
+        SelectedDesignItem = selected;
     }
 }
