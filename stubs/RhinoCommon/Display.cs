@@ -29,7 +29,7 @@ namespace Rhino.Display
         {
             var bbox = new CalculateBoundingBoxEventArgs();
             CalculateBoundingBox(bbox);
-            pipeline.BoundingBox.Union(bbox.BoundingBox);
+            pipeline.BoundingBox = BoundingBox.Union(pipeline.BoundingBox, bbox.BoundingBox);
             var e = new DrawEventArgs(doc, view.ActiveViewport, pipeline);
             PostDrawObjects(e);
             DrawForeground(e);
@@ -71,13 +71,11 @@ namespace Rhino.Display
 
     public class DisplayPipeline
     {
-        private BoundingBox _bbox = BoundingBox.Empty;
-
         /// <summary>What the last redraw drew, in order.</summary>
         public List<DrawCall> Calls { get; } = new List<DrawCall>();
 
         /// <summary>The union of the boxes the conduits reported.</summary>
-        public ref BoundingBox BoundingBox => ref _bbox;
+        public BoundingBox BoundingBox { get; internal set; } = BoundingBox.Empty;
 
         public void DrawBrepWires(Brep brep, Color color) => Calls.Add(new DrawCall(nameof(DrawBrepWires), brep, color));
 
