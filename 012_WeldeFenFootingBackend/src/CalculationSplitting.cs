@@ -33,7 +33,7 @@ namespace WeldeFen.Footing.Backend
             double AreaSiw = Math.Pow(ColumnFootingData.d_side, 2) * Math.PI / 4;
 
             // Get yield strength of Rebar (the whole Material "Reinforcement is of type Rebar)
-            double RebarYield = ColumnFootingData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.SGZ);
+            double RebarYield = ColumnFootingData.ReinforcementMaterial.Get_f_yd(WeldeFen.Base.Material.steelPartialSafetyFactor.gamma_r);
 
             // Analytical solution given by SIA 262:2021 Annex A
             double sigma_RdX = TEdx / (AreaSiw * RebarYield * 2 * (smallestHx / spacing));

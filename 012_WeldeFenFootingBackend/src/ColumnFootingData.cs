@@ -5,6 +5,7 @@ using WeldeFen.Base.Enums;
 using WeldeFen.Base.Material;
 using WeldeFen.Base.Misc;
 using WeldeFen.Base.Results;
+using Newtonsoft.Json;
 using System;
 using System.Linq;
 
@@ -16,13 +17,45 @@ namespace WeldeFen.Footing.Backend
     /// </summary>
     public class ColumnFootingData
     {
+        private Guid _columnFootingGuid;
+        private Guid _columnCrossSectionGuid;
+        private MaterialConcrete _footingMaterial;
+
         public DateTime CreationDate { get; set; } = DateTime.Now;
         
+        [JsonIgnore]
         public ColumnFooting ColumnFooting { get; set; }
         
+        [JsonIgnore]
         public ICrossSection ColumnCrossSection { get; set; }
 
+        [JsonIgnore]
         public AnalysisModel AnalysisModel { get; set; }        
+
+        /// <summary>
+        /// Footing, column section and the footing's concrete are written here and reattached from
+        /// the model by SetValuesFromAnalysisModel after reading.
+        /// </summary>
+        [JsonProperty]
+        private Guid ColumnFootingGuid
+        {
+            get => ColumnFooting.Id;
+            set => _columnFootingGuid = value;
+        }
+
+        [JsonProperty]
+        private Guid ColumnCrossSectionGuid
+        {
+            get => ColumnCrossSection.Id;
+            set => _columnCrossSectionGuid = value;
+        }
+
+        [JsonProperty]
+        private MaterialConcrete FootingMaterial
+        {
+            get => ColumnFooting?.Material;
+            set => _footingMaterial = value;
+        }
 
         // Diameter of Rebars in Footing
         public double d_side { get; set; }
@@ -78,7 +111,10 @@ namespace WeldeFen.Footing.Backend
         public string Name { get; set; }
         public string Comment { get; set; }
 
+        [JsonIgnore]
         public DesignCalculationsColumnFooting DesignCalculations { get; set; }
+
+        public ColumnFootingData() { }
 
         public ColumnFootingData(ColumnFooting columnFooting, AnalysisModel analysisModel)
         {
@@ -96,6 +132,15 @@ namespace WeldeFen.Footing.Backend
         public void Calculate()
         {
             DesignCalculations.Calculate();
+        }
+
+        internal void SetValuesFromAnalysisModel(AnalysisModel analysisModel)
+        {
+            ColumnFooting = analysisModel.Objects.ColumnFootings.GetByGuid(_columnFootingGuid).Value;
+            ColumnFooting.Material = _footingMaterial;
+            ColumnCrossSection = analysisModel.Objects.CrossSections.GetByGuid(_columnCrossSectionGuid).Value;
+            AnalysisModel = analysisModel;
+            DesignCalculations = new DesignCalculationsColumnFooting(this, analysisModel.Results);
         }
     }
 }
