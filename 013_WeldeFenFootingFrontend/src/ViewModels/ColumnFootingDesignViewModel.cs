@@ -179,8 +179,9 @@ namespace WeldeFen.Footing.Frontend.ViewModels
         public double P_Edz
         {
             get => _p_Edz;
-            // Axial load shown in kN and stored in N, under the same ULS load-group key.
-            set { _p_Edz = value; RaisePropertyChanged("P_Edz"); ((DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS]).SupportForce.Pz = _p_Edz * 1000; DoCalculationAndPostProsessing(); }
+            // Axial load shown in kN with compression positive and stored in N with the support
+            // force's sign (compression negative), under the same ULS load-group key.
+            set { _p_Edz = value; RaisePropertyChanged("P_Edz"); ((DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS]).SupportForce.Pz = -_p_Edz * 1000; DoCalculationAndPostProsessing(); }
         }
 
         private double _m_k_qpy;
@@ -317,6 +318,38 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
         public DesignStartViewModelBase DesignStartViewModelBase { get; }
 
+        public ColumnFootingDesignViewModel(ColumnFootingMainViewModel mainViewModel, DesignStartViewModelBase designStartViewModelBase)
+        {
+            _mainViewModel = mainViewModel;
+            DesignStartViewModelBase = designStartViewModelBase;
+
+            // Combination 1 (ULS) and 2 (SLS_QP) of the module's model, as CreateDefaultItem uses them.
+            SelectedLoadGroup_ULS = _mainViewModel.AnalysisModel.Loads.LoadCombinations[1].Value;
+            SelectedLoadGroup_SLS_QP = _mainViewModel.AnalysisModel.Loads.LoadCombinations[2].Value;
+
+            As_min_Utilization = new UtilizationViewModel();
+            Splitting_Utilization = new UtilizationViewModel();
+            Vd_Utilization = new UtilizationViewModel();
+            Mk_cr_Utilization = new UtilizationViewModel();
+            DesignInformationViewModel = new DesignInformationViewModel();
+
+            ConcreteMaterials = new List<string> { "C12/15", "C16/20", "C20/25", "C25/30", "C30/37", "C35/45", "C40/50", "C45/55", "C50/60", "C55/67", "C60/75", "C70/85", "C80/95", "C90/105" };
+
+            CrossSectionShape = new ISeries[]
+            {
+                new LineSeries<ObservablePoint>
+                {
+                    Values = new ObservableCollection<ObservablePoint>(),
+                    Stroke = new SolidColorPaint(SKColors.Black) { StrokeThickness = 2 },
+                    Fill = null,
+                    GeometrySize = 0,
+                    LineSmoothness = 0,
+                }
+            };
+            XAxes = new[] { new Axis { MinLimit = 0 } };
+            YAxes = new[] { new Axis { MinLimit = 0 } };
+        }
+
 
 
         /// <summary>
@@ -356,7 +389,7 @@ namespace WeldeFen.Footing.Frontend.ViewModels
             SetUpCrossSectionShape();
             FootingData.Calculate();
             var designculationULS = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
-            var designculationSLS_QP = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
+            var designculationSLS_QP = (DesignCalculationHolderFootingSLS_QP)FootingData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP];
 
 
 
@@ -409,7 +442,7 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
             M_k_qpy = designCalculationDataSLS_QP.SupportForce.My * 0.001;
 
-            P_Edz = designCalculationDataULS.SupportForce.Pz * 0.001;
+            P_Edz = -designCalculationDataULS.SupportForce.Pz * 0.001;
 
 
         }

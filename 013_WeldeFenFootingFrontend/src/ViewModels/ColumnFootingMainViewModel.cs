@@ -1,5 +1,6 @@
 using WeldeFen.App.Models;
 using WeldeFen.App.ViewModels;
+using WeldeFen.App.Views;
 using WeldeFen.Base.Analysis;
 using WeldeFen.Base.CrossSection;
 using WeldeFen.Base.Enums;
@@ -94,7 +95,41 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
         }
 
+        /// <summary>
+        /// Collects the shared analysis model plus the FootingData of every item, in list order.
+        /// </summary>
+        public override ISaveWrapper Save()
+        {
+            var savingObject = new ColumnFootingSaveWrapper();
+            savingObject.AnalysisModel = AnalysisModel;
+            foreach (var footing in StartViewModel.DesignItems)
+            {
+                savingObject.ColumnFootingData.Add(((ColumnFootingModel)footing).FootingData);
+            }
+
+            return savingObject;
+        }
+
         public override void Load(ISaveWrapper wrapper)
+        {
+            var saveObject = wrapper as ColumnFootingSaveWrapper;
+            // The current items are replaced, not merged, with the loaded footings.
+            StartViewModel.DesignItems.Clear();
+            foreach (var footing in saveObject.ColumnFootingData)
+            {
+                StartViewModel.DesignItems.Add(new ColumnFootingModel() { FootingData = footing });
+            }
+
+            AnalysisModel = saveObject.AnalysisModel;
+            // A fresh design view model reads combinations 1 and 2 of the loaded model.
+            ColumnFootingDesignViewModel = new ColumnFootingDesignViewModel(this, StartViewModel);
+            _designView.DataContext = ColumnFootingDesignViewModel;
+        }
+
+        /// <summary>
+        /// The footing has no optimize view.
+        /// </summary>
+        public override void ChangeToOptimizeView()
         {
         }
 
