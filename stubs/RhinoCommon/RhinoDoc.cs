@@ -34,6 +34,21 @@ namespace Rhino
         public ViewTable Views { get; }
 
         public bool Write3dmFile(string path, FileWriteOptions options) => File3dm.Write(path, options?.FileVersion ?? 0);
+
+        /// <summary>Full path of the document's file; null until it is saved.</summary>
+        public string Path { get; private set; }
+
+        /// <summary>The file name without extension; null for an unsaved document.</summary>
+        public string Name => Path == null ? null : System.IO.Path.GetFileNameWithoutExtension(Path);
+
+        /// <summary>Writes the document and makes the file its path.</summary>
+        public bool SaveAs(string path)
+        {
+            if (!Write3dmFile(path, null))
+                return false;
+            Path = path;
+            return true;
+        }
     }
 }
 

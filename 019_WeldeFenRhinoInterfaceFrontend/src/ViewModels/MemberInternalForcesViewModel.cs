@@ -4,6 +4,7 @@ using WeldeFen.Base.Enums;
 using WeldeFen.MVVM;
 using WeldeFen.RhinoInterface.DisplayClasses;
 using MvvmCross.ViewModels;
+using Rhino.Commands;
 using Rhino.Display;
 using Rhino.Geometry;
 using System;
