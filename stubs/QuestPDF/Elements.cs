@@ -373,14 +373,17 @@ namespace QuestPDF.Elements
             }
         }
 
-        /// <summary>Breaks the spans into lines at spaces; a word wider than the line stands on a line of its own.</summary>
-        private List<Line> Lines(RenderContext context, double width)
+        /// <summary>
+        /// Breaks the spans into lines at spaces; a word wider than the line stands on a line of its own. While
+        /// measuring, page numbers are taken as three digits wide.
+        /// </summary>
+        private List<Line> Lines(RenderContext context, double width, bool measuring)
         {
             var lines = new List<Line> { new Line() };
             foreach (var span in Spans)
             {
                 var font = context.Font(span.DrawnSize, span.Bold);
-                foreach (Match word in Words.Matches(TextOf(context, span, true)))
+                foreach (Match word in Words.Matches(TextOf(context, span, measuring)))
                 {
                     var line = lines[lines.Count - 1];
                     var blank = string.IsNullOrWhiteSpace(word.Value);
@@ -418,21 +421,20 @@ namespace QuestPDF.Elements
             return lines;
         }
 
-        public override double Measure(RenderContext context, double width) => Lines(context, width).Sum(line => line.Height);
-        public override double NaturalWidth(RenderContext context, double width) => Lines(context, width).Max(line => line.Width);
+        public override double Measure(RenderContext context, double width) => Lines(context, width, true).Sum(line => line.Height);
+        public override double NaturalWidth(RenderContext context, double width) => Lines(context, width, true).Max(line => line.Width);
 
         public override void Draw(RenderContext context, double x, double y, double width, double height)
         {
             var format = new XStringFormat { Alignment = XStringAlignment.Near, LineAlignment = XLineAlignment.BaseLine };
-            foreach (var line in Lines(context, width))
+            foreach (var line in Lines(context, width, false))
             {
                 var runX = x + (AlignRight ? width - line.Width : 0);
                 foreach (var run in line.Runs)
                 {
                     var font = context.Font(run.Span.DrawnSize, run.Span.Bold);
                     var brush = new XSolidBrush(RenderContext.ToXColor(run.Span.Color));
-                    var text = TextOf(context, run.Span, false);
-                    context.Graphics.DrawString(text, font, brush, runX, y + line.Ascent + run.Span.BaselineShift, format);
+                    context.Graphics.DrawString(run.Text, font, brush, runX, y + line.Ascent + run.Span.BaselineShift, format);
                     runX += run.Width;
                 }
                 y += line.Height;

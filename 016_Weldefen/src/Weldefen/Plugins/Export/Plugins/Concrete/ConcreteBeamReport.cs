@@ -90,19 +90,19 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                         ("Quality Class", ((RCCalculationBase)beam.BeamData).QualityClass.ToString(), ""),
 
-                        ("Width",beam.BeamData.CrossSection.Width.ToString(),"mm" ),
+                        ("Width",(beam.BeamData.CrossSection.Width * 1000).ToString(),"mm" ),
 
-                        ("Height", beam.BeamData.CrossSection.Height.ToString(),"mm" ),
+                        ("Height", (beam.BeamData.CrossSection.Height * 1000).ToString(),"mm" ),
 
                         ("Material",beam.BeamData.CrossSection.Material.Name,"" ),
 
                         ("Creep Coefficient", ((RCCalculationBase)beam.BeamData).CreepCoefficientCalculation.CreepCoefficient.ToString(),"" ),
 
-                        ("Crack Width Limit",beam.BeamData.w_k_limit.ToString(),"mm" ),
+                        ("Crack Width Limit",(beam.BeamData.w_k_limit * 1000).ToString(),"mm" ),
 
-                        ("MEd",designCalcULS.InternalForces.First().My.ToString(),"kNm" ),
+                        ("MEd",(designCalcULS.InternalForces.First().My * .001).ToString(),"kNm" ),
 
-                        ("VEd",designCalcULS.InternalForces.First().Vz.ToString(),"kN" ),
+                        ("VEd",(designCalcULS.InternalForces.First().Vz * .001).ToString(),"kN" ),
 
                     };
 
@@ -145,8 +145,8 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                             .Text(field.Unit);
                     }
 
-                    // Percent rows show the Utilization value as it is stored, with no scaling by
-                    // 100.
+                    // Values from the model are converted to the units shown, as the design view
+                    // shows them; utilizations are stored as fractions and shown as percentages.
                     var designInfo = new List<(string Field, double Value, string Unit)>
                     {
                          ("MRD", DesignInformationViewModel.M_Rd , "kNm" ),
@@ -169,7 +169,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                          ("ReIEI.creep",DesignInformationViewModel.Relative_EI_creep,"" ),
 
-                         ("As.main", beam.BeamData.A_s_main_tot, "mm2" ),
+                         ("As.main", beam.BeamData.A_s_main_tot * Math.Pow(10, 6), "mm2" ),
 
                          ("ReIweigth", DesignInformationViewModel.Relative_Weigth, "kg/m3" ),
 
@@ -177,9 +177,9 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                          ("Xqp",DesignInformationViewModel.X_creep,"mm" ),
 
-                         ("Main diameter 1.row=",beam.BeamData.d_main1,"mm" ),
+                         ("Main diameter 1.row=",beam.BeamData.d_main1 * 1000,"mm" ),
 
-                         ("Main diameter 2.row=",beam.BeamData.d_main2,"mm" ),
+                         ("Main diameter 2.row=",beam.BeamData.d_main2 * 1000,"mm" ),
 
                          ("No. of main rebar 1.row=",beam.BeamData.n_main1,"" ),
 
@@ -189,29 +189,29 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                          ("Rebar spacing 2. layer=", beam.BeamData.RebarSpacing2, "" ),
 
-                         ("Stirrup diameter=",beam.BeamData.d_stirrup,"mm" ),
+                         ("Stirrup diameter=",beam.BeamData.d_stirrup * 1000,"mm" ),
 
-                         ("Stirrup spacing=",beam.BeamData.s_spacing,"mm" ),
+                         ("Stirrup spacing=",beam.BeamData.s_spacing * 1000,"mm" ),
 
                          ("nstirrup", beam.BeamData.NoOfShearRebars,"" ),
 
-                         ("Concrete Strut angle=",beam.BeamData.Theta,"°" ),
+                         ("Concrete Strut angle=",beam.BeamData.Theta * 180 / Math.PI,"°" ),
 
-                         ("As.mainanchored %=",beam.BeamData.Theta,"mm" ),
+                         ("As.mainanchored %=",beam.BeamData.AnchoredAsPercentage,"%" ),
 
-                         ("Cnom",beam.BeamData.c_nom,"mm" ),
+                         ("Cnom",beam.BeamData.c_nom * 1000,"mm" ),
 
-                         ("Md",designCalcULS.BendingResistanceCalcs[0].Utilization,"%" ),
+                         ("Md",designCalcULS.BendingResistanceCalcs[0].Utilization * 100,"%" ),
 
-                         ("Vd",designCalcULS.ShearResistanceCalcs[0].Utilization,"%" ),
+                         ("Vd",designCalcULS.ShearResistanceCalcs[0].Utilization * 100,"%" ),
 
-                         ("Mcr",designCalcSLS_QP.Utilization,"%" ),
+                         ("Mcr",designCalcSLS_QP.Utilization * 100,"%" ),
 
-                         ("As.min",designCalcULS.MinimumBendingReinforcementCalcs[0].Utilization,"%" ),
+                         ("As.min",designCalcULS.MinimumBendingReinforcementCalcs[0].Utilization * 100,"%" ),
 
-                         ("As.max", designCalcULS.MaximumBendingReinforcementCalcs[0].Utilization,"%" ),
+                         ("As.max", designCalcULS.MaximumBendingReinforcementCalcs[0].Utilization * 100,"%" ),
 
-                         ("Asw.min",designCalcULS.MinimumShearReinforcementCalcs[0].Utilization,"%" ),
+                         ("Asw.min",designCalcULS.MinimumShearReinforcementCalcs[0].Utilization * 100,"%" ),
 
 
                     };
