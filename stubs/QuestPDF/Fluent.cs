@@ -255,7 +255,6 @@ namespace QuestPDF.Fluent
             document.Compose(container);
             using var pdf = new PdfDocument();
             var metadata = document.GetMetadata();
-            pdf.Info.Title = metadata.Title ?? string.Empty;
             pdf.Info.Author = metadata.Author ?? string.Empty;
             container.Render(pdf);
             pdf.Save(filePath);

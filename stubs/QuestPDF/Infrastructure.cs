@@ -26,7 +26,6 @@ namespace QuestPDF.Infrastructure
 
     public class DocumentMetadata
     {
-        public string Title { get; set; }
         public string Author { get; set; }
     }
 
@@ -62,7 +61,5 @@ namespace QuestPDF.Infrastructure
             }
             return new Color(uint.Parse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
         }
-
-        public static implicit operator Color(string hex) => FromHex(hex);
     }
 }
