@@ -33,7 +33,7 @@ namespace WeldeFen.RFEMLink
             try
             {
                 if (!OpenActiveModel())
-                { throw new Exception(); }
+                { throw new Exception("Could not open active RFEM model."); }
 
                 // Every Convert step below reads from _rModelData, so it must be set before the
                 // first one runs.
@@ -61,8 +61,10 @@ namespace WeldeFen.RFEMLink
                 ReportProgress("Importing surfaces", ref startInd, report, progress, totalSteps);
                 ConvertSurfaces();
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                _importContainer.ErrorMessages.Add(ex.Message);
+            }
             finally
             {
                 // Runs on success and on failure, so the RFEM model is released either way.
@@ -84,7 +86,7 @@ namespace WeldeFen.RFEMLink
                 surface.Material = _importContainer.AnalysisModel.Objects.Materials[surfaceRFEM.MaterialNo].Value;
                 // BoundaryLineList is an RFEM list string. It is turned into line numbers, which
                 // are then used as keys into RefLines.
-                List<int> refLineIndices = new List<int>(); Base.Misc.Helper.ConvertStringToList(surfaceRFEM.BoundaryLineList, ref refLineIndices);
+                List<int> refLineIndices = new List<int>(); Base.Misc.Helper.ConvertStringToList(surfaceRFEM.BoundaryLineList, out refLineIndices);
                 foreach (int refLineInd in refLineIndices)
                 {
                     surface.RefLines.Add(_importContainer.AnalysisModel.Objects.RefLines[refLineInd].Value);
@@ -265,7 +267,7 @@ namespace WeldeFen.RFEMLink
                     // The catalogue key is the name and size joined without a space. For example,
                     // "IPE 200" looks up "IPE200". A size missing from the catalogue throws, which
                     // ends the geometry import.
-                    crossSection = CrossSectionCatalogue.CrossSections[settings[0] + settings[1]];
+                    crossSection = CrossSectionCatalogue.CrossSections[settings[0] + settings[1]].Copy();
                 }
                 else // temporary fallback solution
                 {
@@ -310,9 +312,9 @@ namespace WeldeFen.RFEMLink
                     {
                         string[] steelSettings = materialRFEM.Description.Split(new char[] { ' ' });
                         // The third word is parsed as the numeric strength, and the second and
-                        // third words are joined as the name. For example, "Steel S 355" gives 355
-                        // and "S355". This Parse uses the current culture.
-                        material = new Base.Material.MaterialSteel(Double.Parse(steelSettings[2]), steelSettings[1] + steelSettings[2]);
+                        // third words are joined as the name. For example, "Steel S 355" gives 355 MPa
+                        // and "S355".
+                        material = new Base.Material.MaterialSteel(Double.Parse(steelSettings[2], CultureInfo.InvariantCulture) * 1e6, steelSettings[1] + steelSettings[2]);
                     }
                     else if (materialRFEM.Description.StartsWith("Glulam"))
                     {
@@ -366,7 +368,7 @@ namespace WeldeFen.RFEMLink
             {
                 Dlubal.RFEM5.Line lineRFEM = _rModelData.GetLine(i, ItemAt.AtIndex).GetData();
                 var line = new Base.Analysis.RefLine();
-                List<int> nodeIndices = new List<int>(); Base.Misc.Helper.ConvertStringToList(lineRFEM.NodeList, ref nodeIndices);
+                List<int> nodeIndices = new List<int>(); Base.Misc.Helper.ConvertStringToList(lineRFEM.NodeList, out nodeIndices);
                 for (int j = 0; j < nodeIndices.Count; j++)
                 {
                     line.Nodes.Add(_importContainer.AnalysisModel.Objects.Nodes[nodeIndices[j]].Value);
@@ -387,7 +389,7 @@ namespace WeldeFen.RFEMLink
             try
             {
                 if (!OpenActiveModel())
-                { throw new Exception(); }
+                { throw new Exception("Could not open active RFEM model."); }
                 _rModelData = _rModel.GetModelData();
                 ICalculation calc = _rModel.GetCalculation();
 
@@ -443,8 +445,10 @@ namespace WeldeFen.RFEMLink
                     }
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                _importContainer.ErrorMessages.Add(ex.Message);
+            }
             finally
             {
                 CloseActiveModel();
@@ -611,11 +615,11 @@ namespace WeldeFen.RFEMLink
         /// <summary>
         /// Maps an RFEM design situation to the analysis combination type. STR situations map to
         /// ULS, the CE/DIN serviceability situations map to their SLS kinds, and the generic SLS
-        /// situations stay Undefined.
+        /// situations stay Unset.
         /// </summary>
         private LoadCombinationType GetLoadCombinationType(Dlubal.RFEM5.LoadCombination rLc)
         {
-            LoadCombinationType combinationSituation = LoadCombinationType.Undefined;
+            LoadCombinationType combinationSituation = LoadCombinationType.Unset;
 
             switch (rLc.DesignSituation)
             {
@@ -725,19 +729,19 @@ namespace WeldeFen.RFEMLink
                     combinationSituation = LoadCombinationType.ULS;
                     break;
                 case DesignSituationType.SLS_CH_CE:
-                    combinationSituation = LoadCombinationType.SLSCharacteristic_SLSCH;
+                    combinationSituation = LoadCombinationType.SLS_CH;
                     break;
                 case DesignSituationType.SLS_FR_CE:
-                    combinationSituation = LoadCombinationType.SLSFrequent_SLSFR;
+                    combinationSituation = LoadCombinationType.SLS_FR;
                     break;
                 case DesignSituationType.SLS_QP_CE:
-                    combinationSituation = LoadCombinationType.SLSQuasiPermanent_SLSQP;
+                    combinationSituation = LoadCombinationType.SLS_QP;
                     break;
                 case DesignSituationType.NBC_DIN:
-                    combinationSituation = LoadCombinationType.SLSCharacteristic_SLSCH;
+                    combinationSituation = LoadCombinationType.SLS_CH;
                     break;
                 case DesignSituationType.SLS_DIN:
-                    combinationSituation = LoadCombinationType.SLSCharacteristic_SLSCH;
+                    combinationSituation = LoadCombinationType.SLS_CH;
                     break;
                 case DesignSituationType.RCC_EN:
                     combinationSituation = LoadCombinationType.ULS;
@@ -768,17 +772,17 @@ namespace WeldeFen.RFEMLink
 
             // When the situation gives no type, the number is checked against the user-supplied
             // lists in the order ULS, characteristic, frequent and quasi-permanent. The first list
-            // that contains it wins. If none contains it, the type stays Undefined.
-            if (combinationSituation == LoadCombinationType.Undefined)
+            // that contains it wins. If none contains it, the type stays Unset.
+            if (combinationSituation == LoadCombinationType.Unset)
             {
                 if (_importContainer.ResultImportInformation.LCTypeNumbers.ULS.Contains(rLc.Loading.No))
                     combinationSituation = LoadCombinationType.ULS;
                 else if (_importContainer.ResultImportInformation.LCTypeNumbers.SLS_CH.Contains(rLc.Loading.No))
-                    combinationSituation = LoadCombinationType.SLSCharacteristic_SLSCH;
+                    combinationSituation = LoadCombinationType.SLS_CH;
                 else if (_importContainer.ResultImportInformation.LCTypeNumbers.SLS_FR.Contains(rLc.Loading.No))
-                    combinationSituation = LoadCombinationType.SLSFrequent_SLSFR;
+                    combinationSituation = LoadCombinationType.SLS_FR;
                 else if (_importContainer.ResultImportInformation.LCTypeNumbers.SLS_QP.Contains(rLc.Loading.No))
-                    combinationSituation = LoadCombinationType.SLSQuasiPermanent_SLSQP;
+                    combinationSituation = LoadCombinationType.SLS_QP;
             }
 
             return combinationSituation;

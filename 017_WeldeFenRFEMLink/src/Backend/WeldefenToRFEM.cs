@@ -102,7 +102,7 @@ namespace WeldeFen.RFEMLink.Backend
 
                 // Only one of the three model types applies; a type matching none of them opens
                 // nothing before the conversion starts.
-                if (rFEMModelType == RFEMModelType.ActiveApplicationActiveModel)
+                if (rFEMModelType == RFEMModelType.ActiveModel)
                     if (!OpenActiveModel())
                         throw new Exception("Could not open active RFEM model.");
 
@@ -342,15 +342,15 @@ namespace WeldeFen.RFEMLink.Backend
             {
                 return DesignSituationType.DesignSituationManual;
             }
-            else if (loadCombinationType == LoadCombinationType.SLSSielf)
+            else if (loadCombinationType == LoadCombinationType.SLS_FR)
             {
                 return DesignSituationType.DesignSituationSlsSielf;
             }
-            else if (loadCombinationType == LoadCombinationType.SLSRare)
+            else if (loadCombinationType == LoadCombinationType.SLS_CH)
             {
                 return DesignSituationType.DesignSituationSlsRare;
             }
-            else if (loadCombinationType == LoadCombinationType.SLSQuasiPermanent)
+            else if (loadCombinationType == LoadCombinationType.SLS_QP)
             {
                 return DesignSituationType.DesignSituationSlsQuasiPermanent;
             }
@@ -655,11 +655,15 @@ namespace WeldeFen.RFEMLink.Backend
             }
         }
 
-        private string CreateRFEMCrossSectionName(ICrossSection iCrossSection)
+        private string CreateRFEMCrossSectionName(WeldeFen.Base.CrossSection.ICrossSection iCrossSection)
         {
-            if (iCrossSection is CrossSectionRectangle || iCrossSection is CrossSectionCircle || iCrossSection is CrossSectionTS || iCrossSection is CrossSectionUZ)
+            if (iCrossSection is CrossSectionCircle || iCrossSection is CrossSectionUZ)
             {
                 return iCrossSection.Name;
+            }
+            else if (iCrossSection is CrossSectionTS cTS)
+            {
+                return $"TS {cTS.Height * 1000}/{cTS.FlangeWidth * 1000}/{cTS.FlangeThickness * 1000}/{cTS.WebThickness * 1000}";
             }
             else if (iCrossSection is CrossSectionRHS || iCrossSection is CrossSectionSHS)
             {
@@ -688,15 +692,15 @@ namespace WeldeFen.RFEMLink.Backend
             {
                 // Dimensions are multiplied by 1000 for the box description, so a width of 0.3 is
                 // written as 300.
-                return $"$BOX(A) {cWQ.TopFlangeWidth * 1000}/{cWQ.TopFlangeThickness * 1000}/{cWQ.WebThickness * 1000}/{(cWQ.TopFlangeWidth - cWQ.WebThickness * 2) * 1000}/{cWQ.Height * 1000}/{cWQ.BottomFlangeWidth * 1000}/{cWQ.BottomFlangeThickness * 1000}/0/0";
+                return $"BOX(A) {cWQ.BottomFlangeWidth * 1000}/{cWQ.BottomFlangeThickness * 1000}/{cWQ.WebThickness * 1000}/{(cWQ.TopFlangeWidth - cWQ.WebThickness * 2) * 1000}/{cWQ.Height * 1000}/{cWQ.TopFlangeWidth * 1000}/{cWQ.TopFlangeThickness * 1000}/0/0";
             }
-            else
+            else if (!(iCrossSection is CrossSectionRectangle))
             {
                 _importContainer.WarningMessages.Add($"CrossSection {iCrossSection.Name} could not be converted. Rectangle was used instead");
             }
-            // The rectangle fallback uses height and width scaled by 1000, for example 0.5 by 0.3
-            // gives "Rectangle 500/300".
-            return $"Rectangle {iCrossSection.GetHeight() * 1000}/{iCrossSection.GetWidth() * 1000}";
+            // The rectangle (and fallback) description is width/height scaled by 1000, for example
+            // width 0.3 and height 0.5 give "Rectangle 300/500".
+            return $"Rectangle {iCrossSection.GetWidth() * 1000}/{iCrossSection.GetHeight() * 1000}";
         }
 
         private void ConvertMaterials()
@@ -713,9 +717,9 @@ namespace WeldeFen.RFEMLink.Backend
 
         private string CreateRFEMMaterialName(string name)
         {
-            // Names starting with "CO" are taken as concrete grades and copied into the
-            // description unchanged.
-            if (name.StartsWith("CO"))
+            // Names starting with "C" (for example "C30/37") are taken as concrete grades and
+            // copied into the description unchanged.
+            if (name.StartsWith("C"))
             {
                 return "Concrete " + name + " | EN 1992-1-1:2004/A1:2014";
             }
@@ -729,8 +733,8 @@ namespace WeldeFen.RFEMLink.Backend
             {
                 // Any other material is replaced by a fixed concrete grade and a warning is
                 // recorded.
-                _importContainer.WarningMessages.Add($"Material {name} could not be converted. CO30/37 was used instead");
-                return "Concrete CO30/37 | EN 1992-1-1:2004/A1:2014";
+                _importContainer.WarningMessages.Add($"Material {name} could not be converted. C30/37 was used instead");
+                return "Concrete C30/37 | EN 1992-1-1:2004/A1:2014";
             }
         }
 
