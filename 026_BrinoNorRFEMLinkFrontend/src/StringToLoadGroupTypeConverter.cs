@@ -15,13 +15,13 @@ namespace BrinoNor.RFEMLink.Frontend
             var parameterString = (string)parameter;
             // A button is checked only when the bound value matches its own tag; any unknown tag
             // yields false.
-            if ((LoadGroupType)value == LoadGroupType.load_case && parameterString == "load_case"){
+            if ((LoadGroupType)value == LoadGroupType.LoadCase && parameterString == "load_case"){
                 return true; 
             }
-            else if ((LoadGroupType)value == LoadGroupType.load_combination && parameterString == "load_combination"){
+            else if ((LoadGroupType)value == LoadGroupType.LoadCombination && parameterString == "load_combination"){
                 return true ;
             }
-            else if ((LoadGroupType)value == LoadGroupType.result_combination && parameterString == "result_combination"){
+            else if ((LoadGroupType)value == LoadGroupType.ResultCombination && parameterString == "result_combination"){
                 return true;
             }
             else
@@ -40,15 +40,15 @@ namespace BrinoNor.RFEMLink.Frontend
           {
                 if (parameterString == "load_case")
                 {
-                    return LoadGroupType.load_case;
+                    return LoadGroupType.LoadCase;
                 }
                 else if (parameterString == "load_combination")
                 {
-                    return LoadGroupType.load_combination;
+                    return LoadGroupType.LoadCombination;
                 }
                 else
                 {
-                    return LoadGroupType.result_combination;
+                    return LoadGroupType.ResultCombination;
                 }
             }
             else

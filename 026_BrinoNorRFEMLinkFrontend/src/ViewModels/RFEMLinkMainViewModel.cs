@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WeldeFen.App.Models;
-using WeldeFen.App.Services;
 using WeldeFen.Base.Analysis;
 using WeldeFen.Base.Enums;
 using WeldeFen.Base.Misc;
@@ -37,6 +36,24 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
         private MvxCommand _moveBeamsCommand;
         private bool _showGeometry;
         private bool _showTextBoxes;
+
+        #region Constructor
+        public RFEMLinkMainViewModel(WeldeFenAppModel appModel) : base(appModel.MainLog)
+        {
+            AppModel = appModel;
+            // Both conduits start disabled so nothing is drawn until a geometry import has
+            // filled them.
+            _geometryDisplayConduit = new GeometryDisplayConduit
+            {
+                Enabled = false
+            };
+
+            _textBoxDisplayConduit = new TextBoxDisplayConduit
+            {
+                Enabled = false
+            };
+        }
+        #endregion
 
         public WeldeFenAppModel AppModel { get; set; }
 
@@ -128,9 +145,9 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
                 // and can set Progress safely from the background import.
                 var progress = new Progress<ProgressReport>();
                 progress.ProgressChanged += ReportProgress;
-                // The bool result is ignored: on a format error the error is logged but the import
-                // still runs with whatever lists were filled.
-                GetResultImportSettings(importContainer);
+                // On a format error the error is logged and nothing is imported.
+                if (!GetResultImportSettings(importContainer))
+                    return;
                 void importResults() => r.GetMemberResultsFromActiveModel(importContainer, progress);
                 // The import runs off the UI thread; the lines after it run back on the calling
                 // context once it ends.
@@ -196,7 +213,7 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
                 List<string> logMessages = null;
                 // Layers must exist in the document before display geometry is built from the
                 // model.
-                GeometryMethods.CreateObjectLayers(AppModel.MainModel, DocHolder.RhinoDoc, ref logMessages);
+                GeometryMethods.CreateObjectLayers(AppModel.MainModel, DocHolder.RhinoDoc, out logMessages);
 
                 _geometryDisplayConduit.CreateDisplayGeometries(AppModel.MainModel);
                 var texts = GeometryMethods.CreateCrossSectionTexts(AppModel.MainModel);
@@ -259,7 +276,7 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
             var appModel = AppModel.MainModel;
             if (appModel != null)
             {
-                GeometryMethods.BakeGeometry(appModel, DocHolder.RhinoDoc, ref logMessages);
+                GeometryMethods.BakeGeometry(appModel, DocHolder.RhinoDoc, out logMessages);
             }
             foreach (string message in logMessages)
             {
