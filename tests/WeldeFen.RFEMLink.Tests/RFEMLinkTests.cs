@@ -99,7 +99,7 @@ namespace WeldeFen.RFEMLink.Tests
         }
 
         /// <summary>Starts a new RFEM with one empty model and sends the small model to it.</summary>
-        private static (ApplicationClass app, IModel model, ImportContainer sent) RFEMWithSmallModel()
+        internal static (ApplicationClass app, IModel model, ImportContainer sent) RFEMWithSmallModel()
         {
             var app = new ApplicationClass();
             var model = app.CreateModel("test");
@@ -115,7 +115,7 @@ namespace WeldeFen.RFEMLink.Tests
             return container;
         }
 
-        private static MemberForces[] Forces(params (double loc, double n, double vz, double my)[] rows)
+        internal static MemberForces[] Forces(params (double loc, double n, double vz, double my)[] rows)
         {
             return rows.Select(r => new MemberForces
             {
