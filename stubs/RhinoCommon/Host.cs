@@ -14,6 +14,9 @@ namespace Rhino
     {
         internal static Dictionary<string, Command> Commands { get; } = new Dictionary<string, Command>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>Prints on the command line.</summary>
+        public static void WriteLine(string message) => Console.WriteLine(message);
+
         /// <summary>Runs the command named by the script (a leading '_' or '-' is ignored) on the active document.</summary>
         public static bool RunScript(string script, bool echo)
         {
