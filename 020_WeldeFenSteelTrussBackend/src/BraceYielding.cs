@@ -32,13 +32,13 @@ namespace WeldeFen.SteelTruss.Backend
             // Moment and elastic modulus are selected on the same ChordMembers[0] axis test;
             // gamma_M5 comes from the first chord's material, so that material must be a
             // MaterialSteel or the cast throws.
-            Utilization = Joints1_8.NKTrussJointBraceYielding(Chord1Force.N, TrussNode.ChordMembers[0].Item2 == LocalAxis.y ? Chord1Force.My : Chord1Force.Mz,
+            Utilization = Joints1_8.NKTrussJointBraceYielding(Chord1Force.N, TrussNode.ChordMembers[0].Item2 == MemberRotation.None ? Chord1Force.My : Chord1Force.Mz,
                 Brace1Force.N, Brace2Force.N,
                 TrussNode.h_0, TrussNode.h_1, TrussNode.h_2,
                 TrussNode.Delta_1, TrussNode.Delta_2,
                 TrussNode.g, TrussNode.e,
                 TrussNode.t_0, TrussNode.t_1, TrussNode.t_2, TrussNode.b_0, TrussNode.b_1, TrussNode.b_2, TrussNode.f_yk0, TrussNode.f_yk1, TrussNode.f_yk2,
-                TrussNode.ChordMembers[0].Item3.CrossSection.A, TrussNode.ChordMembers[0].Item2 == LocalAxis.y ? TrussNode.ChordMembers[0].Item3.CrossSection.Wy_el : TrussNode.ChordMembers[0].Item3.CrossSection.Wz_el,
+                TrussNode.ChordMembers[0].Item3.CrossSection.A, TrussNode.ChordMembers[0].Item2 == MemberRotation.None ? TrussNode.ChordMembers[0].Item3.CrossSection.Wy_el : TrussNode.ChordMembers[0].Item3.CrossSection.Wz_el,
                 ((Base.Material.MaterialSteel)TrussNode.ChordMembers[0].Item3.CrossSection.Material).gamma_M5);
         }
     }

@@ -30,13 +30,13 @@ namespace WeldeFen.SteelTruss.Backend
         {
             // The argument order differs from the other three modes (no h_0), so edits to one call
             // must not be copied blindly to this one.
-            Utilization = Joints1_8.NKTrussJointChordYielding(Chord1Force.N, TrussNode.ChordMembers[0].Item2 == LocalAxis.y ? Chord1Force.My : Chord1Force.Mz,
+            Utilization = Joints1_8.NKTrussJointChordYielding(Chord1Force.N, TrussNode.ChordMembers[0].Item2 == MemberRotation.None ? Chord1Force.My : Chord1Force.Mz,
                 Brace1Force.N, Brace2Force.N,
                 TrussNode.h_1, TrussNode.h_2,
                 TrussNode.Delta_1, TrussNode.Delta_2,
                 TrussNode.g, TrussNode.e,
                 TrussNode.t_0, TrussNode.t_1, TrussNode.t_2, TrussNode.b_0, TrussNode.b_1, TrussNode.b_2, TrussNode.f_yk0,
-                TrussNode.ChordMembers[0].Item3.CrossSection.A, TrussNode.ChordMembers[0].Item2 == LocalAxis.y ? TrussNode.ChordMembers[0].Item3.CrossSection.Wy_el : TrussNode.ChordMembers[0].Item3.CrossSection.Wz_el,
+                TrussNode.ChordMembers[0].Item3.CrossSection.A, TrussNode.ChordMembers[0].Item2 == MemberRotation.None ? TrussNode.ChordMembers[0].Item3.CrossSection.Wy_el : TrussNode.ChordMembers[0].Item3.CrossSection.Wz_el,
                 ((Base.Material.MaterialSteel)TrussNode.ChordMembers[0].Item3.CrossSection.Material).gamma_M5);
         }
     }

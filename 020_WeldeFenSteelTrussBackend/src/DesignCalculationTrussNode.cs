@@ -45,13 +45,13 @@ namespace WeldeFen.SteelTruss.Backend
         /// </summary>
         private static void GetMemberForces(TrussNode hostNode, KeyValuePair<Guid, CaseResults> result, out MemberInternalForce chordForce, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force)
         {
-            MemberInternalForce chord1ForceStart = hostNode.ChordMembers[0].Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
+            MemberInternalForce chord1ForceStart = hostNode.ChordMembers[0].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
                 result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].Last();
 
             MemberInternalForce chord1Force2End = null;
             if (hostNode.ChordMembers.Count > 1)
             {
-                chord1Force2End = hostNode.ChordMembers[1].Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
+                chord1Force2End = hostNode.ChordMembers[1].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
                     result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].Last();
             }
             // With a single chord member its force is used directly.
@@ -68,9 +68,9 @@ namespace WeldeFen.SteelTruss.Backend
                 chordForce = chord1Force2End;
             }
 
-            brace1Force = hostNode.Brace1.Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].First() :
+            brace1Force = hostNode.Brace1.Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].First() :
                 result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].Last();
-            brace2Force = hostNode.Brace2.Item1 == NodeOrientation.Start ? result.Value.MemberInternalForces[hostNode.Brace2.Item3.Id].First() :
+            brace2Force = hostNode.Brace2.Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.Brace2.Item3.Id].First() :
                 result.Value.MemberInternalForces[hostNode.Brace2.Item3.Id].Last();
         }
     }

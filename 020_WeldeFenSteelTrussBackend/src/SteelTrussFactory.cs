@@ -215,7 +215,7 @@ namespace WeldeFen.SteelTruss.Backend
             Factor=1.5d
           }
         },
-        LoadCombinationType = LoadCombinationType.SLSCharacteristic
+        LoadCombinationType = LoadCombinationType.ULS
       }));
     }
 
