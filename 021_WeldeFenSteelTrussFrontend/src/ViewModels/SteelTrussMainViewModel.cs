@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using WeldeFen.App.Models;
 using WeldeFen.Base.Analysis;
-using WeldeFen.Base.Logging;
 using WeldeFen.Base.Misc;
 using WeldeFen.MVVM;
 using WeldeFen.RFEMLink.Backend;
-using WeldeFen.RhinoInterface.Backend;
 using WeldeFen.RhinoInterface.DisplayClasses;
 using WeldeFen.RhinoInterface.Frontend.ViewModels;
 using WeldeFen.SteelTruss.Frontend.Models;
@@ -241,7 +239,7 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
         /// </summary>
         private void Calculate()
         {
-            List<TrussType> trussTypes = new List<TrussType> { TrussType.Pratt, TrussType.Howe, TrussType.Warren };
+            List<TrussType> trussTypes = new List<TrussType> { TrussType.K, TrussType.N, TrussType.KT };
             List<int> divisionsList = new List<int> { 2, 3, 4 };
             // The previous results, the drawn geometry, the labels and the force display are
             // cleared first, so a failed run never leaves an earlier truss on screen.
@@ -260,15 +258,15 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
                         try
                         {
                             {
-                                // The switch maps Howe and Warren to themselves and any other
-                                // value to Pratt.
+                                // The switch maps N and KT to themselves and any other
+                                // value to K.
                                 SteelTrussModel steelTrussModel = new SteelTrussModel()
                                 {
                                     TrussType = trussType switch
                                     {
-                                        (TrussType.Howe) => TrussType.Howe,
-                                        (TrussType.Warren) => TrussType.Warren,
-                                        _ => TrussType.Pratt,
+                                        (TrussType.N) => TrussType.N,
+                                        (TrussType.KT) => TrussType.KT,
+                                        _ => TrussType.K,
                                     },
                                     NoOfDiagonals = CalcNoOfDiagonals(trussType, noOfDivision),
                                 };
@@ -277,7 +275,7 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
                                 // downwards: kN/m² times 1000 times the truss spacing. With the
                                 // defaults, 0.7 kN/m² at 7 m spacing gives a dead load of -4900
                                 // N/m.
-                                _ = SteelTrussFactory.CreateSteelTruss(new InputInformation
+                                SteelTrussFactory.CreateSteelTruss(new InputInformation
                                 {
                                     HorizontalSupportSpacing = _horizontalSupportSpacing,
                                     TrussType = steelTrussModel.TrussType,
@@ -295,14 +293,14 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
                                 KarambaLink.Backend.ImportContainer importContainer = new KarambaLink.Backend.ImportContainer(steelTrussModel.AnalysisModel);
 
                                 KarambaLink.Backend.KarambaLink karambaLink = new KarambaLink.Backend.KarambaLink();
-                                _ = karambaLink.CreateKarambaGeometry(importContainer);
+                                karambaLink.CreateKarambaGeometry(importContainer);
                                 // The minimum wall thickness is entered in mm and passed in
                                 // metres, so 3 becomes 0.003.
-                                _ = karambaLink.OptimizeTruss(_targetUtilization, _minWallThickness * 0.001);
+                                karambaLink.OptimizeTruss(_targetUtilization, _minWallThickness * 0.001);
                                 _ = karambaLink.GetUtilizationOfMembers();
                                 karambaLink.GetCrossSectionFromKarambaModel(steelTrussModel.AnalysisModel);
-                                karambaLink.GetMemberResults(Base.Enums.LoadGroupType.Deadload);
-                                karambaLink.GetMemberResults(Base.Enums.LoadGroupType.Snow);
+                                karambaLink.GetMemberResults(Base.Enums.LoadGroupType.LoadCase);
+                                karambaLink.GetMemberResults(Base.Enums.LoadGroupType.LoadCombination);
 
                                 ReportMessages(importContainer);
 
@@ -350,17 +348,17 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
         }
 
         /// <summary>
-        /// The diagonal count is four per division. Howe has one fewer, so 3 divisions give 12 for
-        /// Pratt and Warren and 11 for Howe.
+        /// The diagonal count is four per division. N has one fewer, so 3 divisions give 12 for
+        /// K and KT and 11 for N.
         /// </summary>
         private int CalcNoOfDiagonals(TrussType trussType, int noOfSplits)
         {
-            if (trussType == TrussType.Pratt)
+            if (trussType == TrussType.K)
             {
                 return noOfSplits * 4;
             }
 
-            if (trussType == TrussType.Howe)
+            if (trussType == TrussType.N)
             {
                 return (noOfSplits * 4) - 1;
             }
@@ -423,7 +421,7 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
                 // The export runs on a worker thread. Progress<T> captures the UI context at
                 // construction, so ReportProgress still runs on the UI thread and can set bound
                 // properties.
-                await Task.Run(() => rFEMToWeldeFen.SendGeometryToRFEMModel(importContainer, RFEMModelType.Duplicate, progress));
+                await Task.Run(() => rFEMToWeldeFen.SendGeometryToRFEMModel(importContainer, RFEMModelType.ActiveApplicationNewModel, progress));
 
                 ReportMessages(importContainer);
                 Log.Info("Export was finished successfully");
