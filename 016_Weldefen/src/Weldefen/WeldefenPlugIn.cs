@@ -14,7 +14,7 @@ using WeldeFen.Base.Misc;
 using WeldeFen.Base.UserProject;
 using WeldeFen.DataAccess.Sync;
 using WeldeFen.EntityFramework.Repository.Services;
-using WeldeFen.MVVM;
+using WeldeFen.MVVM.Logging;
 using QuestPDF.Fluent;
 
 namespace Weldefen
@@ -104,6 +104,8 @@ namespace Weldefen
             var sections = new List<PluginReportDesign>();
             string selectedItemName = OpenModules.Count > 0 ? ModuleWindows.ReportSections(this, sections) : null;
             string path = Path.Combine(Path.GetDirectoryName(doc.Path), doc.Name + ".pdf");
+            // The report header reads its logo from Resources/ under the working directory.
+            Environment.CurrentDirectory = Path.GetDirectoryName(typeof(WeldefenPlugIn).Assembly.Location);
             new DesignItemDocument(CurrentProject, CurrentUser, sections, doc.Name, selectedItemName).GeneratePdf(path);
             return path;
         }
