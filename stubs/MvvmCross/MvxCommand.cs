@@ -10,6 +10,19 @@ namespace MvvmCross.Commands
     {
     }
 
+    /// <summary>
+    /// As MvvmCross does on WPF, a command is queried again whenever WPF's CommandManager suggests
+    /// it; where WPF is not loaded there is nothing to forward to.
+    /// </summary>
+    internal static class RequerySuggested
+    {
+        private static readonly System.Reflection.EventInfo Event = Type.GetType("System.Windows.Input.CommandManager, PresentationCore")?.GetEvent("RequerySuggested");
+
+        internal static void Add(EventHandler handler) => Event?.AddEventHandler(null, handler);
+
+        internal static void Remove(EventHandler handler) => Event?.RemoveEventHandler(null, handler);
+    }
+
     public class MvxCommand : IMvxCommand
     {
         private readonly Action _execute;
@@ -21,7 +34,7 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public event EventHandler CanExecuteChanged { add => RequerySuggested.Add(value); remove => RequerySuggested.Remove(value); }
 
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute();
 
@@ -45,7 +58,7 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public event EventHandler CanExecuteChanged { add => RequerySuggested.Add(value); remove => RequerySuggested.Remove(value); }
 
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute(Convert(parameter));
 
