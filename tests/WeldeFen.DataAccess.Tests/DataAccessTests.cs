@@ -5,7 +5,6 @@ using WeldeFen.Base.Db;
 using WeldeFen.Base.Identity;
 using WeldeFen.Base.Project;
 using WeldeFen.Base.UserProject;
-using WeldeFen.DataAccess.Sqlite.Services;
 using WeldeFen.DataAccess.Sync;
 using WeldeFen.EntityFramework.Repository.Services;
 using Xunit;

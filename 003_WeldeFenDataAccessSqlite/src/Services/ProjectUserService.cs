@@ -1,5 +1,6 @@
 using WeldeFen.Base.Project;
 using System;
+using System.Data;
 using System.Data.SQLite;
 
 namespace WeldeFen.DataAccess.Sqlite.Services
@@ -9,6 +10,13 @@ namespace WeldeFen.DataAccess.Sqlite.Services
         public ProjectUserService(string connectionString) : base(new SQLiteConnection(connectionString))
         {
 
+        }
+
+        /// <summary>
+        /// Lets the SQL Server twin (011) run these queries on its own connection.
+        /// </summary>
+        protected ProjectUserService(IDbConnection dbConnection) : base(dbConnection)
+        {
         }
 
         protected override Query AcceptProjectInvitationQuery(Guid Id, bool invitationAccepted)

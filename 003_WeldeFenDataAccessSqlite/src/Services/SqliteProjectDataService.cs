@@ -1,5 +1,6 @@
 using WeldeFen.Base.Db;
 using System;
+using System.Data;
 using System.Data.SQLite;
 
 namespace WeldeFen.DataAccess.Sqlite.Services
@@ -9,6 +10,13 @@ namespace WeldeFen.DataAccess.Sqlite.Services
         public SqliteProjectDataService(string connectionstring) : base(new SQLiteConnection(connectionstring))
         {
 
+        }
+
+        /// <summary>
+        /// Lets the SQL Server twin (011) run these queries on its own connection.
+        /// </summary>
+        protected SqliteProjectDataService(IDbConnection dbConnection) : base(dbConnection)
+        {
         }
 
         protected override Query GetInsertQuery(Data entity)

@@ -1,5 +1,6 @@
 using WeldeFen.Base.Identity;
 using System;
+using System.Data;
 using System.Data.SQLite;
 
 namespace WeldeFen.DataAccess.Sqlite.Services
@@ -9,6 +10,13 @@ namespace WeldeFen.DataAccess.Sqlite.Services
         public SqliteUserService(string connectionString) : base(new SQLiteConnection(connectionString))
         {
 
+        }
+
+        /// <summary>
+        /// Lets the SQL Server twin (011) run these queries on its own connection.
+        /// </summary>
+        protected SqliteUserService(IDbConnection dbConnection) : base(dbConnection)
+        {
         }
 
         protected override Query AuthenticateUserQuery(string userName, string password)

@@ -1,47 +1,16 @@
-using WeldeFen.Base.Db;
-using System;
+using WeldeFen.DataAccess.Sqlite.Services;
 using System.Data.SqlClient;
 
 namespace WeldeFen.DataAccess.Sql.Services
 {
     /// <summary>
-    /// SQL Server twin of SqliteProjectDataService.
+    /// SQL Server twin of SqliteProjectDataService: the same queries on a SqlConnection.
     /// </summary>
-    public class SqlProjectDataService : ProjectDataBaseService
+    public class SqlProjectDataService : SqliteProjectDataService
     {
         public SqlProjectDataService(string connectionstring) : base(new SqlConnection(connectionstring))
         {
 
-        }
-
-        protected override Query GetInsertQuery(Data entity)
-        {
-            return Query.New(entity, $"INSERT INTO projectdata (Id,ProjectId, JsonData,LastUpdated,LastUpdatedBy) VALUES (@Id,@ProjectId, @JsonData,@LastUpdated,@LastUpdatedBy)");
-        }
-
-        protected override Query GetProjectDataQuery(Guid guid)
-        {
-            return Query.New(new { Id = guid }, $"select * from projectdata where projectid=@Id");
-        }
-
-        protected override Query GetUpdateQuery(Data entity)
-        {
-            return Query.New(entity, $"UPDATE projectdata SET ProjectId = @ProjectId, JsonData = @JsonData,LastUpdated=@LastUpdated,LastUpdatedBy=@LastUpdatedBy WHERE Id = @Id");
-        }
-
-        protected override Query GetAllQuery()
-        {
-            return Query.New($"SELECT * FROM projectdata");
-        }
-
-        protected override Query GetByIdQuery(Guid id)
-        {
-            return Query.New(new { Id = id }, $"SELECT * FROM projectdata WHERE Id=@Id");
-        }
-
-        protected override Query GetDeleteQuery(Guid id)
-        {
-            return Query.New(new { Id = id }, $"DELETE FROM projectdata WHERE Id=@Id");
         }
     }
 }

@@ -1,31 +1,19 @@
 using WeldeFen.Base.Identity;
+using WeldeFen.DataAccess.Sqlite.Services;
 using System;
 using System.Data.SqlClient;
 
 namespace WeldeFen.DataAccess.Sql.Services
 {
     /// <summary>
-    /// SQL Server twin of SqliteUserService: the same queries over System.Data.SqlClient.
+    /// SQL Server twin of SqliteUserService: its queries on a SqlConnection, with the table name
+    /// bracketed as [User] where the SQLite ones leave it bare (USER is a reserved word in T-SQL).
     /// </summary>
-    public class SqlUserService : UserBaseService
+    public class SqlUserService : SqliteUserService
     {
         public SqlUserService(string connectionString) : base(new SqlConnection(connectionString))
         {
 
-        }
-
-        protected override Query AuthenticateUserQuery(string userName, string password)
-        {
-            return Query.New(new { Username = userName, Password = password }, $"SELECT * FROM [User] WHERE Email = @Username AND Password=@Password");
-        }
-        protected override Query CheckEmailExistQuery(string email)
-        {
-            return Query.New(new { Email = email }, "SELECT COUNT(*) FROM [User] WHERE Email = @Email");
-        }
-
-        protected override Query UpdatePasswordQuery(string email, string password)
-        {
-            return Query.New(new { Email = email, Password = password }, "UPDATE [User] SET Password = @Password WHERE Email = @Email");
         }
 
         protected override Query GetAllQuery()
@@ -52,6 +40,5 @@ namespace WeldeFen.DataAccess.Sql.Services
         {
             return Query.New(entity, $"UPDATE [User] SET FirstName = @FirstName, LastName = @LastName, Email = @Email, Password = @Password WHERE Id = @Id");
         }
-
     }
 }
