@@ -3,6 +3,7 @@
 // LiveChartsCore.SkiaSharpView's in-memory SKCartesianChart; the other chart settings are that chart's defaults.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
@@ -25,7 +26,7 @@ namespace LiveChartsCore.SkiaSharpView.WPF
     {
         public static readonly DependencyProperty SeriesProperty = DependencyProperty.Register(
             nameof(Series), typeof(IEnumerable<ISeries>), typeof(CartesianChart),
-            new FrameworkPropertyMetadata(Array.Empty<ISeries>(), FrameworkPropertyMetadataOptions.AffectsRender));
+            new FrameworkPropertyMetadata(Array.Empty<ISeries>(), FrameworkPropertyMetadataOptions.AffectsRender, OnSeriesChanged));
 
         public static readonly DependencyProperty XAxesProperty = DependencyProperty.Register(
             nameof(XAxes), typeof(IEnumerable<ICartesianAxis>), typeof(CartesianChart),
@@ -55,6 +56,22 @@ namespace LiveChartsCore.SkiaSharpView.WPF
             get => (IEnumerable<ICartesianAxis>)GetValue(YAxesProperty) ?? _settings.YAxes;
             set => SetValue(YAxesProperty, value);
         }
+
+        // The view models change the series' values in place; as in the package, each change redraws the chart.
+        private static void OnSeriesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var chart = (CartesianChart)d;
+            foreach (var series in e.OldValue as IEnumerable<ISeries> ?? Array.Empty<ISeries>())
+            {
+                if (series.Values is INotifyCollectionChanged values) values.CollectionChanged -= chart.OnValuesChanged;
+            }
+            foreach (var series in e.NewValue as IEnumerable<ISeries> ?? Array.Empty<ISeries>())
+            {
+                if (series.Values is INotifyCollectionChanged values) values.CollectionChanged += chart.OnValuesChanged;
+            }
+        }
+
+        private void OnValuesChanged(object sender, NotifyCollectionChangedEventArgs e) => ((IChartView)this).Invalidate();
 
         protected override void OnRender(System.Windows.Media.DrawingContext drawingContext)
         {

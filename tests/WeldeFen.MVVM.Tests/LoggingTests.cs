@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -31,9 +32,19 @@ namespace WeldeFen.MVVM.Tests
             var plain = new LogMessage(LogMessageType.Warning, "Disk low", null) { LogTime = new DateTime(2024, 5, 1, 14, 3, 7) };
             var failed = new LogMessage(LogMessageType.Error, "Save failed", new IOException("locked")) { LogTime = new DateTime(2024, 5, 1, 9, 0, 0) };
 
-            Assert.Equal("14:03:07 : Warning : Disk low", plain.Print);
-            Assert.Equal("09:00:00 : Error : Save failed : Exception System.IO.IOException: locked", failed.Print);
-            Assert.Equal(plain.Print, plain.ToString());
+            // The time separator follows the culture (a '.' in fi-FI): the expected texts are those of the invariant culture.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal("14:03:07 : Warning : Disk low", plain.Print);
+                Assert.Equal("09:00:00 : Error : Save failed : Exception System.IO.IOException: locked", failed.Print);
+                Assert.Equal(plain.Print, plain.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
