@@ -15,8 +15,8 @@ namespace WeldeFen.ConcreteBeam.Frontend.ViewModels
     using WeldeFen.ConcreteBeam.Frontend.Models;
 
     /// <summary>
-    /// Start (list) view model. It creates default beams and deep-copies design results when an
-    /// item is copied.
+    /// Start (list) view model. It creates default beams and makes a copied item a beam of its own
+    /// in the module's model.
     /// </summary>
     public class ConcreteBeamStartViewModel : DesignStartViewModelBase
     {
