@@ -100,6 +100,7 @@ namespace WeldeFen.Base.Tests
             var set = new SetOfMembers { Name = "frame" };
             set.Members.AddRange(am.Objects.Members.Values.Select(m => m.Value));
             am.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(1, set));
+            am.Objects.CrossSections.Add(new Numbered<ICrossSection>(3, new CrossSectionI("IPE200") { Material = am.Objects.Materials[2].Value }));
             am.Objects.ColumnFootings.Add(new Numbered<ColumnFooting>(1, new ColumnFooting { Location = node, Lx = 2, Ly = 2, Height = 0.6 }));
             var lc = new LoadCase { Description = "dead", SelfWeightActive = true };
             lc.LoadContainer.MemberLoads.Add(new Numbered<MemberLoad>(1, new MemberLoad { Members = { beam }, Magnitude = new Vector3d(0, 0, -10e3) }));
@@ -121,6 +122,8 @@ namespace WeldeFen.Base.Tests
             Assert.Same(node2, back.Objects.NodalSupports[1].Value.Nodes.Single());
             Assert.Same(node2, back.Objects.ColumnFootings[1].Value.Location);
             Assert.Equal("SHS 200x200x8", back.Objects.Members[2].Value.CrossSection.Name);
+            // An I section keeps its catalogue name, through which Copy takes its dimensions.
+            Assert.Equal(0.2, ((CrossSectionI)back.Objects.CrossSections[3].Value.Copy()).Height);
             Assert.Same(back.Objects.Materials[2].Value, back.Objects.Members[2].Value.CrossSection.Material);
             Assert.Same(back.Objects.Materials[1].Value, back.Objects.Surfaces[1].Value.Material);
             Assert.Equal(-30e6, ((MaterialConcrete)back.Objects.Materials[1].Value).f_ck);

@@ -31,6 +31,8 @@ namespace WeldeFen.Base.Tests
 
             var wq = new CrossSectionWQ { Height = 0.5, BottomFlangeWidth = 0.6, BottomFlangeThickness = 0.05, TopFlangeWidth = 0.4, TopFlangeThickness = 0.03, WebThickness = 0.02 };
             Near(0.0588, wq.A); Near(2.1965e-3, wq.Iy); Near(1.6670e-3, wq.Iz); Near(0.18602, wq.Centroid.Y);
+            // Bredt over the box midline 0.38 × 0.46 (flange mid to flange mid) plus the open bottom flange.
+            Near(4 * Math.Pow(0.38 * 0.46, 2) / (2 * 0.46 / 0.02 + 0.38 / 0.03 + 0.38 / 0.05) + 0.6 * Math.Pow(0.05, 3) / 3, wq.Ix);
         }
 
         [Fact]

@@ -48,15 +48,15 @@ namespace WeldeFen.Base.CrossSection;
         }
 
         /// <summary>
-        /// Area, centroid height and second moments of a shape made of rectangles that are
-        /// symmetric about the vertical axis; a rectangle with sign -1 is a void. Each part is
-        /// (width, height, bottom edge above the shape's bottom, sign).
-        /// </summary>
-        /// <summary>
         /// A length in metres as millimetres for a Name: invariant culture, without float noise.
         /// </summary>
         protected static string Mm(double length) => Math.Round(length * 1000, 6).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
+        /// <summary>
+        /// Area, centroid height and second moments of a shape made of rectangles that are
+        /// symmetric about the vertical axis; a rectangle with sign -1 is a void. Each part is
+        /// (width, height, bottom edge above the shape's bottom, sign).
+        /// </summary>
         protected static (double A, double zc, double Iy, double Iz) ComposeRectangles(params (double b, double h, double z0, double sign)[] parts)
         {
             double a = 0, s = 0;

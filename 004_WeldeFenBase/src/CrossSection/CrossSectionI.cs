@@ -11,8 +11,10 @@ namespace WeldeFen.Base.CrossSection;
 
         /// <summary>
         /// Dimensions are copied from the catalogue only when name matches an existing
-        /// CrossSectionI. An unknown name leaves them at 0.
+        /// CrossSectionI. An unknown name leaves them at 0. JSON reading comes through here too,
+        /// so a section read back keeps its catalogue name.
         /// </summary>
+        [Newtonsoft.Json.JsonConstructor]
         public CrossSectionI(string name)
         {
             _name = name;

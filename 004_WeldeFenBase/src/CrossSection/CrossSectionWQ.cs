@@ -39,7 +39,7 @@ namespace WeldeFen.Base.CrossSection
         {
             get
             {
-                double b = TopFlangeWidth - WebThickness, h = Height - BottomFlangeThickness - (TopFlangeThickness + BottomFlangeThickness) / 2;
+                double b = TopFlangeWidth - WebThickness, h = Height - (TopFlangeThickness + BottomFlangeThickness) / 2;
                 return 4 * System.Math.Pow(b * h, 2) / (2 * h / WebThickness + b / TopFlangeThickness + b / BottomFlangeThickness)
                     + OpenTorsion(BottomFlangeWidth, BottomFlangeThickness);
             }
