@@ -14,23 +14,17 @@ namespace Karamba.Elements
 
     public class BuilderElementStraightLine : BuilderElement
     {
-        public enum BucklingDir { bklY, bklZ, bklLT }
+        public enum BucklingDir { bklY, bklZ }
 
         public Line3 line;
         /// <summary>Direction the local z axis is turned towards (null: Karamba's default).</summary>
         public Vector3? zOri;
         public bool bending = true;
-        internal readonly double?[] bucklingLengths = new double?[3];
+        internal readonly double?[] bucklingLengths = new double?[2];
 
         public void BucklingLength_Set(BucklingDir dir, double length)
         {
             bucklingLengths[(int)dir] = length;
-        }
-
-        /// <summary>The buckling length set for dir, or null when the element length is to be used.</summary>
-        public double? BucklingLength(BucklingDir dir)
-        {
-            return bucklingLengths[(int)dir];
         }
     }
 

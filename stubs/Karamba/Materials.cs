@@ -6,7 +6,7 @@ namespace Karamba.Materials
 {
     public abstract class FemMaterial
     {
-        public enum FlowHypothesis { mises, tresca, huber_mises_hencky }
+        public enum FlowHypothesis { huber_mises_hencky }
 
         public string family;
         public string name;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Dlubal.RFEM5;
@@ -58,7 +59,7 @@ namespace WeldeFen.RFEMLink.Tests
                 new CrossSectionSHS { Height = 0.1, Thickness = 0.005, Material = steel },
                 new CrossSectionTS { Height = 0.5, FlangeWidth = 0.3, FlangeThickness = 0.02, WebThickness = 0.01, Material = steel },
                 new CrossSectionUZ { Height = 0.6, BottomFlangeWidth = 0.3, CorbelHeight = 0.2, TopFlangeWidth = 0.4, Material = concrete },
-                new CrossSectionWQ { BottomFlangeWidth = 0.4, BottomFlangeThickness = 0.02, WebThickness = 0.025, Height = 0.5, TopFlangeWidth = 0.3, TopFlangeThickness = 0.015, Material = steel },
+                new CrossSectionWQ { BottomFlangeWidth = 0.4, BottomFlangeThickness = 0.02, WebThickness = 0.025, Height = 0.5, TopFlangeWidth = 0.3, TopFlangeThickness = 0.0125, Material = steel },
                 new CrossSectionI("IPE200") { Material = steel },
             };
             for (int i = 0; i < sections.Length; i++)
@@ -98,13 +99,19 @@ namespace WeldeFen.RFEMLink.Tests
             return m;
         }
 
-        /// <summary>Starts a new RFEM with one empty model and sends the small model to it.</summary>
+        /// <summary>
+        /// Starts a new RFEM with one empty model and sends the small model to it, under a culture with a
+        /// decimal comma (RFEM's descriptions take a point).
+        /// </summary>
         internal static (ApplicationClass app, IModel model, ImportContainer sent) RFEMWithSmallModel()
         {
             var app = new ApplicationClass();
             var model = app.CreateModel("test");
             var sent = new ImportContainer { AnalysisModel = SmallModel() };
-            new WeldefenToRFEM().SendGeometryToRFEMModel(sent, RFEMModelType.ActiveModel, null);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { new WeldefenToRFEM().SendGeometryToRFEMModel(sent, RFEMModelType.ActiveModel, null); }
+            finally { CultureInfo.CurrentCulture = culture; }
             return (app, model, sent);
         }
 
@@ -144,7 +151,7 @@ namespace WeldeFen.RFEMLink.Tests
             string[] expected =
             {
                 "Rectangle 300/500", "RHS 200x100x8 | Ruukki", "Circle 50", "CHS 168.3x5 | Ruukki", "SHS 100x100x5 | Ruukki",
-                "TS 500/300/20/10", "UZ 600/300/200/400", "BOX(A) 400/20/25/250/500/300/15/0/0", "IPE 200",
+                "TS 500/300/20/10", "UZ 600/300/200/400", "BOX(A) 400/20/25/250/500/300/12.5/0/0", "IPE 200",
             };
             Assert.Equal(expected, Enumerable.Range(1, 9).Select(n => data.GetCrossSection(n, ItemAt.AtNo).GetData().Description));
             Assert.Equal(2, data.GetCrossSection(1, ItemAt.AtNo).GetData().MaterialNo);
@@ -168,7 +175,8 @@ namespace WeldeFen.RFEMLink.Tests
             Assert.Equal((LoadDirectionType.LocalYType, 2000.0), (live.Direction, live.Magnitude1));
 
             var co = loads.LoadCombinations[1];
-            Assert.Equal("1.35*LC1 + 1.5*LC2", co.Data.Description);
+            // the description is display text, in the culture the model was sent under
+            Assert.Equal("1,35*LC1 + 1,5*LC2", co.Data.Description);
             Assert.Equal(DesignSituationType.DesignSituationManual, co.Data.DesignSituation);
             Assert.Equal(new[] { (1, 1.35), (2, 1.5) }, co.Loadings.Select(l => (l.Loading.No, l.Factor)));
         }
@@ -223,7 +231,7 @@ namespace WeldeFen.RFEMLink.Tests
             var uz = Assert.IsType<CrossSectionUZ>(o.CrossSections[7].Value);
             Assert.Equal((0.6, 0.3, 0.2, 0.4), (uz.Height, uz.BottomFlangeWidth, uz.CorbelHeight, uz.TopFlangeWidth), new TupleTol());
             var wq = Assert.IsType<CrossSectionWQ>(o.CrossSections[8].Value);
-            Assert.Equal((0.4, 0.02, 0.025, 0.5, 0.3, 0.015),
+            Assert.Equal((0.4, 0.02, 0.025, 0.5, 0.3, 0.0125),
                 (wq.BottomFlangeWidth, wq.BottomFlangeThickness, wq.WebThickness, wq.Height, wq.TopFlangeWidth, wq.TopFlangeThickness), new TupleTol());
 
             // The IPE comes from the catalogue as a copy: the catalogue entry keeps its own material.

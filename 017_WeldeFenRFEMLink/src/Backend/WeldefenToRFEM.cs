@@ -663,7 +663,7 @@ namespace WeldeFen.RFEMLink.Backend
             }
             else if (iCrossSection is CrossSectionTS cTS)
             {
-                return $"TS {cTS.Height * 1000}/{cTS.FlangeWidth * 1000}/{cTS.FlangeThickness * 1000}/{cTS.WebThickness * 1000}";
+                return FormattableString.Invariant($"TS {cTS.Height * 1000}/{cTS.FlangeWidth * 1000}/{cTS.FlangeThickness * 1000}/{cTS.WebThickness * 1000}");
             }
             else if (iCrossSection is CrossSectionRHS || iCrossSection is CrossSectionSHS)
             {
@@ -692,7 +692,7 @@ namespace WeldeFen.RFEMLink.Backend
             {
                 // Dimensions are multiplied by 1000 for the box description, so a width of 0.3 is
                 // written as 300.
-                return $"BOX(A) {cWQ.BottomFlangeWidth * 1000}/{cWQ.BottomFlangeThickness * 1000}/{cWQ.WebThickness * 1000}/{(cWQ.TopFlangeWidth - cWQ.WebThickness * 2) * 1000}/{cWQ.Height * 1000}/{cWQ.TopFlangeWidth * 1000}/{cWQ.TopFlangeThickness * 1000}/0/0";
+                return FormattableString.Invariant($"BOX(A) {cWQ.BottomFlangeWidth * 1000}/{cWQ.BottomFlangeThickness * 1000}/{cWQ.WebThickness * 1000}/{(cWQ.TopFlangeWidth - cWQ.WebThickness * 2) * 1000}/{cWQ.Height * 1000}/{cWQ.TopFlangeWidth * 1000}/{cWQ.TopFlangeThickness * 1000}/0/0");
             }
             else if (!(iCrossSection is CrossSectionRectangle))
             {
@@ -700,7 +700,7 @@ namespace WeldeFen.RFEMLink.Backend
             }
             // The rectangle (and fallback) description is width/height scaled by 1000, for example
             // width 0.3 and height 0.5 give "Rectangle 300/500".
-            return $"Rectangle {iCrossSection.GetWidth() * 1000}/{iCrossSection.GetHeight() * 1000}";
+            return FormattableString.Invariant($"Rectangle {iCrossSection.GetWidth() * 1000}/{iCrossSection.GetHeight() * 1000}");
         }
 
         private void ConvertMaterials()
