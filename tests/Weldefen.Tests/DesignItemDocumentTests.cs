@@ -124,7 +124,6 @@ namespace Weldefen.Tests
         public void SectionsFollowInOrderOntoNewPagesEachWithHeaderAndPageOfTotal()
         {
             var path = Write(new List<PluginReportDesign> { new LinesReport("beam", 60), new LinesReport("column", 30) });
-            File.Copy(path, "/tmp/scr15/out.pdf", true);
 
             using var pdf = PdfReader.Open(path, PdfDocumentOpenMode.ReadOnly);
             var pages = pdf.Pages.Cast<PdfPage>().Select(PageText).ToList();

@@ -1,4 +1,3 @@
-using LiveChartsCore.SkiaSharpView.WPF;
 using MahApps.Metro.Controls;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,17 +72,8 @@ namespace Weldefen
             {
                 PluginReportDesign section = module switch
                 {
-                    ConcreteBeamMainViewModel beam => new ConcreteBeamReport(beam.ConcreteBeamDesignViewModel, beam, new CartesianChart
-                    {
-                        Series = beam.ConcreteBeamDesignViewModel.CrossSectionShape,
-                        XAxes = beam.ConcreteBeamDesignViewModel.XAxes,
-                        YAxes = beam.ConcreteBeamDesignViewModel.YAxes,
-                    }),
-                    ConcreteColumnMainViewModel column => new CocreteColumnReport(column.ConcreteColumnDesignViewModel, new[]
-                    {
-                        new CartesianChart { Series = column.ConcreteColumnDesignViewModel.MNCurve_y, XAxes = column.ConcreteColumnDesignViewModel.XAxesM_y, YAxes = column.ConcreteColumnDesignViewModel.YAxesM_y },
-                        new CartesianChart { Series = column.ConcreteColumnDesignViewModel.MNCurve_z, XAxes = column.ConcreteColumnDesignViewModel.XAxesM_z, YAxes = column.ConcreteColumnDesignViewModel.YAxesM_z },
-                    }),
+                    ConcreteBeamMainViewModel beam => new ConcreteBeamReport(beam.ConcreteBeamDesignViewModel, beam, beam.GetChart()),
+                    ConcreteColumnMainViewModel column => new CocreteColumnReport(column.ConcreteColumnDesignViewModel, column.GetCharts()),
                     _ => null,
                 };
                 if (section == null)
