@@ -103,7 +103,7 @@ namespace Weldefen
         {
             var sections = new List<PluginReportDesign>();
             string selectedItemName = OpenModules.Count > 0 ? ModuleWindows.ReportSections(this, sections) : null;
-            string path = Path.Combine(Path.GetDirectoryName(doc.Path), doc.Name + ".pdf");
+            string path = Path.ChangeExtension(doc.Path, ".pdf");
             // The report header reads its logo from Resources/ under the working directory.
             Environment.CurrentDirectory = Path.GetDirectoryName(typeof(WeldefenPlugIn).Assembly.Location);
             new DesignItemDocument(CurrentProject, CurrentUser, sections, doc.Name, selectedItemName).GeneratePdf(path);
