@@ -38,8 +38,8 @@ namespace Rhino
         /// <summary>Full path of the document's file; null until it is saved.</summary>
         public string Path { get; private set; }
 
-        /// <summary>The file name without extension; null for an unsaved document.</summary>
-        public string Name => Path == null ? null : System.IO.Path.GetFileNameWithoutExtension(Path);
+        /// <summary>The document's file name; null for an unsaved document.</summary>
+        public string Name => Path == null ? null : System.IO.Path.GetFileName(Path);
 
         /// <summary>Writes the document and makes the file its path.</summary>
         public bool SaveAs(string path)
