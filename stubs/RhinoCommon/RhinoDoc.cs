@@ -117,8 +117,6 @@ namespace Rhino.DocObjects.Tables
             _doc = doc;
         }
 
-        public int Count => _doc.File3dm.Objects.Count;
-
         public Guid AddBrep(Brep brep) => _doc.File3dm.Objects.AddBrep(brep);
 
         public Guid AddBrep(Brep brep, ObjectAttributes attributes) => _doc.File3dm.Objects.AddBrep(brep, attributes);

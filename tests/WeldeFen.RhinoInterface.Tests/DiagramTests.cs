@@ -51,7 +51,8 @@ namespace WeldeFen.RhinoInterface.Tests
                 Assert.Equal(-10000 / 7500d, view.DisplayPipeline.BoundingBox.Min.Z, 6);
                 Assert.Contains(view.DisplayPipeline.Calls, c => c.Method == "DrawLine");
                 DrawCall[] labels = view.DisplayPipeline.Calls.Where(c => c.Method == "Draw2dText").ToArray();
-                Assert.Equal(new[] { "20kNm", "-10kNm" }, labels.Select(l => l.Text));
+                // Written in the user's culture, whose minus sign may not be "-".
+                Assert.Equal(new[] { "20kNm", $"{-10}kNm" }, labels.Select(l => l.Text));
                 // Each label stands 0.2 beyond its value: the maximum at midspan, the minimum at the start.
                 Assert.Equal(view.ActiveViewport.WorldToClient(new Point3d(3, 0, 20000 / 7500d + 0.2)), labels[0].ScreenPoint);
                 Assert.Equal(view.ActiveViewport.WorldToClient(new Point3d(0, 0, -10000 / 7500d - 0.2)), labels[1].ScreenPoint);

@@ -84,7 +84,8 @@ namespace WeldeFen.RhinoInterface.Tests
 
             Assert.Equal(("HEA 200", new Point3d(3, 0, 3)), sections[0]);
             Assert.Equal(new Point3d(6, 2, 3), sections[1].Item2);
-            Assert.Equal("0.57", values[0].Item1);
+            // Rounded to two decimals and written in the user's culture.
+            Assert.Equal(0.57.ToString(), values[0].Item1);
             Assert.Equal(new Point3d(6, 2, 3), values[1].Item2);
         }
 

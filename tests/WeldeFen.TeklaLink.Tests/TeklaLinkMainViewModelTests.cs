@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Rhino.Geometry;
 using Surface = WeldeFen.Base.Analysis.Surface;
@@ -53,11 +56,18 @@ namespace WeldeFen.TeklaLink.Tests
             return new TeklaLinkMainViewModel(appModel);
         }
 
-        private static async Task SendAsync(TeklaLinkMainViewModel viewModel)
+        /// <summary>
+        /// Runs the command on one UI thread, as the screen does: the progress reports and the messages after the run
+        /// are posted to it and reach the (unlocked) log one at a time, all before this returns.
+        /// </summary>
+        private static void Send(TeklaLinkMainViewModel viewModel)
         {
             Assert.True(viewModel.CanExecute);
-            viewModel.SendToTeklaCommand.Execute(null);
-            await viewModel.MyTaskNotifier.Task;
+            UiThread.Run(() =>
+            {
+                viewModel.SendToTeklaCommand.Execute(null);
+                return viewModel.MyTaskNotifier.Task;
+            });
         }
 
         private static List<string> Messages(TeklaLinkMainViewModel viewModel, LogMessageType type)
@@ -66,11 +76,11 @@ namespace WeldeFen.TeklaLink.Tests
         }
 
         [Fact]
-        public async Task SendToTekla_SendsTheSharedModelAndLogsSuccess()
+        public void SendToTekla_SendsTheSharedModelAndLogsSuccess()
         {
             var viewModel = ViewModelOverFrame();
 
-            await SendAsync(viewModel);
+            Send(viewModel);
 
             Assert.Equal(2, TModel.CommitCount);
             var beams = TModel.Committed.OfType<TBeam>().ToDictionary(b => b.Name);
@@ -81,23 +91,58 @@ namespace WeldeFen.TeklaLink.Tests
             Assert.Equal("Wall", plate.Name);
             Assert.Equal("PL12", plate.Profile.ProfileString);
             Assert.Equal(4, plate.Contour.ContourPoints.Count);
+            // Four progress steps and the success, in whichever order the run and the posted reports came.
+            Assert.Equal(5, Messages(viewModel, LogMessageType.Info).Count);
             Assert.Contains("Export was finished successfully", Messages(viewModel, LogMessageType.Info));
             Assert.Empty(Messages(viewModel, LogMessageType.Error));
             Assert.True(viewModel.CanExecute);
         }
 
         [Fact]
-        public async Task SendToTekla_TeklaNotRunning_LogsTheErrorAndCanRunAgain()
+        public void SendToTekla_TeklaNotRunning_LogsTheErrorAndCanRunAgain()
         {
             TModel.IsRunning = false;
             var viewModel = ViewModelOverFrame();
 
-            await SendAsync(viewModel);
+            Send(viewModel);
 
             Assert.Equal(new[] { "Tekla 2021 is not running" }, Messages(viewModel, LogMessageType.Error));
             Assert.Empty(TModel.Inserted);
             Assert.True(viewModel.CanExecute);
             Assert.Equal(0, viewModel.Progress);
+        }
+    }
+
+    /// <summary>A UI thread for the tests: work posted to it runs in order on the thread that called Run.</summary>
+    internal sealed class UiThread : SynchronizationContext
+    {
+        private readonly BlockingCollection<Action> _posted = new BlockingCollection<Action>();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            _posted.Add(() => d(state));
+        }
+
+        /// <summary>Starts the work here and runs what is posted until the work's task has ended.</summary>
+        public static void Run(Func<Task> start)
+        {
+            SynchronizationContext previous = Current;
+            var ui = new UiThread();
+            SetSynchronizationContext(ui);
+            try
+            {
+                Task task = start();
+                task.ContinueWith(_ => ui._posted.Add(null), TaskScheduler.Default);
+                for (Action next = ui._posted.Take(); next != null; next = ui._posted.Take())
+                {
+                    next();
+                }
+                task.GetAwaiter().GetResult();
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
         }
     }
 }

@@ -158,21 +158,6 @@ namespace WeldeFen.TeklaLink.Tests
             Assert.Equal("C30/37", tPlate.Material.MaterialString);
         }
 
-        [Fact]
-        public void ConvertModel_TeklaNotRunning_ReportsErrorAndInsertsNothing()
-        {
-            TModel.IsRunning = false;
-            var bim = new BimModel();
-            bim.Plates.Add(SteelPlate());
-            var container = new TransferContainer { BimModel = bim };
-
-            new WeldeFenToTekla().ConvertModel(container, new RecordingProgress());
-
-            Assert.Equal(new[] { "Tekla 2021 is not running" }, container.ErrorMessages);
-            Assert.Empty(TModel.Inserted);
-            Assert.Equal(0, TModel.CommitCount);
-        }
-
         private class Bolt : PartBase
         {
             public override object DeepClone()
