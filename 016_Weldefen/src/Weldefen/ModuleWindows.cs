@@ -46,9 +46,10 @@ namespace Weldefen
         /// <summary>Gives each open design module the open project's data, or clears it.</summary>
         internal static void Restore(WeldefenPlugIn plugIn)
         {
-            foreach (var module in plugIn.OpenModules.Where(m => m.Value is DesignMainViewModelBase))
+            foreach (var module in plugIn.OpenModules)
             {
-                var design = (DesignMainViewModelBase)module.Value;
+                if (module.Value is not DesignMainViewModelBase design)
+                    continue;
                 if (plugIn.ProjectData.TryGetValue(module.Key, out var wrapper))
                     design.Load(wrapper);
                 else
@@ -58,8 +59,11 @@ namespace Weldefen
 
         internal static void Save(WeldefenPlugIn plugIn)
         {
-            foreach (var module in plugIn.OpenModules.Where(m => m.Value is DesignMainViewModelBase))
-                plugIn.ProjectData[module.Key] = ((DesignMainViewModelBase)module.Value).Save();
+            foreach (var module in plugIn.OpenModules)
+            {
+                if (module.Value is DesignMainViewModelBase design)
+                    plugIn.ProjectData[module.Key] = design.Save();
+            }
         }
 
         /// <summary>
