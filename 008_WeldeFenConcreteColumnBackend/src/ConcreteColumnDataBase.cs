@@ -295,6 +295,6 @@ namespace WeldeFen.ConcreteColumn.Backend
         public abstract void SetRebarLocations();
         protected abstract Point3d CalculateCapasityWithStrains(double botStrain, double topStrain, MomentDirection direction);
 
-        protected int _noOfDivisions = 20;
+        protected const int _noOfDivisions = 20;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FastDeepCloner;
 using Newtonsoft.Json;
 using Rhino.Geometry;
 using WeldeFen.Base.Analysis;
@@ -127,6 +128,16 @@ namespace WeldeFen.ConcreteColumn.Tests
 
             var both = Circle(my: 100e3, mz: 100e3);
             Assert.Equal(2 * u, both.DesignCalculations.Utilization, 3);
+        }
+
+        /// <summary>The start screen's copy is a clone made without a constructor; it keeps its concrete.</summary>
+        [Fact]
+        public void Copy_KeepsTheSquashLoad()
+        {
+            var column = Rectangle(myStart: 100e3);
+            var copy = DeepCloner.Clone(column, FieldType.PropertyInfo);
+            copy.Calculate();
+            Assert.Equal(column.CapacityCurve_Y.Min(p => p.Y), copy.CapacityCurve_Y.Min(p => p.Y), 6);
         }
 
         [Fact]

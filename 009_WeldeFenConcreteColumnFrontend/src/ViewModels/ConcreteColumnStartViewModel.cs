@@ -10,6 +10,7 @@ using MvvmCross;
 using MvvmCross.ViewModels;
 using Rhino.Geometry;
 using System;
+using System.Linq;
 using System.Windows;
 
 namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
@@ -22,6 +23,37 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             _title = "Concrete Column Designer";
             Column2Text = "Cross Section";
             ShowOptimizationButton = Visibility.Visible;
+        }
+
+        protected override void CopyItem()
+        {
+            // The base call appends the copy as the last item. Its cloned member, cross section and
+            // material get Ids of their own and join the module's analysis model with a copy of the
+            // source's internal forces; setting the model then builds the copy's own checks.
+            base.CopyItem();
+            if (SelectedDesignItem == null)
+                return;
+            var model = ((ConcreteColumnMainViewModel)_mainViewModel).AnalysisModel;
+            var analysisObjects = model.Objects;
+            var column = ((ColumnModel)DesignItems.Last()).ConcreteColumn;
+            MemberBase member = column.Member;
+            Guid sourceId = member.Id;
+            member.Id = Guid.NewGuid();
+            member.CrossSection.Id = Guid.NewGuid();
+            member.CrossSection.Material.Id = Guid.NewGuid();
+            analysisObjects.Materials.Add(new Numbered<IMaterial>(analysisObjects.Materials.GetNextNumber(), member.CrossSection.Material));
+            analysisObjects.CrossSections.Add(new Numbered<ICrossSection>(analysisObjects.CrossSections.GetNextNumber(), member.CrossSection));
+            analysisObjects.Members.Add(new Numbered<MemberBase>(analysisObjects.Members.GetNextNumber(), member));
+            foreach (var caseResults in model.Results.LoadCombinations.Values)
+            {
+                if (caseResults.MemberInternalForces.TryGetValue(sourceId, out var forces))
+                {
+                    var copiedForces = new MemberInternalForces(member, forces.LoadGroup);
+                    copiedForces.AddRange(forces.Select(f => new MemberInternalForce(f.N, f.Vy, f.Vz, f.Mx, f.My, f.Mz, f.Location)));
+                    caseResults.MemberInternalForces.Add(member.Id, copiedForces);
+                }
+            }
+            column.AnalysisModel = model;
         }
 
         /// <summary>

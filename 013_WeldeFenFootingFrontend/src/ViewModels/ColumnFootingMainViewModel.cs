@@ -156,6 +156,36 @@ namespace WeldeFen.Footing.Frontend.ViewModels
             Column2Text = "Dimensions";
         }
 
+        protected override void CopyItem()
+        {
+            // The base call appends the copy as the last item. Its cloned footing and node get Ids
+            // of their own and join the module's analysis model with a copy of the source's support
+            // forces under the new node; setting the model then builds the copy's own checks.
+            base.CopyItem();
+            if (SelectedDesignItem == null)
+            {
+                return;
+            }
+            var analysisModel = ((ColumnFootingMainViewModel)_mainViewModel).AnalysisModel;
+            var objects = analysisModel.Objects;
+            var footingData = ((ColumnFootingModel)DesignItems.Last()).FootingData;
+            var columnFooting = footingData.ColumnFooting;
+            Guid sourceNodeId = columnFooting.Location.Id;
+            columnFooting.Id = Guid.NewGuid();
+            columnFooting.Location.Id = Guid.NewGuid();
+            objects.Nodes.Add(new Numbered<Node>(objects.Nodes.GetNextNumber(), columnFooting.Location));
+            objects.ColumnFootings.Add(new Numbered<Base.Analysis.ColumnFooting>(objects.ColumnFootings.GetNextNumber(), columnFooting));
+            foreach (var caseResults in analysisModel.Results.LoadCombinations.Values)
+            {
+                if (caseResults.SupportForces.TryGetValue(sourceNodeId, out var f))
+                {
+                    caseResults.SupportForces.Add(columnFooting.Location.Id, new SupportForce(f.Px, f.Py, f.Pz, f.Mx, f.My, f.Mz));
+                }
+            }
+            footingData.AnalysisModel = analysisModel;
+            footingData.DesignCalculations = new DesignCalculationsColumnFooting(footingData, analysisModel.Results);
+        }
+
         /// <summary>
         /// Each new item adds its own material, column section, node and footing to the shared
         /// analysis model, numbered after the existing ones.
