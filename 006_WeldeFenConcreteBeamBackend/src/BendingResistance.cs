@@ -31,7 +31,7 @@ public class BendingResistance : IResistanceCalculation
     {
         RCRectBeamData beamData = BeamData;
 
-        double Myypd = MemberInternalForce.My;
+        double Myypd = System.Math.Abs(MemberInternalForce.My);
 
         double bredde = beamData.CrossSection.Width;
         double d = beamData.d;

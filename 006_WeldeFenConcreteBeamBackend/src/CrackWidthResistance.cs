@@ -131,7 +131,7 @@ public class CrackWidthResistance : IResistanceCalculation
         }
         
         double x = ConcreteGeneral.SolveNeutralAxis(alpha_e_eff, A_s, d, this.BeamData.CrossSection.Width);
-        double M_RQP = this.MemberInternalForce.My;
+        double M_RQP = Math.Abs(this.MemberInternalForce.My);
         // Same cracked-section stress as in the search, but with the actual quasi-permanent
         // moment.
         double sigma_s = M_RQP / ((d - x / 3) * A_s);

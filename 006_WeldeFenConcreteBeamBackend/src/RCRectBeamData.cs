@@ -89,11 +89,11 @@ public class RCRectBeamData : RCCalculationBase
     public double Theta { get; set; }
 
     /// <summary>
-    /// Cracking moment as b*h^2/2*f_ct. Example: b 0.3, h 0.5, f_ctm 2.9 gives 0.1088.
+    /// Cracking moment as b*h^2/6*f_ct. Example: b 0.3, h 0.5, f_ctm 2.9 gives 0.03625.
     /// </summary>
-    public double M_cr_mean => this.CrossSection.Width * Math.Pow(this.CrossSection.Height, 2) / 2 * ((MaterialConcrete)this.CrossSection.Material).f_ctm;
-    public double M_cr_0_05 => this.CrossSection.Width * Math.Pow(this.CrossSection.Height, 2) / 2 * ((MaterialConcrete)this.CrossSection.Material).f_ctk_005;
-    public double M_cr_0_95 => CrossSection.Width * Math.Pow(CrossSection.Height, 2) / 2 * ((MaterialConcrete)CrossSection.Material).f_ctk_095;
+    public double M_cr_mean => this.CrossSection.Width * Math.Pow(this.CrossSection.Height, 2) / 6 * ((MaterialConcrete)this.CrossSection.Material).f_ctm;
+    public double M_cr_0_05 => this.CrossSection.Width * Math.Pow(this.CrossSection.Height, 2) / 6 * ((MaterialConcrete)this.CrossSection.Material).f_ctk_005;
+    public double M_cr_0_95 => CrossSection.Width * Math.Pow(CrossSection.Height, 2) / 6 * ((MaterialConcrete)CrossSection.Material).f_ctk_095;
 
     public List<ReinforcementSimple> MainReinforcements { get; } = new();
 

@@ -64,6 +64,9 @@ namespace WeldeFen.Calculation.Tests
             Assert.Equal(300e3 / n1Rd, Joints1_8.NKTrussJointChordYielding(0, 0, -250e3, 300e3, 0.1, 0.1, Theta, Theta, 0.02, 0, 0.008, 0.005, 0.005, 0.2, 0.1, 0.1, 355e6, A0, W0, 1), 9);
             // A compressed brace 2 governs as well.
             Assert.Equal(300e3 / n1Rd, Joints1_8.NKTrussJointChordYielding(0, 0, 100e3, -300e3, 0.1, 0.1, Theta, Theta, 0.02, 0, 0.008, 0.005, 0.005, 0.2, 0.1, 0.1, 355e6, A0, W0, 1), 9);
+            // A compressed chord reduces both braces: n = 1600 kN / (A0 · f_y0), k_n = 1.3 − 0.4 · n / 0.5.
+            double k_n = 1.3 - 0.4 * (1600e3 / (A0 * 355e6)) / 0.5;
+            Assert.Equal(300e3 / (k_n * n1Rd), Joints1_8.NKTrussJointChordYielding(-1600e3, 0, 100e3, -300e3, 0.1, 0.1, Theta, Theta, 0.02, 0, 0.008, 0.005, 0.005, 0.2, 0.1, 0.1, 355e6, A0, W0, 1), 9);
         }
 
         [Fact]

@@ -75,6 +75,11 @@ public class ConcreteBeamTests
         Assert.Equal(219329.56, bending.M_Rd, 0);
         Assert.Equal(150 / 219.32956, bending.Utilization, 5);
         Assert.Equal(bending.Utilization, beam.DesignCalculations.Utilization, 9);
+
+        // A hogging moment is designed by its size.
+        var hogging = Beam(false, my: -150e3, vz: 20e3);
+        hogging.Calculate();
+        Assert.Equal(bending.Utilization, hogging.DesignCalculations.Utilization, 9);
     }
 
     [Fact]
@@ -119,8 +124,12 @@ public class ConcreteBeamTests
         // w_k = 0.3 mm at σ_s = 343.4 MPa (tension stiffening branch): M = 343.4 · 0.395 · 1256.6 = 170.4 kNm
         Assert.Equal(170435.6, crack.M_Rqp, 170435.6 * 0.005);
         Assert.Equal(0.18003, beam.DesignCalculations.StiffnessCalculations.X_creep, 5);
-        // M_cr = b h² / 2 · f_ctm = 0.3 · 0.25 / 2 · 2.896 MPa
-        Assert.Equal(108617.56, beam.M_cr_mean, 1);
+        // M_cr = b h² / 6 · f_ctm = 0.3 · 0.25 / 6 · 2.896 MPa
+        Assert.Equal(36205.85, beam.M_cr_mean, 0);
+
+        var hogging = Beam(false, m_qp: -100e3);
+        hogging.Calculate();
+        Assert.Equal(crack.w_k, Qp(hogging).CrackWidthCalculations[0].w_k, 12);
     }
 
     [Fact]

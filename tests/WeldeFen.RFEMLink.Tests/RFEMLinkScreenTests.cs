@@ -45,5 +45,18 @@ namespace WeldeFen.RFEMLink.Tests
             var forces = am.Results.LoadCases.Values.Single().MemberInternalForces[am.Objects.Members[1].Guid];
             Assert.Equal(22.5, forces[1].My);
         }
+
+        [Fact]
+        public async Task Screen_GeometryImportWithRFEMClosedKeepsTheModel()
+        {
+            new ApplicationClass().Close();
+            var vm = new RFEMLinkMainViewModel(new WeldeFenAppModel(new MainLog(false)));
+            var model = vm.AppModel.MainModel;
+
+            vm.GetGeometryCommand.Execute(null);
+            await vm.MyTaskNotifier.Task;
+
+            Assert.Same(model, vm.AppModel.MainModel);
+        }
     }
 }

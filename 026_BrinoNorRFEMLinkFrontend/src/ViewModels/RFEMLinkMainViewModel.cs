@@ -207,6 +207,8 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
                 void importGeometry() => r.GetGeometryFromActiveModel(importContainer, progress);
                 await Task.Run(importGeometry);
                 ReportMessages(importContainer);
+                if (importContainer.ErrorMessages.Count > 0)
+                    return;
                 Log.Info("Import was finished successfully");
                 
                 AppModel.MainModel = analysisModel;

@@ -88,10 +88,7 @@ namespace WeldeFen.Calculation.Steel.Eurocode3
             double N1P = 8.9 * k_p * f_yk0 * Math.Pow(t_0, 2) * Math.Sqrt(beta) / Math.Sin(delta_1) * eta / gamma_M5;
             double ratio_N1 = Math.Abs(N_1Ed) / N1P;
 
-            // Brace 2 uses an unreduced factor of 1, so chord stress only lowers the brace 1
-            // capacity.
-            double k_p1 = 1;
-            double N2P = 8.9 * k_p1 * f_yk0 * Math.Pow(t_0, 2) * Math.Sqrt(beta) / Math.Sin(delta_2) * eta / gamma_M5;
+            double N2P = 8.9 * k_p * f_yk0 * Math.Pow(t_0, 2) * Math.Sqrt(beta) / Math.Sin(delta_2) * eta / gamma_M5;
             double ratio_N2 = Math.Abs(N_2Ed) / N2P;
 
             double utilization = Math.Max(ratio_N1, ratio_N2);
