@@ -33,20 +33,18 @@ namespace WeldeFen.DataAccess.Tests
         }
 
         [Fact]
-        public async Task Users_RegisterKeepsGivenIdAndListsById()
+        public async Task Users_RegisterGivesIdsAndListsById()
         {
             using var db = NewContext();
-            var given = NewUser("given@b.c");
-            var id = given.Id = Guid.NewGuid();
+            var first = NewUser("first@b.c");
             var fresh = NewUser("fresh@b.c");
 
-            Assert.True(await db.User.RegisterUserAsync(given));
+            Assert.True(await db.User.RegisterUserAsync(first));
             Assert.True(await db.User.RegisterUserAsync(fresh));
 
-            Assert.Equal(id, given.Id);
             Assert.NotEqual(Guid.Empty, fresh.Id);
-            Assert.Equal("given@b.c", (await db.User.GetUserByIdAsync(id)).Email);
-            Assert.Equal(new[] { id, fresh.Id }.OrderBy(g => g), (await db.User.GetAllUsersAsync()).Select(u => u.Id).OrderBy(g => g));
+            Assert.Equal("first@b.c", (await db.User.GetUserByIdAsync(first.Id)).Email);
+            Assert.Equal(new[] { first.Id, fresh.Id }.OrderBy(g => g), (await db.User.GetAllUsersAsync()).Select(u => u.Id).OrderBy(g => g));
             Assert.Null(await db.User.GetUserByIdAsync(Guid.NewGuid()));
             Assert.True(await db.User.CheckEmailExists("fresh@b.c"));
             Assert.False(await db.User.CheckEmailExists("nobody@b.c"));
@@ -97,9 +95,10 @@ namespace WeldeFen.DataAccess.Tests
             var project = NewProject("Bridge");
             await db.Project.AddProjectAsync(project);
             Guid userId = Guid.NewGuid(), otherId = Guid.NewGuid();
-            var invitation = new ProjectUser { Id = Guid.NewGuid(), ProjectId = project.Id, UserId = userId };
+            // Invitations without an Id get one of their own.
+            var invitation = new ProjectUser { ProjectId = project.Id, UserId = userId };
             Assert.True(await db.ProjectUser.InviteUserToProjectAsync(invitation));
-            await db.ProjectUser.InviteUserToProjectAsync(new ProjectUser { Id = Guid.NewGuid(), ProjectId = project.Id, UserId = otherId });
+            Assert.True(await db.ProjectUser.InviteUserToProjectAsync(new ProjectUser { ProjectId = project.Id, UserId = otherId }));
 
             Assert.Equal(2, (await db.ProjectUser.GetProjectUsersAsync(project.Id)).Count());
             Assert.Equal(project.Id, Assert.Single(await db.ProjectUser.GetUserProjects(userId)).ProjectId);

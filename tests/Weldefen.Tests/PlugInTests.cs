@@ -4,6 +4,7 @@ using System.Linq;
 using PdfSharpCore.Pdf.IO;
 using Rhino;
 using Rhino.PlugIns;
+using WeldeFen.EntityFramework.Repository.Services;
 using Xunit;
 
 namespace Weldefen.Tests
@@ -56,6 +57,10 @@ namespace Weldefen.Tests
             var data = WeldefenPlugIn.Instance.DbContext.ProjectData.GetProjectData(project.Id).Result.Single();
             Assert.Equal(WeldefenPlugIn.Instance.CurrentUser.Id, data.LastUpdatedBy);
             Assert.Empty(WeldefenPlugIn.Instance.ProjectData);
+            // With the shipped empty central setting the Sync services keep the rows in the local database.
+            Assert.IsType<SyncProjectService>(WeldefenPlugIn.Instance.DbContext.Project);
+            var local = new WeldeFen.DataAccess.Sqlite.Services.ProjectService($"Data Source={Path.Combine(AppContext.BaseDirectory, "WeldeFen.db")}");
+            Assert.Equal(project.Id, local.GetProjectByNameAsync(name).Result.Id);
 
             string folder = Directory.CreateTempSubdirectory("weldefen-").FullName;
             RhinoDoc.ActiveDoc.SaveAs(Path.Combine(folder, "Hall.3dm"));

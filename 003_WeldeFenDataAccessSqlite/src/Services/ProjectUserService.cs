@@ -29,6 +29,8 @@ namespace WeldeFen.DataAccess.Sqlite.Services
 
         protected override Query GetInsertQuery(ProjectUser projectuser)
         {
+            if (projectuser.Id == Guid.Empty)
+                projectuser.Id = Guid.NewGuid();
             return Query.New(new { Id=projectuser.Id,UserId = projectuser.UserId, ProjectId = projectuser.ProjectId , InvitationAccepted=false,InvitationDate=DateTime.UtcNow}, 
             $"INSERT INTO ProjectUser (Id, UserId, ProjectId, InvitationAccepted, InvitationDate) VALUES " +
                 $"(@Id, @UserId, @ProjectId, @InvitationAccepted, @InvitationDate)");

@@ -23,14 +23,15 @@ namespace WeldeFen.MVVM.Logging
         public MainLog MainLog => _mainLog;
 
         /// <summary>
-        /// Inserting at index 0 keeps the list newest-first; nothing here reaches log4net, and the
-        /// exception is only kept on the message.
+        /// Inserting at index 0 keeps the list newest-first; the message also goes to the log4net
+        /// logger, with the exception.
         /// </summary>
         public void Info(string txt, Exception exception = null)
         {
             if (CanLog() && _mainLog != null && _mainLog.AllowLogging)
             {
                 _mainLog.LogMessages.Insert(0, new LogMessage(LogMessageType.Info, txt, exception));
+                _innerLogger.Info(txt, exception);
             }
         }
 
@@ -39,6 +40,7 @@ namespace WeldeFen.MVVM.Logging
             if (CanLog() && _mainLog != null && _mainLog.AllowLogging)
             {
                 _mainLog.LogMessages.Insert(0, new LogMessage(LogMessageType.Warning, txt, exception));
+                _innerLogger.Warn(txt, exception);
             }
         }
 
@@ -47,6 +49,7 @@ namespace WeldeFen.MVVM.Logging
             if (CanLog() && _mainLog != null && _mainLog.AllowLogging)
             {
                 _mainLog.LogMessages.Insert(0, new LogMessage(LogMessageType.Error, txt, exception));
+                _innerLogger.Error(txt, exception);
             }
         }
 

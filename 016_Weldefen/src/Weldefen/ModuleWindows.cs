@@ -5,7 +5,9 @@ using System.Windows;
 using Weldefen.Commands;
 using Weldefen.Plugins.Export.Plugins.Concrete;
 using WeldeFen.App.ViewModels;
+using WeldeFen.ConcreteBeam.Frontend.Models;
 using WeldeFen.ConcreteBeam.Frontend.ViewModels;
+using WeldeFen.ConcreteColumn.Frontend.Models;
 using WeldeFen.ConcreteColumn.Frontend.ViewModels;
 
 namespace Weldefen
@@ -67,26 +69,30 @@ namespace Weldefen
         }
 
         /// <summary>
-        /// Adds the beam and column modules' report sections, every item checked, and returns the
-        /// first open design module's selected item name.
+        /// Adds the beam and column modules' report sections, each with the item its design view
+        /// holds checked (the sections print that view's values), and returns the first checked
+        /// item's name.
         /// </summary>
         internal static string ReportSections(WeldefenPlugIn plugIn, List<PluginReportDesign> sections)
         {
             foreach (var module in plugIn.OpenModules.Values)
             {
-                PluginReportDesign section = module switch
+                (PluginReportDesign Section, object Shown) report = module switch
                 {
-                    ConcreteBeamMainViewModel beam => new ConcreteBeamReport(beam.ConcreteBeamDesignViewModel, beam, beam.GetChart()),
-                    ConcreteColumnMainViewModel column => new CocreteColumnReport(column.ConcreteColumnDesignViewModel, column.GetCharts()),
-                    _ => null,
+                    ConcreteBeamMainViewModel beam => (new ConcreteBeamReport(beam.ConcreteBeamDesignViewModel, beam, beam.GetChart()), beam.ConcreteBeamDesignViewModel.BeamData),
+                    ConcreteColumnMainViewModel column => (new CocreteColumnReport(column.ConcreteColumnDesignViewModel, column.GetCharts()), column.ConcreteColumnDesignViewModel.ConcreteColumn),
+                    _ => (null, null),
                 };
-                if (section == null)
+                if (report.Section == null)
                     continue;
                 foreach (var item in ((DesignMainViewModelBase)module).StartViewModel.DesignItems)
-                    section.Items.Add(new PluginReportItem(item) { IsChecked = true });
-                sections.Add(section);
+                {
+                    object data = item switch { BeamModel beam => beam.BeamData, ColumnModel column => column.ConcreteColumn, _ => null };
+                    report.Section.Items.Add(new PluginReportItem(item) { IsChecked = data != null && data == report.Shown });
+                }
+                sections.Add(report.Section);
             }
-            return plugIn.OpenModules.Values.OfType<DesignMainViewModelBase>().Select(m => m.StartViewModel.SelectedDesignItem?.Name).FirstOrDefault();
+            return sections.SelectMany(s => s.Items).FirstOrDefault(i => i.IsChecked == true)?.Name;
         }
     }
 }

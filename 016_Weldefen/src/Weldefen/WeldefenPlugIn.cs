@@ -96,8 +96,8 @@ namespace Weldefen
         private Data GetData() => DbContext.ProjectData.GetProjectData(CurrentProject.Id).Result.FirstOrDefault();
 
         /// <summary>
-        /// Writes the report of the open beam and column modules, every item checked, as a PDF
-        /// beside the Rhino document, and returns its path.
+        /// Writes the report of the open beam and column modules, each with the item its design
+        /// view holds, as a PDF beside the Rhino document, and returns its path.
         /// </summary>
         public string WriteReport(RhinoDoc doc)
         {

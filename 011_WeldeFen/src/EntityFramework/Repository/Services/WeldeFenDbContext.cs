@@ -1,12 +1,12 @@
 using WeldeFen.DataAccess.Contracts;
-using WeldeFen.DataAccess.Sqlite.Services;
+using WeldeFen.DataAccess.Sync;
 using System;
 
 namespace WeldeFen.EntityFramework.Repository.Services
 {
     /// <summary>
-    /// Despite the remote parameter, every service here uses only the local SQLite connection
-    /// string.
+    /// Every service here is a Sync service over the central and the local connection string; with
+    /// no central database, each call ends in the local one.
     /// </summary>
     public class WeldeFenDbContext : IDisposable
     {
@@ -17,10 +17,10 @@ namespace WeldeFen.EntityFramework.Repository.Services
 
         public WeldeFenDbContext(string remoteConnectionString, string localConnectionString)
         {
-            this.User = new SqliteUserService(localConnectionString);
-            this.ProjectData = new SqliteProjectDataService(localConnectionString);
-            this.Project = new ProjectService(localConnectionString);
-            this.ProjectUser = new ProjectUserService(localConnectionString);
+            this.User = new SyncUserService(remoteConnectionString, localConnectionString);
+            this.ProjectData = new SyncDataService(remoteConnectionString, localConnectionString);
+            this.Project = new SyncProjectService(remoteConnectionString, localConnectionString);
+            this.ProjectUser = new SyncProjectUserService(remoteConnectionString, localConnectionString);
         }
 
         public IUserService User { get; }
