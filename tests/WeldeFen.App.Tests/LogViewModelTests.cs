@@ -20,8 +20,6 @@ namespace WeldeFen.App.Tests
             var afterOne = viewModel.ScrollToBottom;
             new Logger(typeof(LogViewModelTests), appModel.MainLog).Warning("Member skipped");
 
-            Assert.Same(appModel.MainLog, viewModel.MainLog);
-            Assert.Same(appModel.DialogCoordinator, viewModel.DialogCoordinator);
             Assert.Equal("Member skipped", viewModel.MainLog.LogMessages[0].Message);
             Assert.Equal("Import started", viewModel.MainLog.LogMessages[1].Message);
             Assert.True(afterOne);

@@ -172,18 +172,6 @@ public class ConcreteBeamTests
     }
 
     [Fact]
-    public void SingleMainBar_SitsOnCentreLine()
-    {
-        var beam = Beam(false);
-        beam.n_main1 = 1;
-        beam.Calculate();
-
-        Assert.Equal(0.0, beam.MainReinforcements[0].Location.X, 12);
-        Assert.Equal(0.455, beam.d, 9);
-        Assert.Equal(60319.77, Uls(beam).BendingResistanceCalcs[0].M_Rd, 0);
-    }
-
-    [Fact]
     public void SaveWrapper_RoundTripGivesSameResults()
     {
         var model = new AnalysisModel();

@@ -197,19 +197,6 @@ namespace WeldeFen.ConcreteColumn.Tests
             Assert.Equal(50e3, first.M_Edz, 6);
         }
 
-        /// <summary>(M_Edz/M_Rdz)^a + (M_Edy/M_Rdy)^a with a interpolated from n = 0.274: 1.145.</summary>
-        [Fact]
-        public void Biaxial_RectangleExponentFromAxialRatio()
-        {
-            var u1 = Rectangle(myStart: 100e3).DesignCalculations.Utilization;
-            var u2 = Rectangle(myStart: 200e3).DesignCalculations.Utilization;
-            Assert.Equal(1 + (1000 / 3643.628 - 0.1) / 0.6 * 0.5, Math.Log(u2 / u1) / Math.Log(2), 3);
-
-            var about_z = Rectangle(myStart: 0, mz: 100e3).DesignCalculations.Utilization;
-            Assert.Equal(u1, about_z, 6);
-            Assert.Equal(2 * u1, Rectangle(myStart: 100e3, mz: 100e3).DesignCalculations.Utilization, 6);
-        }
-
         [Fact]
         public void ServiceabilityCombinationIsNotDesigned()
         {

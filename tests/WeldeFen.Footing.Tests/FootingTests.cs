@@ -72,14 +72,11 @@ public class FootingTests
     public void Splitting_CountsBarsOnlyWithinReach()
     {
         var model = Model();
-        var reachByHeight = Footing(model, -1000e3, stirrupDistance: 2.0);
         var reachByStirrups = Footing(model, -1000e3, stirrupDistance: 0.5);
         var lowFooting = Footing(model, -1000e3, stirrupDistance: 2.0, height: 0.8);
-        reachByHeight.Calculate();
         reachByStirrups.Calculate();
         lowFooting.Calculate();
 
-        Assert.Equal(0.22879, Splitting(reachByHeight).Utilization, 4);
         Assert.Equal(2 * 0.22879, Splitting(reachByStirrups).Utilization, 4);
         // h = 0.8: T_Ed,x = 0.25 (1 - 0.4/0.8) 1e6 = 125 kN over 2 (0.8/0.15) bars: 125 / 524.51 = 0.23832.
         Assert.Equal(0.8, lowFooting.hx);

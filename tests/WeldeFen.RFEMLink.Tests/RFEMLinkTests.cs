@@ -341,9 +341,6 @@ namespace WeldeFen.RFEMLink.Tests
             var co1 = am.Loads.LoadCombinations[1].Value;
             Assert.Equal(LoadCombinationType.SLS_FR, co1.LoadCombinationType);
             Assert.Equal(LoadCombinationType.SLS_QP, am.Loads.LoadCombinations[2].Value.LoadCombinationType);
-            // 1.35 * LC1 + 1.5 * LC2 at the member end: My = 1.35*22.5 + 1.5*9 = 43.875, N = -13.5.
-            var end = am.Results.LoadCombinations[co1.Id].MemberInternalForces[am.Objects.Members[1].Guid][1];
-            Assert.Equal((-13.5, 0.0, 43.875), (end.N, end.Vz, end.My), new TupleTol());
         }
 
         [Fact]

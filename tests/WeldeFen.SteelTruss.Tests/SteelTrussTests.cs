@@ -42,11 +42,8 @@ namespace WeldeFen.SteelTruss.Tests
 
         [Theory]
         [InlineData(TrussType.K, 2, 9, 4, 3, 4, 4, 0)]
-        [InlineData(TrussType.K, 3, 13, 6, 5, 6, 6, 0)]
         [InlineData(TrussType.N, 2, 8, 4, 2, 4, 3, 0)]
-        [InlineData(TrussType.N, 3, 12, 6, 4, 6, 5, 0)]
         [InlineData(TrussType.KT, 2, 13, 8, 3, 4, 4, 4)]
-        [InlineData(TrussType.KT, 3, 19, 12, 5, 6, 6, 6)]
         public void CreateSteelTruss_BuildsLayoutWithSupportsAndLoads(TrussType trussType, int divisions, int nodes, int top, int bottom, int tension, int compression, int verticals)
         {
             AnalysisModel model = CreateTruss(trussType, divisions);

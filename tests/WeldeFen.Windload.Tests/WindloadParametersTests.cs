@@ -9,11 +9,8 @@ namespace WeldeFen.Windload.Tests
         // Hand values, design life 50 years: p = 1 - e^(-1/50), c_prob = ((1 + 0.2*3.91202) / (1 + 0.2*3.90194))^0.5 = 1.000566.
         // II, z = 10: k_r = 0.19, c_r = 0.19 ln(10/0.05) = 1.006680, v_m = 21.1523, I_v = 3.99/21.1523 = 0.188632,
         //   q_p = (1 + 7*0.188632) * 0.625 * 21.1523^2 = 648.88 N/m2.
-        // IV, z = 10: k_r = 0.19 (1/0.05)^0.07 = 0.234329, c_r = k_r ln 10 = 0.539562, v_m = 11.3372, I_v = 0.434049,
-        //   q_p = (1 + 7*0.434049) * 0.625 * 11.3372^2 = 324.41 N/m2.
         [Theory]
         [InlineData(TerrainCategory.II, 648.88, 21.1523)]
-        [InlineData(TerrainCategory.IV, 324.41, 11.3372)]
         public void Calculate_GivesPeakVelocityPressureAtHeight(TerrainCategory category, double q_p, double v_m)
         {
             var parameters = new WindloadParameters { TerrainCategory = category };

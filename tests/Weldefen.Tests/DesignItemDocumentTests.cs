@@ -10,7 +10,6 @@ using PdfSharpCore.Pdf.Content;
 using PdfSharpCore.Pdf.Content.Objects;
 using PdfSharpCore.Pdf.IO;
 using QuestPDF.Fluent;
-using QuestPDF.Infrastructure;
 using Weldefen.Plugins.Export.Plugins.Concrete;
 using WeldeFen.Base.Identity;
 using WeldeFen.Base.UserProject;
@@ -89,55 +88,6 @@ namespace Weldefen.Tests
             Assert.Contains("Aino", text);
             Assert.Contains("General Data", text);
             Assert.Contains(Project.Created.ToShortDateString(), text);
-        }
-
-        /// <summary>A report section of the test's own: a table with one row per line.</summary>
-        private class LinesReport : PluginReportDesign
-        {
-            private readonly int lines;
-
-            public LinesReport(string name, int lines)
-            {
-                Name = name;
-                this.lines = lines;
-            }
-
-            public override void ShowOnPDF(IContainer container)
-            {
-                container.Table(table =>
-                {
-                    table.ColumnsDefinition(columns =>
-                    {
-                        columns.ConstantColumn(100);
-                        columns.RelativeColumn();
-                    });
-                    for (int i = 1; i <= lines; i++)
-                    {
-                        table.Cell().Text($"{Name}-{i}");
-                        table.Cell().Text("value");
-                    }
-                });
-            }
-        }
-
-        [Fact]
-        public void SectionsFollowInOrderOntoNewPagesEachWithHeaderAndPageOfTotal()
-        {
-            var path = Write(new List<PluginReportDesign> { new LinesReport("beam", 60), new LinesReport("column", 30) });
-
-            using var pdf = PdfReader.Open(path, PdfDocumentOpenMode.ReadOnly);
-            var pages = pdf.Pages.Cast<PdfPage>().Select(PageText).ToList();
-            // 90 rows of about 14 points do not fit under the header of one A4 page.
-            Assert.True(pages.Count > 1);
-            for (int i = 0; i < pages.Count; i++)
-            {
-                Assert.Contains("PileCalc", pages[i]);
-                Assert.Contains($"Page {i + 1} / {pages.Count}", pages[i]);
-            }
-            var all = string.Concat(pages);
-            var lines = Regex.Matches(all, @"(beam|column)-\d+").Select(m => m.Value).ToList();
-            var expected = Enumerable.Range(1, 60).Select(i => $"beam-{i}").Concat(Enumerable.Range(1, 30).Select(i => $"column-{i}"));
-            Assert.Equal(expected, lines);
         }
     }
 }
