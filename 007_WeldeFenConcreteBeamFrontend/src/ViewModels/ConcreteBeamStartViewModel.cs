@@ -40,25 +40,8 @@ namespace WeldeFen.ConcreteBeam.Frontend.ViewModels
                 return;
             }
             var analysisModel = ((ConcreteBeamMainViewModel)_mainViewModel).AnalysisModel;
-            var analysisObjects = analysisModel.Objects;
             var oldBeam = ((BeamModel)this.DesignItems.Last());
-            MemberBase member = oldBeam.BeamData.Member;
-            Guid sourceId = member.Id;
-            member.Id = Guid.NewGuid();
-            member.CrossSection.Id = Guid.NewGuid();
-            member.CrossSection.Material.Id = Guid.NewGuid();
-            analysisObjects.Materials.Add(new Numbered<IMaterial>(analysisObjects.Materials.GetNextNumber(), member.CrossSection.Material));
-            analysisObjects.CrossSections.Add(new Numbered<ICrossSection>(analysisObjects.CrossSections.GetNextNumber(), member.CrossSection));
-            analysisObjects.Members.Add(new Numbered<MemberBase>(analysisObjects.Members.GetNextNumber(), member));
-            foreach (var caseResults in analysisModel.Results.LoadCombinations.Values)
-            {
-                if (caseResults.MemberInternalForces.TryGetValue(sourceId, out var forces))
-                {
-                    var copiedForces = new MemberInternalForces(member, forces.LoadGroup);
-                    copiedForces.AddRange(forces.Select(f => new MemberInternalForce(f.N, f.Vy, f.Vz, f.Mx, f.My, f.Mz, f.Location)));
-                    caseResults.MemberInternalForces.Add(member.Id, copiedForces);
-                }
-            }
+            JoinCopiedMember(analysisModel, oldBeam.BeamData.Member);
             oldBeam.BeamData.AnalysisModel = analysisModel;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -7,6 +8,10 @@ using WeldeFen.MVVM;
 using MvvmCross.Commands;
 using WeldeFen.App.Models;
 using WeldeFen.App.Views;
+using WeldeFen.Base.Analysis;
+using WeldeFen.Base.CrossSection;
+using WeldeFen.Base.Material;
+using WeldeFen.Base.Results;
 using MessageBox = WeldeFen.MainProgram.Views.MessageBox;
 
 namespace WeldeFen.App.ViewModels;
@@ -322,6 +327,31 @@ public abstract class DesignStartViewModelBase : BasicViewModel
         DesignItems.Add(newItem);
 
         NewDesignItemName = "";
+    }
+
+    /// <summary>
+    /// Gives a copied member, its cross section and material Ids of their own and joins them to the
+    /// analysis model with a copy of the source member's internal forces.
+    /// </summary>
+    protected static void JoinCopiedMember(AnalysisModel analysisModel, MemberBase member)
+    {
+        var analysisObjects = analysisModel.Objects;
+        Guid sourceId = member.Id;
+        member.Id = Guid.NewGuid();
+        member.CrossSection.Id = Guid.NewGuid();
+        member.CrossSection.Material.Id = Guid.NewGuid();
+        analysisObjects.Materials.Add(new Numbered<IMaterial>(analysisObjects.Materials.GetNextNumber(), member.CrossSection.Material));
+        analysisObjects.CrossSections.Add(new Numbered<ICrossSection>(analysisObjects.CrossSections.GetNextNumber(), member.CrossSection));
+        analysisObjects.Members.Add(new Numbered<MemberBase>(analysisObjects.Members.GetNextNumber(), member));
+        foreach (var caseResults in analysisModel.Results.LoadCombinations.Values)
+        {
+            if (caseResults.MemberInternalForces.TryGetValue(sourceId, out var forces))
+            {
+                var copiedForces = new MemberInternalForces(member, forces.LoadGroup);
+                copiedForces.AddRange(forces.Select(f => new MemberInternalForce(f.N, f.Vy, f.Vz, f.Mx, f.My, f.Mz, f.Location)));
+                caseResults.MemberInternalForces.Add(member.Id, copiedForces);
+            }
+        }
     }
     /// <summary>
     /// Called by DesignMainViewModelBase.ChangeToStartView each time the start view is shown.
