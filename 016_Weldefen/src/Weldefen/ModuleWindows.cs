@@ -88,7 +88,7 @@ namespace Weldefen
                 foreach (var item in ((DesignMainViewModelBase)module).StartViewModel.DesignItems)
                 {
                     object data = item switch { BeamModel beam => beam.BeamData, ColumnModel column => column.ConcreteColumn, _ => null };
-                    report.Section.Items.Add(new PluginReportItem(item) { IsChecked = data != null && data == report.Shown });
+                    report.Section.Items.Add(new PluginReportItem(item) { IsChecked = data == report.Shown });
                 }
                 sections.Add(report.Section);
             }

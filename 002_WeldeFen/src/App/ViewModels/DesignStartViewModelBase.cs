@@ -353,6 +353,7 @@ public abstract class DesignStartViewModelBase : BasicViewModel
             }
         }
     }
+
     /// <summary>
     /// Called by DesignMainViewModelBase.ChangeToStartView each time the start view is shown.
     /// </summary>
