@@ -142,17 +142,17 @@ namespace WeldeFen.Windload.Backend
                 c_r = k_r * Math.Log(z / z0);
             }
 
-            v_m = c_r * c_0 * c_prop * v_b;
+            v_m = c_r * c_0 * c_prop * c_dir * c_season * v_b;
             // The turbulence standard deviation does not depend on height, so the intensity I_v
             // falls as v_m grows.
-            sigma_v = k_r * v_b * k_l;
+            sigma_v = k_r * c_dir * c_season * v_b * k_l;
 
             I_v = sigma_v / v_m;
 
             // q_p is computed from the mean velocity and the intensity. rhoo is air density in
-            // kg/m³, so the result is in N/m².
+            // kg/m³, so the result is in N/m². v_p is the velocity that gives q_p.
             q_p = (1 + 7 * I_v) * 0.5 * rhoo * Math.Pow(v_m, 2);
-            v_p = (1 + 7 * I_v) * v_m;
+            v_p = Math.Sqrt(1 + 7 * I_v) * v_m;
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace WeldeFen.Windload.Tests
     {
         // Hand values, design life 50 years: p = 1 - e^(-1/50), c_prob = ((1 + 0.2*3.91202) / (1 + 0.2*3.90194))^0.5 = 1.000566.
         // II, z = 10: k_r = 0.19, c_r = 0.19 ln(10/0.05) = 1.006680, v_m = 21.1523, I_v = 3.99/21.1523 = 0.188632,
-        //   q_p = (1 + 7*0.188632) * 0.625 * 21.1523^2 = 648.88 N/m2.
+        //   q_p = (1 + 7*0.188632) * 0.625 * 21.1523^2 = 648.88 N/m2, v_p = (1 + 7*0.188632)^0.5 * 21.1523 = 32.221 m/s.
         [Theory]
         [InlineData(TerrainCategory.II, 648.88, 21.1523)]
         public void Calculate_GivesPeakVelocityPressureAtHeight(TerrainCategory category, double q_p, double v_m)
@@ -19,6 +19,7 @@ namespace WeldeFen.Windload.Tests
 
             Assert.Equal(q_p, parameters.q_p, 2);
             Assert.Equal(v_m, parameters.v_m, 3);
+            Assert.Equal(32.221, parameters.v_p, 3);
         }
 
         [Fact]

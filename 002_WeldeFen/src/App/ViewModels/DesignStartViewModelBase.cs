@@ -239,7 +239,7 @@ public abstract class DesignStartViewModelBase : BasicViewModel
             }
 
             // Loop around if there is no answer and the program is set to loop (provides stopping point)
-            if (issue)
+            if (issue && answerRequired)
             {
                 // The recursive call opens a fresh QuestionView. Each empty answer adds one call
                 // depth until the user gives a name or cancels.
