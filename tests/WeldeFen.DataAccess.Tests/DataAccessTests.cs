@@ -109,7 +109,9 @@ namespace WeldeFen.DataAccess.Tests
             Assert.True(await db.ProjectUser.AcceptProjectInvitationAsync(invitation.Id, true));
             Assert.Empty(await db.ProjectUser.GetUserProjectInvitationsAsync(userId));
             Assert.Equal(invitation.Id, Assert.Single(await db.ProjectUser.GetUserProjectInvitationsAsync(userId, true)).Id);
-            Assert.Single(await db.ProjectUser.GetUserProjectInvitationsAsync(otherId));
+            var declined = Assert.Single(await db.ProjectUser.GetUserProjectInvitationsAsync(otherId));
+            Assert.True(await db.ProjectUser.AcceptProjectInvitationAsync(declined.Id, false));
+            Assert.Empty(await db.ProjectUser.GetUserProjectInvitationsAsync(otherId, true));
 
             Assert.True(await db.ProjectUser.RemoveProjectUserAsync(invitation.Id));
             Assert.Equal(otherId, Assert.Single(await db.ProjectUser.GetProjectUsersAsync(project.Id)).UserId);

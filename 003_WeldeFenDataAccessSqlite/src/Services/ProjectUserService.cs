@@ -21,7 +21,7 @@ namespace WeldeFen.DataAccess.Sqlite.Services
 
         protected override Query AcceptProjectInvitationQuery(Guid Id, bool invitationAccepted)
         {
-            return Query.New(new {Id, InvitationAccepted=true },
+            return Query.New(new {Id, InvitationAccepted=invitationAccepted },
                 $"UPDATE ProjectUser " +
                 $"SET InvitationAccepted = @InvitationAccepted" +
                 $" WHERE Id = @Id");
