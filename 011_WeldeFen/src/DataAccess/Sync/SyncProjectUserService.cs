@@ -92,19 +92,30 @@ namespace WeldeFen.DataAccess.Sync
             }
         }
 
-        /// <summary>
-        /// Reads only the local database, so projects known only to the central database are not
-        /// returned.
-        /// </summary>
         public async Task<IEnumerable<ProjectUser>> GetUserProjects(Guid Id)
         {
-            return await _localProjectUserService.GetUserProjects(Id);
-
+            try
+            {
+                return await _remoteProjectUserService.GetUserProjects(Id);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while retrieving user projects remotely: " + ex.Message);
+                return await _localProjectUserService.GetUserProjects(Id);
+            }
         }
 
-        /// <summary>
-        /// Removes only from the local copy; the central database keeps the member.
-        /// </summary>
-        public async Task<bool> RemoveProjectUserAsync(Guid Id) => await _localProjectUserService.RemoveProjectUserAsync(Id);
+        public async Task<bool> RemoveProjectUserAsync(Guid Id)
+        {
+            try
+            {
+                await _remoteProjectUserService.RemoveProjectUserAsync(Id);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error while removing project user remotely: " + ex.Message);
+            }
+            return await _localProjectUserService.RemoveProjectUserAsync(Id);
+        }
     }
 }
