@@ -59,6 +59,12 @@ namespace WeldeFen.RhinoInterface.Tests
 
                 vm.SelectedLoadGroup = "CO1 ULS";
                 Assert.Equal(new[] { "30kNm", "0kNm" }, view.DisplayPipeline.Calls.Where(c => c.Method == "Draw2dText").Select(l => l.Text));
+                // A zero minimum has no side, so its label stays on the axis at the start.
+                Assert.Equal(view.ActiveViewport.WorldToClient(Point3d.Origin), view.DisplayPipeline.Calls.Last(c => c.Method == "Draw2dText").ScreenPoint);
+
+                // Zero torsion everywhere: every line takes the minimum's colour, hue 0.7.
+                vm.SelectedResultType = "Mx";
+                Assert.All(view.DisplayPipeline.Calls.Where(c => c.Method == "DrawLine"), c => Assert.Equal(new ColorHSL(0.7, 1, 0.5).ToArgbColor().ToArgb(), c.Color.ToArgb()));
 
                 vm.ShowResults = false;
                 Assert.Empty(view.DisplayPipeline.Calls);

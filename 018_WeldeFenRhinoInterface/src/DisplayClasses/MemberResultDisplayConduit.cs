@@ -271,6 +271,9 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
             var vertCount = 0;
             var resultMaxValue = (new Point3d(), double.MinValue);
             var resultMinValue = (new Point3d(), double.MaxValue);
+            // Equal extremes, such as zero everywhere, would divide zero by zero in the colours;
+            // every value is then the minimum.
+            var range = MaxValue.Value == MinValue.Value ? 1 : MaxValue.Value - MinValue.Value;
 
             // Each step adds vertices in pairs (top, base) at the next location, plus a base point
             // at the zero crossing when the sign changes; vertCount always points at the first
@@ -285,7 +288,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                 {
                     // Hue runs from 0.7 at the global minimum down to 0 at the global maximum.
                     color = new ColorHSL(0.7 -
-                                         0.7 * ((values.Item1 - MinValue.Value) / (MaxValue.Value - MinValue.Value)), 1,
+                                         0.7 * ((values.Item1 - MinValue.Value) / range), 1,
                         0.5);
 
                     mesh.Vertices.Add(new Point3d(intfList[i].Location, 0, 0));
@@ -300,7 +303,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                         // The crossing vertex lies on the axis, so it takes the colour of a zero
                         // value.
                         color = new ColorHSL(
-                            0.7 - 0.7 * ((0 - MinValue.Value) / (MaxValue.Value - MinValue.Value)), 1,
+                            0.7 - 0.7 * ((0 - MinValue.Value) / range), 1,
                             0.5);
 
                         crossingPoint = CalcCrossing(values, intfList[i].Location, intfList[i + 1].Location);
@@ -310,7 +313,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
                         color = new ColorHSL(0.7 -
                                              0.7 * ((values.Item2 - MinValue.Value) /
-                                                    (MaxValue.Value - MinValue.Value)),
+                                                    range),
                             1,
                             0.5);
                         tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
@@ -326,7 +329,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                     {
                         color = new ColorHSL(0.7 -
                                              0.7 * ((values.Item2 - MinValue.Value) /
-                                                    (MaxValue.Value - MinValue.Value)),
+                                                    range),
                             1,
                             0.5);
                         tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
@@ -343,12 +346,12 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                 else if (values.Item1 * values.Item2 < 0)
                 {
                     crossingPoint = CalcCrossing(values, intfList[i].Location, intfList[i + 1].Location);
-                    color = new ColorHSL(0.7 - 0.7 * ((0 - MinValue.Value) / (MaxValue.Value - MinValue.Value)), 1,
+                    color = new ColorHSL(0.7 - 0.7 * ((0 - MinValue.Value) / range), 1,
                         0.5);
                     mesh.Vertices.Add(new Point3d(crossingPoint, 0, 0));
                     mesh.VertexColors.Add(color);
                     mesh.Faces.AddFace(new MeshFace(vertCount, vertCount + 1, vertCount + 2));
-                    color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / (MaxValue.Value - MinValue.Value)),
+                    color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / range),
                         1,
                         0.5);
                     tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
@@ -361,7 +364,7 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                 }
                 else
                 {
-                    color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / (MaxValue.Value - MinValue.Value)),
+                    color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / range),
                         1,
                         0.5);
                     tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
@@ -403,14 +406,14 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
             var tempPointForCalc = resultMaxValue.Item1;
             // Moves the label point 0.2 further from the axis on the side of its value so the text
-            // clears the diagram edge.
-            tempPointForCalc.Z = tempPointForCalc.Z + (tempPointForCalc.Z / System.Math.Abs(tempPointForCalc.Z)) * 0.2;
+            // clears the diagram edge; a zero value stays on the axis.
+            tempPointForCalc.Z = tempPointForCalc.Z + System.Math.Sign(tempPointForCalc.Z) * 0.2;
             tempPointForCalc.Transform(
                 Transform.PlaneToPlane(Plane.WorldXY, intfList.Member.StartPlane));
             resultMaxValue = new(tempPointForCalc, resultMaxValue.Item2);
 
             tempPointForCalc = resultMinValue.Item1;
-            tempPointForCalc.Z = tempPointForCalc.Z + (tempPointForCalc.Z / System.Math.Abs(tempPointForCalc.Z)) * 0.2;
+            tempPointForCalc.Z = tempPointForCalc.Z + System.Math.Sign(tempPointForCalc.Z) * 0.2;
             tempPointForCalc.Transform(
                 Transform.PlaneToPlane(Plane.WorldXY, intfList.Member.StartPlane));
             resultMinValue = new(tempPointForCalc, resultMinValue.Item2);
@@ -473,9 +476,9 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
         protected override void PostDrawObjects(DrawEventArgs e)
         {
-            // Labels are projected with the active viewport, so other viewports show them at that
-            // viewport's screen positions.
-            var activeView = e.RhinoDoc.Views.ActiveView.ActiveViewport;
+            // Labels are projected with the viewport being drawn, so each viewport shows them at
+            // its own screen positions.
+            var viewport = e.Viewport;
 
             for (var i = 0; i < _resultGeometry.Count; i++)
             {
@@ -488,14 +491,14 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                 // Only a maximum above 0.001 gets a label, and only a minimum below 0.001 does.
                 if (_resultGeometry[i].MaxValue.Item2 > System.Math.Pow(10, -3))
                 {
-                    var screenLocation = activeView.WorldToClient(_resultGeometry[i].MaxValue.Item1);
+                    var screenLocation = viewport.WorldToClient(_resultGeometry[i].MaxValue.Item1);
                     e.Display.Draw2dText(_resultGeometry[i].MaxValue.Item3, Color.Black, screenLocation,
                         true, TextSize, Fontface);
                 }
 
                 if (_resultGeometry[i].MinValue.Item2 < System.Math.Pow(10, -3))
                 {
-                    var screenLocation = activeView.WorldToClient(_resultGeometry[i].MinValue.Item1);
+                    var screenLocation = viewport.WorldToClient(_resultGeometry[i].MinValue.Item1);
                     e.Display.Draw2dText(_resultGeometry[i].MinValue.Item3, Color.Black, screenLocation,
                         true, TextSize, Fontface);
                 }
