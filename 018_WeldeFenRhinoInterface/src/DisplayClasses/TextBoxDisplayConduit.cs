@@ -35,9 +35,10 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
             // Pixel units match the size Draw2dText is given, so the measured box fits the drawn
             // text.
-            var font = new Font(Fontface, TextSize, FontStyle.Regular, GraphicsUnit.Pixel);
+            using var font = new Font(Fontface, TextSize, FontStyle.Regular, GraphicsUnit.Pixel);
             // A 1x1 bitmap only provides a Graphics object to measure strings with.
-            var graphic = Graphics.FromImage(new Bitmap(1, 1));
+            using var bitmap = new Bitmap(1, 1);
+            using var graphic = Graphics.FromImage(bitmap);
 
             for (var i = 0; i < texts.Count; i++)
             {
@@ -56,11 +57,11 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
         }
         protected override void DrawForeground(DrawEventArgs e)
         {
-            var activeView = e.RhinoDoc.Views.ActiveView.ActiveViewport;
+            var viewport = e.Viewport;
 
             for (var i = 0; i < _displayTexts.Count; i++)
             {
-                var screenLocation = activeView.WorldToClient(_displayTexts[i].WorldLocation);
+                var screenLocation = viewport.WorldToClient(_displayTexts[i].WorldLocation);
                 var width = (int)_displayTexts[i].RectangleSize.Width;
                 var height = (int)_displayTexts[i].RectangleSize.Height;
 
