@@ -147,9 +147,10 @@ namespace WeldeFen.RhinoInterface
                     {
                         MemberBase m = (MemberBase)item.Value[0];
                         WeldeFen.Base.Analysis.Surface s = (WeldeFen.Base.Analysis.Surface)item.Value[1];
-                        // Assigned through m.Eccentricity.Z. For example, a 0.2 slab and a 0.5
-                        // deep section give 0.1 + 0.25 = 0.35.
-                        m.Eccentricity.Z = s.Thickness / 2d + m.CrossSection.GetHeight() / 2d;
+                        // Assigned through m.Eccentricity.Z, whose local axis points up, so the
+                        // offset is negative. For example, a 0.2 slab and a 0.5 deep section give
+                        // -(0.1 + 0.25) = -0.35.
+                        m.Eccentricity.Z = -(s.Thickness / 2d + m.CrossSection.GetHeight() / 2d);
                     }
                 }
             }
@@ -470,6 +471,9 @@ namespace WeldeFen.RhinoInterface
                 boundaryPoints.Add(rotatedPt);
             }
             plate.Boundary = boundaryPoints;
+            // The stored plane is worked out again from the moved boundary when the geometry is
+            // next created.
+            plate.StartPlane = default(Plane);
         }
         public static void Transform(this CutPlane cutPlane, Transform transform)
         {
@@ -510,8 +514,9 @@ namespace WeldeFen.RhinoInterface
             }
             else if (crossSection is CrossSectionPipeBase pipe)
             {
-                // The circle is the pipe's outer diameter, not the midline of the wall.
-                centerLines.Add((new Circle(Plane.WorldYZ, pipe.Diameter / 2).ToNurbsCurve(), pipe.Thickness));
+                // The circle runs along the midline of the wall, inset by t/2 as the hollow
+                // sections' lines are.
+                centerLines.Add((new Circle(Plane.WorldYZ, (pipe.Diameter - pipe.Thickness) / 2).ToNurbsCurve(), pipe.Thickness));
             }
             else if (crossSection is CrossSectionRHS rhs)
             {
@@ -929,9 +934,11 @@ namespace WeldeFen.RhinoInterface
                 }
             }
             // Add runs even when FindName found an existing layer, and then adds nothing (-1). A new
-            // layer is read back from the table, so the returned layer has its document index.
+            // layer is read back from the table, so the returned layer has its document index. A
+            // found layer is the document's, so unlocking and showing it are committed to it.
             layer.IsLocked = false;
             layer.IsVisible = true;
+            layer.CommitChanges();
             int index = doc.Layers.Add(layer);
             if (index >= 0)
             {

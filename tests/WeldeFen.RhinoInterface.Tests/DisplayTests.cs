@@ -125,8 +125,8 @@ namespace WeldeFen.RhinoInterface.Tests
 
             model.MoveBeamsToBottomOfSlab();
 
-            // Half the 0.2 slab plus half the 0.5 section.
-            Assert.Equal(0.35, rect.Eccentricity.Z, 9);
+            // Half the 0.2 slab plus half the 0.5 section, downwards.
+            Assert.Equal(-0.35, rect.Eccentricity.Z, 9);
             Assert.Equal(0, column.Eccentricity.Z);
         }
     }
