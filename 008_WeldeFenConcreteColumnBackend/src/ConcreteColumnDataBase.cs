@@ -21,12 +21,13 @@ namespace WeldeFen.ConcreteColumn.Backend
         [JsonProperty]
         private Guid MemberGuid
         {
-            // When saving, this writes the live member's id rather than the stored field.
+            // When saving, this writes the live member's id, or the stored field while no member is
+            // attached yet.
             get
             {
                 if (Member is not null)
                     return Member.Id;
-                return Guid.Empty;
+                return _memberGuid;
             }
             set
             {

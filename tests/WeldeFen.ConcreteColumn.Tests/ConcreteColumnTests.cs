@@ -249,6 +249,19 @@ namespace WeldeFen.ConcreteColumn.Tests
             Assert.True(column.DesignCalculations.Utilization < u);
         }
 
+        /// <summary>A column read and written again before it is attached still names its member.</summary>
+        [Fact]
+        public void SavedAgainBeforeAttaching_KeepsTheMember()
+        {
+            var model = Model();
+            var column = Rectangle(myStart: 100e3, model: model);
+            var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+            var read = JsonConvert.DeserializeObject<ConcreteColumnDataBase>(JsonConvert.SerializeObject(column, typeof(ConcreteColumnDataBase), settings), settings);
+            var again = JsonConvert.DeserializeObject<ConcreteColumnDataBase>(JsonConvert.SerializeObject(read, typeof(ConcreteColumnDataBase), settings), settings);
+            again.SetValuesFromAnalysisModel(model);
+            Assert.Same(column.Member, again.Member);
+        }
+
         [Fact]
         public void SaveWrapper_RoundTripGivesSameResults()
         {
