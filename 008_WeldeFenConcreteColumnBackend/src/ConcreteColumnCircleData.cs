@@ -79,7 +79,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             var cos1 = Math.Cos(prevAngle);
             var cos2 = Math.Cos(angle);
 
-            return (cos1 + ((cos2 - cos1) / 3) * (2 * sin1 + sin2) / (sin1 + sin2)) * (diameter / 2);
+            return (cos1 + ((cos2 - cos1) / 3) * (sin1 + 2 * sin2) / (sin1 + sin2)) * (diameter / 2);
         }
 
         /// <summary>

@@ -210,7 +210,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             }
 
             //Sweep of the neutral axis through and beyond the cross-section
-            var neutralAxis = length / 2 - eps_yd / (eps_yd - eps_cu3) * length;
+            var neutralAxis = length - eps_yd / (eps_yd - eps_cu3) * length;
             var step = (length * 3 / 2 - neutralAxis) / divisions / 2;
             var limitDepth = (1 - eps_c3 / eps_cu3) * length;
 
@@ -232,7 +232,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             //Same sweep with the compressed edge on the other side
             eps_top = eps_cu3;
             eps_bot = eps_c3;
-            neutralAxis = -1.5 * length;
+            neutralAxis = -0.5 * length;
             var eps_bot2 = 0.0;
             for (int j = 0; j < divisions * 2; j++)
             {
@@ -263,6 +263,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             for (int j = 0; j < divisions; j++)
             {
                 eps_top += (0 - eps_cu3) / divisions;
+                eps_bot = CalculateEdgeStrain(length, d, eps_bot2, eps_top);
                 polyline.Add(CalculateCapasityWithStrains(eps_bot, eps_top, direction));
             }
 

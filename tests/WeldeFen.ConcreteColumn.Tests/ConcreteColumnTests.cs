@@ -106,7 +106,7 @@ namespace WeldeFen.ConcreteColumn.Tests
             var u = column.DesignCalculations.Utilization;
             var a = 1 + (1000 / 3643.628 - 0.1) / 0.6 * 0.5;
             var m_Rd = 100e3 / Math.Pow(u, 1 / a);
-            Assert.InRange(m_Rd, 247.0e3 * 0.98, 247.0e3 * 1.01);
+            Assert.InRange(m_Rd, 247.0e3 * 0.99, 247.0e3 * 1.01);
             Assert.Equal(100e3, Check(column).M_Edy, 6);
         }
 
@@ -123,8 +123,8 @@ namespace WeldeFen.ConcreteColumn.Tests
             Assert.Equal(-4261.6e3, column.CapacityCurve_Y.Min(p => p.Y), tolerance: 100);
             Assert.Equal(1092.7e3, column.CapacityCurve_Y.Max(p => p.Y), tolerance: 100);
             var u = column.DesignCalculations.Utilization;
-            // The polyline's chords cut inside the curve, so the code reads up to 3 % less.
-            Assert.InRange(100e3 / Math.Sqrt(u), 278.5e3 * 0.97, 278.5e3 * 1.01);
+            // The polyline's chords cut inside the curve, so the code reads up to 1 % less.
+            Assert.InRange(100e3 / Math.Sqrt(u), 278.5e3 * 0.99, 278.5e3 * 1.01);
 
             var both = Circle(my: 100e3, mz: 100e3);
             Assert.Equal(2 * u, both.DesignCalculations.Utilization, 3);
