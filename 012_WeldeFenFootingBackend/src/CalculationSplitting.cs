@@ -19,8 +19,8 @@ namespace WeldeFen.Footing.Backend
             double bx = ColumnFootingData.ColumnCrossSection.GetHeight();
             double by = ColumnFootingData.ColumnCrossSection.GetWidth();
             // Equations 20 and 21 from SIA 262:2021 Annex A
-            double TEdx = -0.25 * (1 - by / ColumnFootingData.hx) * SupportForce.Pz;
-            double TEdz = -0.25 * (1 - bx / ColumnFootingData.hy) * SupportForce.Pz;
+            double TEdx = -0.25 * (1 - bx / ColumnFootingData.hx) * SupportForce.Pz;
+            double TEdz = -0.25 * (1 - by / ColumnFootingData.hy) * SupportForce.Pz;
 
             // This calculates smallest one of StirrupDistance or hx or hy
             double smallestHx = Math.Min(ColumnFootingData.StirrupDistance, ColumnFootingData.hx);

@@ -53,7 +53,7 @@ public class FootingTests
         ((DesignCalculationHolderFootingULS)data.DesignCalculations.DesignCalculationsULS[data.AnalysisModel.Loads.LoadCombinations[combination].Value]).CalculationSplitting;
 
     // Hand value, SIA 262 Annex A: 1000 kN compression (Pz = -1e6 N), hx = hy = 1.0 m.
-    // T_Ed,x = 0.25 (1 - 0.4/1.0) 1e6 = 150 kN; T_Ed,z = 0.25 (1 - 0.6/1.0) 1e6 = 100 kN.
+    // T_Ed,x = 0.25 (1 - 0.6/1.0) 1e6 = 100 kN; T_Ed,z = 0.25 (1 - 0.4/1.0) 1e6 = 150 kN.
     // Resistance: 2 * (1.0 / 0.15) bars * 113.097 mm2 * 434.78 MPa = 655.63 kN -> 150 / 655.63 = 0.22879.
     [Fact]
     public void Splitting_CompressionGivesHandValue()
@@ -78,9 +78,22 @@ public class FootingTests
         lowFooting.Calculate();
 
         Assert.Equal(2 * 0.22879, Splitting(reachByStirrups).Utilization, 4);
-        // h = 0.8: T_Ed,x = 0.25 (1 - 0.4/0.8) 1e6 = 125 kN over 2 (0.8/0.15) bars: 125 / 524.51 = 0.23832.
+        // h = 0.8: T_Ed,z = 0.25 (1 - 0.4/0.8) 1e6 = 125 kN over 2 (0.8/0.15) bars: 125 / 524.51 = 0.23832.
         Assert.Equal(0.8, lowFooting.hx);
         Assert.Equal(0.23832, Splitting(lowFooting).Utilization, 4);
+    }
+
+    // Ly = 0.8 gives hy = 0.8; each direction pairs the column's size in it with the footing's:
+    // T_Ed,x = 0.25 (1 - 0.6/1.0) 1e6 = 100 kN over 655.63 kN = 0.15252,
+    // T_Ed,z = 0.25 (1 - 0.4/0.8) 1e6 = 125 kN over 2 (0.8/0.15) bars = 524.51 kN: 0.23832.
+    [Fact]
+    public void Splitting_PairsColumnAndFootingSizesPerDirection()
+    {
+        var data = Footing(Model(), -1000e3);
+        data.ColumnFooting.Ly = 0.8;
+        data.Calculate();
+
+        Assert.Equal(0.23832, Splitting(data).Utilization, 4);
     }
 
     // A combination without a force at this footing's node, or of another type, gets no check.
