@@ -747,9 +747,10 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         }
 
         /// <summary>
-        /// Copies the column's values into the edit properties. Each assignment goes through its
-        /// setter, so the value is written back to the model and the design is recalculated once
-        /// per line. C_nom is assigned first because the setters that follow recalculate with it.
+        /// Copies the column's values into the edit properties. Each assignment but the material's
+        /// goes through its setter, so the value is written back to the model and the design is
+        /// recalculated once per line. C_nom is assigned first because the setters that follow
+        /// recalculate with it.
         /// </summary>
         public void SetInitialValues()
         {
@@ -775,7 +776,9 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             // Each quality class is shown as the string that SelectedQualityClass maps back to it.
             SelectedQualityClass = ConcreteColumn.QualityClass == QualityClass.One ? "1" : ConcreteColumn.QualityClass == QualityClass.Two ? "2" : ConcreteColumn.QualityClass == QualityClass.Acc ? "Acc" : "3";
 
-            SelectedMaterial = ConcreteColumn.Member.CrossSection.Material.Name;
+            // The material is only shown: its setter would add a new material to the model.
+            _selectedMaterial = ConcreteColumn.Member.CrossSection.Material.Name;
+            RaisePropertyChanged("SelectedMaterial");
 
             MainD = (ConcreteColumn.MainD * 1000);
             StirrupD = (ConcreteColumn.StirrupD * 1000);
@@ -864,7 +867,8 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// type. Otherwise nothing changes. The new cross-section is registered in the model under
         /// the next number and keeps the old material. The reinforcement steel is set to 500 * 10^6
         /// = 5e8 with name "B500B". Geometry comes from the mm fields stored in this view model.
-        /// Quality class becomes One or Two only.
+        /// The quality class and the imperfection, second-order, creep and moment-ratio settings
+        /// carry over.
         /// </summary>
         private void ChangeToDifferentTypeOfColumn()
         {
@@ -890,7 +894,11 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 // LengthOverride is always set here, whether or not the member has a reference
                 // line.
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.One : QualityClass.Two;
+                newconcreteColumn.QualityClass = ConcreteColumn.QualityClass;
+                newconcreteColumn.ConsiderImperfections = _considerImperfections;
+                newconcreteColumn.CalculateSecondOrderMoments = _calculateSecondOrderMoments;
+                newconcreteColumn.CreepCoefficientCalculation.CreepCoefficient = _creepCoefficient;
+                newconcreteColumn.M0Eqp_per_M0Ed = _mqp_per_med;
 
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
@@ -917,7 +925,11 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 newconcreteColumn.StirrupD = _stirrupD * 0.001;
                 newconcreteColumn.c_nom = _c_nom * 0.001;
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = _selectedQualityClass == "1" ? QualityClass.One : QualityClass.Two;
+                newconcreteColumn.QualityClass = ConcreteColumn.QualityClass;
+                newconcreteColumn.ConsiderImperfections = _considerImperfections;
+                newconcreteColumn.CalculateSecondOrderMoments = _calculateSecondOrderMoments;
+                newconcreteColumn.CreepCoefficientCalculation.CreepCoefficient = _creepCoefficient;
+                newconcreteColumn.M0Eqp_per_M0Ed = _mqp_per_med;
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
                 concreteColumn = newconcreteColumn;
