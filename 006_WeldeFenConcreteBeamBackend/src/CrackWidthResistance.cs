@@ -138,7 +138,7 @@ public class CrackWidthResistance : IResistanceCalculation
 
         this.w_k = General1_1.CrackWidth(
             c_nom,
-            this.BeamData.d_main1,
+            this.BeamData.d_main_eqv,
             A_s,
             this.BeamData.CrossSection.Height,
             this.BeamData.d,

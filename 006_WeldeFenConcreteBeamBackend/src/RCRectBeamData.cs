@@ -212,7 +212,7 @@ public class RCRectBeamData : RCCalculationBase
         }
         // Stirrup perimeter at bar centreline plus 20 stirrup diameters, times bar area, divided
         // by spacing to get volume per length.
-        return ((CrossSection.Width + CrossSection.Height) * 2 - (this.c_nom + this.d_stirrup / 2) * 4 + this.d_stirrup * 20) * Math.Pow(this.d_stirrup, 2) * Math.PI / 4 / this.s_spacing;
+        return ((CrossSection.Width + CrossSection.Height) * 2 - (this.c_nom + this.d_stirrup / 2) * 8 + this.d_stirrup * 20) * Math.Pow(this.d_stirrup, 2) * Math.PI / 4 / this.s_spacing;
     }
 
     public void Calculate()
@@ -309,8 +309,9 @@ public class RCRectBeamData : RCCalculationBase
 
         Rhino.Geometry.Point2d centroid = new(sumLocDia.X / sumDia, sumLocDia.Y / sumDia);
         this.d = this.CrossSection.Height / 2 - centroid.Y;
-        // Mean diameter of the placed bars; an empty list divides by zero.
-        this.d_main_eqv = sumDia / this.MainReinforcements.Count;
+        // Mean diameter of the bars by their count, so a spacing row's combined last bar counts as
+        // its n bars; no bars divide by zero.
+        this.d_main_eqv = (this.n_main1 * this.d_main1 + this.n_main2 * this.d_main2) / (this.n_main1 + this.n_main2);
     }
 
     internal void SetValuesFromAnalysisModel(AnalysisModel analysisModel)

@@ -133,6 +133,21 @@ public class ConcreteBeamTests
     }
 
     [Fact]
+    public void CrackWidth_DifferingBarDiameters_MomentAtLimitGivesLimitWidth()
+    {
+        // 4 Ø20 + 2 Ø12: the crack width and the search for M_Rqp take the same equivalent diameter.
+        var beam = Beam(false, m_qp: 100e3);
+        beam.n_main2 = 2;
+        beam.d_main2 = 0.012;
+        beam.Calculate();
+        var atLimit = Beam(false, m_qp: Qp(beam).CrackWidthCalculations[0].M_Rqp);
+        atLimit.n_main2 = 2;
+        atLimit.d_main2 = 0.012;
+        atLimit.Calculate();
+        Assert.Equal(1.0, Qp(atLimit).CrackWidthCalculations[0].Utilization, 0.005);
+    }
+
+    [Fact]
     public void MinimumAndMaximumMainReinforcement()
     {
         var beam = Beam(false);
@@ -156,6 +171,7 @@ public class ConcreteBeamTests
         // 300 / 150 = 2 bars Ø20: A_s = 628.3 mm², d = 455 mm, M_Rd = 273.2 kN · (0.455 - 0.0268) = 116.98 kNm
         Assert.Equal(2, beam.n_main1, 9);
         Assert.Equal(0.455, beam.d, 9);
+        Assert.Equal(0.020, beam.d_main_eqv, 9);
         Assert.Equal(116981.29, Uls(beam).BendingResistanceCalcs[0].M_Rd, 0);
     }
 
