@@ -360,6 +360,11 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
             }
 
             RaisePropertyChanged("SelectedMaterial");
+            // The beam's own material is kept, so loading a beam or reselecting it adds no entry.
+            if (BeamData?.CrossSection.Material.Name == _selectedMaterial)
+            {
+                return;
+            }
             MaterialConcrete newMaterial = new MaterialConcrete(_selectedMaterial);
             // Each selection registers a new numbered material in the analysis model, so changing
             // the material repeatedly adds one entry per change.
@@ -409,13 +414,13 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
                 {
                     BeamData.QualityClass = QualityClass.BombShelter;
                 }
-                // An exception from the recalculation is swallowed here, so a failed calculation
-                // leaves the previous results on screen.
+                // An exception from the recalculation is written to the log, as the previous
+                // results stay on screen.
                 CalculateAndPostProsess();
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                _mainViewModel.Log.Error("The beam could not be recalculated for quality class " + _selectedQualityClass + ".", e);
             }
         }
     }
@@ -745,15 +750,15 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
         NoOfMainRebar1 = _beamData.n_main1;
         NoOfMainRebar2 = _beamData.n_main2;
 
-        // TwoRowsOfMainRebar and As_NumberOrSpacing are set after the per-row values so that they
-        // can push those values into the model.
-        TwoRowsOfMainRebar = _beamData.TwoRowsOfMainRebar;
-        As_NumberOrSpacing = !_beamData.MainRebarGivenAsSpacing;
-
         // A RebarSpacing2 of double.MaxValue times 1000 overflows to infinity, and that infinity
         // is written back to the model.
         RebarSpacing1 = (_beamData.RebarSpacing1 * 1000);
         RebarSpacing2 = (_beamData.RebarSpacing2 * 1000);
+
+        // TwoRowsOfMainRebar and As_NumberOrSpacing are set after the per-row values so that they
+        // can push those values into the model.
+        TwoRowsOfMainRebar = _beamData.TwoRowsOfMainRebar;
+        As_NumberOrSpacing = !_beamData.MainRebarGivenAsSpacing;
 
         StirrupSpacing = (_beamData.s_spacing * 1000);
         ReinfStirrupD = (_beamData.d_stirrup * 1000);
