@@ -32,11 +32,12 @@ namespace Weldefen.Tests
 
         private static readonly Project Project = new Project { Name = "Harbour Hall", OwnerId = Guid.NewGuid(), Created = new DateTime(2026, 3, 4) };
         private static readonly User Owner = new User { FirstName = "Aino", LastName = "Virtanen" };
+        private static readonly DateTime Updated = new DateTime(2026, 5, 6, 14, 30, 0);
 
         private string Write(List<PluginReportDesign> sections)
         {
             var path = Path.Combine(folder, "report.pdf");
-            new DesignItemDocument(Project, Owner, sections, "Model", "Beam 1").GeneratePdf(path);
+            new DesignItemDocument(Project, Owner, sections, "Model", "Beam 1", Updated).GeneratePdf(path);
             return path;
         }
 
@@ -88,6 +89,7 @@ namespace Weldefen.Tests
             Assert.Contains("Aino", text);
             Assert.Contains("General Data", text);
             Assert.Contains(Project.Created.ToShortDateString(), text);
+            Assert.Contains(Updated.ToString("g"), text);
         }
     }
 }

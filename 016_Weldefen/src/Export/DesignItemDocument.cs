@@ -22,17 +22,19 @@ namespace Export
 
         public DesignItemDocument(Project proj, User owner, 
             List<PluginReportDesign> pluginReportDesigns, 
-            string modelName, string selectedDesignItemName)
+            string modelName, string selectedDesignItemName, DateTime lastUpdated)
         {
             this.project = proj;
             this.user = owner;
             this.pluginReportDesigns = pluginReportDesigns;
             ModelName = modelName;
             SelectedDesignItemName = selectedDesignItemName;
+            LastUpdated = lastUpdated;
         }
 
         public string SelectedDesignItemName { get; }
         public string ModelName { get; }
+        public DateTime LastUpdated { get; }
 
         /// <summary>
         /// The owner id is ignored; the name always comes from the user passed to the constructor,
@@ -90,9 +92,8 @@ namespace Export
                             txt.TotalPages();
                             txt.AlignRight();
                         });
-                        // Uses the local time at rendering, with a 12-hour clock and no AM/PM
-                        // marker.
-                        column.Item().AlignRight().PaddingTop(10).Text(DateTime.Now.ToString("M/d/yyyy hh:mm"));
+                        // Uses the local time at rendering, with a 24-hour clock.
+                        column.Item().AlignRight().PaddingTop(10).Text(DateTime.Now.ToString("M/d/yyyy HH:mm"));
                     });
                 });
 
@@ -134,7 +135,7 @@ namespace Export
                     table.Cell().ColumnSpan(2).ValueCell().Text(project.Created.ToShortDateString());
 
                     table.Cell().ColumnSpan(2).ValueCell().Background(Colors.Grey.Lighten3).Text("Last Updated");
-                    table.Cell().ColumnSpan(2).ValueCell().Background(Colors.Grey.Lighten3).Text(Placeholders.DateTime());
+                    table.Cell().ColumnSpan(2).ValueCell().Background(Colors.Grey.Lighten3).Text(LastUpdated.ToString("g"));
                 });
 
                 // Plugins are drawn in list order, each in its own column item below the table.
@@ -169,10 +170,15 @@ namespace Export
 
         }
 
+        /// <summary>
+        /// Paints no background of its own, so a background given to the cell (the general data
+        /// header's grey) shows.
+        /// </summary>
         public static void LabelCell(this IContainer container, string text)
         {
             container
-                .Cell(false)
+                .Border(0)
+                .Padding(0)
                 .Text(text)
                 .FontSize(22)
                 .FontColor(Color.FromHex("#003666"))

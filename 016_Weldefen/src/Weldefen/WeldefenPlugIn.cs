@@ -106,7 +106,7 @@ namespace Weldefen
             string path = Path.ChangeExtension(doc.Path, ".pdf");
             // The report header reads its logo from Resources/ under the working directory.
             Environment.CurrentDirectory = Path.GetDirectoryName(typeof(WeldefenPlugIn).Assembly.Location);
-            new DesignItemDocument(CurrentProject, CurrentUser, sections, doc.Name, selectedItemName).GeneratePdf(path);
+            new DesignItemDocument(CurrentProject, CurrentUser, sections, doc.Name, selectedItemName, GetData()?.LastUpdated ?? CurrentProject.Created).GeneratePdf(path);
             return path;
         }
     }

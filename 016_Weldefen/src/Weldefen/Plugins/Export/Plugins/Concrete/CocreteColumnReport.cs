@@ -12,9 +12,8 @@ using System.Linq;
 namespace Weldefen.Plugins.Export.Plugins.Concrete
 {
     /// <summary>
-    /// Report section for columns. All values come from the single view model given at
-    /// construction, so every checked column block shows that view model's data and only the name,
-    /// comment and date change per item.
+    /// Report section for columns. The values come from the view model given at construction,
+    /// pointed at each checked column in turn, so every column block shows its own column's data.
     /// </summary>
     public class CocreteColumnReport : PluginReportDesign
     {
@@ -46,11 +45,14 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                     columns.ConstantColumn(100);
                 });
 
+                // The column shown before is given back after the last block.
+                var shown = _concreteColumnDesignViewModel.ConcreteColumn;
                 foreach (var design in Items.Where(x => x.IsChecked ?? false).Cast<PluginReportItem>())
                 {
                     // ModelData is cast directly, so a checked item whose model is not a
                     // ColumnModel throws here.
                     var column = (ColumnModel)design.ModelData!;
+                    _concreteColumnDesignViewModel.ConcreteColumn = column.ConcreteColumn;
                     // Width, Height and Diameter are all listed whatever the section shape is, so
                     // whichever of them does not apply is printed with its stored value.
                     var generalFields = new List<(string Field, string Value, string Unit)>
@@ -187,6 +189,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                     table.Cell().ColumnSpan(4)
                           .Element(ComposeChartZ);
                 }
+                _concreteColumnDesignViewModel.ConcreteColumn = shown;
 
             });
         }

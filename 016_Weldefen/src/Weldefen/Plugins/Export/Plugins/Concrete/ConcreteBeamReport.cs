@@ -29,8 +29,8 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
         public WeldeFen.Base.Analysis.LoadGroup? SelectedLoadGroup_SLS_QP { get; set; }
 
         /// <summary>
-        /// One chart instance is drawn under every checked beam, so each beam block shows the same
-        /// chart regardless of which beam it follows.
+        /// One chart instance is drawn under every checked beam; it shows the beam the design view
+        /// model holds, which is the block's own.
         /// </summary>
         private readonly CartesianChart cartesianChart;
 
@@ -66,6 +66,9 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                     columns.ConstantColumn(100);
                 });
 
+                // Each block points the design view model at its own beam, so its values and chart
+                // are that beam's; the beam shown before is given back after the last block.
+                var shown = _concreteBeamDesignViewModel.BeamData;
                 // Items with IsChecked null are treated as unchecked. Cast throws if an item is
                 // not a PluginReportItem.
                 foreach (var design in Items.Where(x => x.IsChecked ?? false).Cast<PluginReportItem>())
@@ -73,6 +76,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                     // ModelData is cast directly, so any checked item whose model is not a
                     // BeamModel throws here.
                     var beam = (BeamModel)design.ModelData!;
+                    _concreteBeamDesignViewModel.BeamData = beam.BeamData;
                     // The indexer throws when the selected group has no entry, and the "as" casts
                     // give null when the stored type differs, which then fails at the first member
                     // access below.
@@ -106,7 +110,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                     };
 
-                    // This label spans all five columns, while the other section labels span four.
+                    // Section labels span all five columns.
                     table.Cell().ColumnSpan(5).LabelCell("General Information");
 
                     for (int i = 0; i < generalFields.Count; i++)
@@ -216,9 +220,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                     };
 
-                    // This label spans four columns, so the first cell of the next row fills the
-                    // fifth column and the rows after it are offset by one cell.
-                    table.Cell().ColumnSpan(4).LabelCell("Design Information");
+                    table.Cell().ColumnSpan(5).LabelCell("Design Information");
 
                     for (int i = 0; i < designInfo.Count; i++)
                     {
@@ -356,10 +358,11 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                     }
 
-                    // The chart spans four columns, like the label above.
+                    // The chart spans four columns.
                     table.Cell().ColumnSpan(4)
                           .Element(ComposeChart);
                 }
+                _concreteBeamDesignViewModel.BeamData = shown;
             });
         }
 
