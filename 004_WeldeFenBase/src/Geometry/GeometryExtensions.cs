@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
+using WeldeFen.Base.Misc;
 
 namespace WeldeFen.Base.Geometry;
 
@@ -183,8 +184,8 @@ namespace WeldeFen.Base.Geometry;
         }
 
         /// <summary>
-        /// angleTolerance is in radians. If the cosine rounds to slightly over 1, Acos returns NaN
-        /// and the result is 0. A zero-length vector also gives NaN.
+        /// angleTolerance is in radians. The cosine is clamped to [-1, 1], so rounding just past 1
+        /// still reads as parallel. A zero-length vector gives NaN and the result 0.
         /// </summary>
         public static int AreParallel(this Vector3d vector1, Vector3d vector2, double angleTolerance)
         {
@@ -196,7 +197,7 @@ namespace WeldeFen.Base.Geometry;
             double length2 = vector2.Length;
 
             // Calculate the angle between the two vectors
-            double angle = Math.Acos(dotProduct / (length1 * length2));
+            double angle = Math.Acos(Math.Clamp(dotProduct / (length1 * length2), -1, 1));
 
             // Check if the angle is close to 0 or 180 degrees (within a certain tolerance)
             if (Math.Abs(angle) <= angleTolerance || Math.Abs(angle - Math.PI) <= angleTolerance)
@@ -214,11 +215,12 @@ namespace WeldeFen.Base.Geometry;
             return vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z;
         }
 
-        // Function to check if a point lies within the bounds of a line
+        // Function to check if a point lies within the bounds of a line, widened by the linear
+        // tolerance so that a rounded point on an axis-aligned line still counts
         private static bool IsPointOnLine(Line line, Point2d point)
         {
-            double x1 = Math.Min(line.From.X, line.To.X), y1 = Math.Min(line.From.Y, line.To.Y);
-            double x2 = Math.Max(line.From.X, line.To.X), y2 = Math.Max(line.From.Y, line.To.Y);
+            double x1 = Math.Min(line.From.X, line.To.X) - Tolerance.LinearTolerance, y1 = Math.Min(line.From.Y, line.To.Y) - Tolerance.LinearTolerance;
+            double x2 = Math.Max(line.From.X, line.To.X) + Tolerance.LinearTolerance, y2 = Math.Max(line.From.Y, line.To.Y) + Tolerance.LinearTolerance;
             return point.X >= x1 && point.X <= x2 && point.Y >= y1 && point.Y <= y2;
         }
     }
