@@ -52,11 +52,21 @@ namespace WeldeFen.Base.Tests
             Assert.True(CrossSectionCatalogue.CrossSections.ContainsKey("HEB300"));
             Assert.True(CrossSectionCatalogue.CrossSections.ContainsKey("HEA200"));
 
-            // Copy of an I section takes its dimensions from the catalogue again.
+            // Copy of an I section keeps its catalogue name and dimensions.
             var copy = (CrossSectionI)new CrossSectionI("IPE200").Copy();
             Assert.Equal(0.2, copy.Height, 6);
             Assert.Equal(0.0085, copy.FlangeThickness, 6);
             Assert.False(CrossSectionCatalogue.FillCrossSection("X;X;UPE;UPE200"));
+        }
+
+        [Fact]
+        public void CopyOfIFromDimensionsKeepsThem()
+        {
+            var built = new CrossSectionI { Height = 0.3, FlangeWidth = 0.15, FlangeThickness = 0.0107, WebThickness = 0.0071, CornerRadius = 0.015 };
+            var copy = built.Copy();
+            Assert.Equal(built.Name, copy.Name);
+            Assert.Equal(built.Iy, copy.Iy);
+            Assert.Equal(built.A, copy.A);
         }
 
         [Fact]

@@ -32,15 +32,20 @@ namespace WeldeFen.Base.CrossSection;
         }
         
         /// <summary>
-        /// Copy takes its dimensions from the catalogue again through the name, not from this
-        /// instance. An uncatalogued section loses them.
+        /// Copy keeps the name and shares the Material instance; the dimensions are taken from
+        /// this instance, so a section built from dimensions or edited keeps them.
         /// </summary>
         public override ICrossSection Copy()
         {
             return new CrossSectionI(Name)
             {
                 Material = this.Material,
-                Comment = this.Comment
+                Comment = this.Comment,
+                CornerRadius = CornerRadius,
+                FlangeThickness = FlangeThickness,
+                FlangeWidth = FlangeWidth,
+                WebThickness = WebThickness,
+                Height = Height
             };
         }
 
@@ -85,7 +90,7 @@ namespace WeldeFen.Base.CrossSection;
 
         /// <summary>
         /// DeepClone copies the dimensions explicitly, so edits made after construction survive,
-        /// unlike with Copy.
+        /// as with Copy; unlike Copy it clones the Material.
         /// </summary>
         public override object DeepClone()
         {
