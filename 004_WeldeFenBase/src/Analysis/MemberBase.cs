@@ -37,14 +37,15 @@ namespace WeldeFen.Base.Analysis
         }
         private System.Guid _crossSectionGuid;
         /// <summary>
-        /// Reads CrossSection.Id, so a member without a cross-section cannot be saved.
+        /// Saves default when no cross-section is assigned, so the section is left unset when read
+        /// back.
         /// </summary>
         [JsonProperty]
         private System.Guid CrossSectionGuid
         {
             get
             {
-                return CrossSection.Id;
+                return CrossSection?.Id ?? default;
             }
             set
             {

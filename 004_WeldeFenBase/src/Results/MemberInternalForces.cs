@@ -11,8 +11,9 @@ namespace WeldeFen.Base.Results
     public class MemberInternalForces : List<MemberInternalForce>
     {
         /// <summary>
-        /// Serialized in place of the ignored LoadGroup reference so the link survives a JSON round
-        /// trip. When unset, it is filled lazily from LoadGroup.Id.
+        /// Id of the ignored LoadGroup reference. A list is written as a JSON array, so this is not
+        /// written; AnalysisModel restores the link from the result keys. When unset, it is filled
+        /// lazily from LoadGroup.Id.
         /// </summary>
         [JsonProperty]
         [FastDeepCloner.NoneCloneable]
@@ -27,7 +28,7 @@ namespace WeldeFen.Base.Results
             set { _loadGroupGuid = value; }
         }
         /// <summary>
-        /// Serialized in place of the ignored Member reference. When unset, it is filled lazily
+        /// Id of the ignored Member reference, not written either. When unset, it is filled lazily
         /// from Member.Id.
         /// </summary>
         [JsonProperty]

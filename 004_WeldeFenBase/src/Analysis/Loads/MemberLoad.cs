@@ -30,9 +30,9 @@ namespace WeldeFen.Base.Analysis.Loads
         {
             get
             {
-                // Ids are taken from Members once and cached, so members added after the first
-                // read are not written.
-                if (_memberGuids == null && Members != null)
+                // Ids are taken from Members at each read, so members added after a save are
+                // written too. While reading Json, Members is empty and the ids fill this list.
+                if (Members != null)
                 {
                     _memberGuids = Members.Select(x => x.Id).ToList();
                 }
