@@ -122,7 +122,7 @@ namespace WeldeFen.Base.Tests
             Assert.Same(node2, back.Objects.NodalSupports[1].Value.Nodes.Single());
             Assert.Same(node2, back.Objects.ColumnFootings[1].Value.Location);
             Assert.Equal("SHS 200x200x8", back.Objects.Members[2].Value.CrossSection.Name);
-            // An I section keeps its catalogue name, through which Copy takes its dimensions.
+            // An I section keeps its catalogue name and dimensions, and Copy keeps them.
             Assert.Equal(0.2, ((CrossSectionI)back.Objects.CrossSections[3].Value.Copy()).Height);
             Assert.Same(back.Objects.Materials[2].Value, back.Objects.Members[2].Value.CrossSection.Material);
             Assert.Same(back.Objects.Materials[1].Value, back.Objects.Surfaces[1].Value.Material);
@@ -139,6 +139,49 @@ namespace WeldeFen.Base.Tests
             Assert.Equal(am.GetMass(), back.GetMass(), 6);
             // A model read back saves again.
             JsonConvert.SerializeObject(back, settings);
+        }
+
+        [Fact]
+        public void MembersAddedToASavedLoadAreSavedToo()
+        {
+            var am = CreateModel();
+            var load = new MemberLoad { Members = { am.Objects.Members[1].Value } };
+            var lc = new LoadCase();
+            lc.LoadContainer.MemberLoads.Add(new Numbered<MemberLoad>(1, load));
+            am.Loads.LoadCases.Add(new Numbered<LoadCase>(1, lc));
+            var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+            JsonConvert.SerializeObject(am, settings);
+            load.Members.Add(am.Objects.Members[2].Value);
+            var back = JsonConvert.DeserializeObject<AnalysisModel>(JsonConvert.SerializeObject(am, settings), settings);
+            Assert.Equal(2, back.Loads.LoadCases[1].Value.LoadContainer.MemberLoads[1].Value.Members.Count);
+        }
+
+        [Fact]
+        public void MemberWithoutSectionSaves()
+        {
+            var am = CreateModel();
+            am.Objects.Members[1].Value.CrossSection = null;
+            var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+            var back = JsonConvert.DeserializeObject<AnalysisModel>(JsonConvert.SerializeObject(am, settings), settings);
+            Assert.Null(back.Objects.Members[1].Value.CrossSection);
+            Assert.Equal("SHS 200x200x8", back.Objects.Members[2].Value.CrossSection.Name);
+        }
+
+        [Fact]
+        public void LineMeetsEveryEdgeOfARectangle()
+        {
+            // y = 0.3 across a 0.6 × 0.7 rectangle: the right edge's x rounds to 0.6000000000000001.
+            var rectangle = new Polyline(new[] { new Point3d(0, 0, 0), new Point3d(0.6, 0, 0), new Point3d(0.6, 0.7, 0), new Point3d(0, 0.7, 0), new Point3d(0, 0, 0) });
+            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(-1, 0.3, 0), new Point3d(2, 0.3, 0)), rectangle, out var points);
+            Assert.Equal(2, points.Count);
+        }
+
+        [Fact]
+        public void VectorIsParallelToItself()
+        {
+            // The cosine of (0.1, 0.1, 0.1) with itself rounds just above 1.
+            var v = new Vector3d(0.1, 0.1, 0.1);
+            Assert.Equal(1, v.AreParallel(v, 0.001));
         }
 
         [Fact]
