@@ -23,14 +23,13 @@ namespace WeldeFen.SteelTruss.Backend
                 // Only ULS combinations are checked; other combination types add no entry.
                 if (loadCombination.LoadCombinationType == LoadCombinationType.ULS)
                 {
-                    // Forces are read before the key check below, so a missing chord member id
-                    // would already throw inside GetMemberForces.
-                    GetMemberForces(hostNode, result, out MemberInternalForce chord1Force, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force);
-
                     // Combinations whose results lack the first chord member get no check entry.
                     if (result.Value.MemberInternalForces.ContainsKey(hostNode.ChordMembers[0].Item3.Id))
+                    {
+                        GetMemberForces(hostNode, result, out MemberInternalForce chord1Force, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force);
                         DesignCalculationsULS.Add(loadCombination, 
                             new DesignCalculationULS(hostNode, chord1Force, brace1Force, brace2Force));
+                    }
                 }
             }
 

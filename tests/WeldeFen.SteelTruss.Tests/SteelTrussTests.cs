@@ -146,6 +146,10 @@ namespace WeldeFen.SteelTruss.Tests
             LoadCombination sls = new LoadCombination { Description = "SLS", LoadCombinationType = LoadCombinationType.SLS_CH };
             model.Loads.LoadCombinations.Add(new Numbered<LoadCombination>(2, sls));
             PutForces(model, sls, 15000e3, 200e3, -1500e3, 1200e3);
+            // A ULS combination without results for the truss members is skipped.
+            LoadCombination ulsEmpty = new LoadCombination { Description = "ULS without results", LoadCombinationType = LoadCombinationType.ULS };
+            model.Loads.LoadCombinations.Add(new Numbered<LoadCombination>(3, ulsEmpty));
+            model.Results.LoadCombinations.Add(ulsEmpty.Id, new CaseResults());
 
             SteelTruss.Backend.SteelTruss steelTruss = new SteelTruss.Backend.SteelTruss(model);
 
