@@ -174,10 +174,10 @@ namespace WeldeFen.RFEMLink
                         Height = Double.Parse(mesuresMultiple[1], NumberStyles.Any, CultureInfo.InvariantCulture) * 0.001,
                     };
                 }
-                else if (settings[0] == "Round" || settings[0] == "Circle")
+                else if ((settings[0] == "Round" && !settings[1].Contains('x')) || settings[0] == "Circle")
                 {
                     // A solid round takes a single diameter. For example, "Circle 50" gives
-                    // Diameter 0.05.
+                    // Diameter 0.05; a "Round" with 'x' in its dimensions is a tube (below).
                     crossSection = new CrossSectionCircle()
                     {
                         Diameter = Double.Parse(settings[1], NumberStyles.Any, CultureInfo.InvariantCulture) * 0.001

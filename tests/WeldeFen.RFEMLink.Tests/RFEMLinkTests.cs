@@ -257,7 +257,7 @@ namespace WeldeFen.RFEMLink.Tests
             data.PrepareModification();
             data.SetMaterial(new Dlubal.RFEM5.Material { No = 1, Description = "Steel S 235 | EN 10025-2:2004-11" });
             data.SetMaterial(new Dlubal.RFEM5.Material { No = 2, Description = "Aluminium EN AW-6082" });
-            string[] descriptions = { "Flat Bar 20/100", "TO 200/100/8", "Channel 100" };
+            string[] descriptions = { "Flat Bar 20/100", "TO 200/100/8", "Channel 100", "Round 60.3x4" };
             for (int i = 0; i < descriptions.Length; i++)
                 data.SetCrossSection(new Dlubal.RFEM5.CrossSection { No = i + 1, Description = descriptions[i], MaterialNo = 1 });
             data.FinishModification();
@@ -271,6 +271,8 @@ namespace WeldeFen.RFEMLink.Tests
             var to = Assert.IsType<CrossSectionRHS>(o.CrossSections[2].Value);
             Assert.Equal((0.2, 0.1, 0.008), (to.Height, to.Width, to.Thickness), new TupleTol());
             Assert.Equal(1, Assert.IsType<CrossSectionCircle>(o.CrossSections[3].Value).Diameter);
+            var tube = Assert.IsType<CrossSectionCHS>(o.CrossSections[4].Value);
+            Assert.Equal((0.0603, 0.004), (tube.Diameter, tube.Thickness), new TupleTol());
             Assert.Contains(container.WarningMessages, w => w.Contains("Aluminium"));
             Assert.Contains(container.WarningMessages, w => w.Contains("Channel 100"));
         }
