@@ -457,7 +457,7 @@ namespace WeldeFen.RFEMLink
 
         /// <summary>
         /// Returns the imported load case or combination for an RFEM number. Result combinations
-        /// have no analysis-model counterpart here, so null is returned for them.
+        /// are held as load combinations under their number.
         /// </summary>
         private LoadGroup GetLoadGroup(int number)
         {
@@ -467,10 +467,8 @@ namespace WeldeFen.RFEMLink
                     return _importContainer.AnalysisModel.Loads.LoadCases[number].Value;
 
                 case LoadGroupType.LoadCombination:
-                    return _importContainer.AnalysisModel.Loads.LoadCombinations[number].Value;
-
                 case LoadGroupType.ResultCombination:
-                    return null;
+                    return _importContainer.AnalysisModel.Loads.LoadCombinations[number].Value;
 
                 default:
                     return null;
@@ -480,7 +478,7 @@ namespace WeldeFen.RFEMLink
         /// <summary>
         /// Returns the stored results for a load group Guid, creating an empty entry the first
         /// time. Results from repeated imports therefore collect in one object per group. Result
-        /// combinations return null.
+        /// combinations are kept with the load combinations.
         /// </summary>
         private CaseResults getOrCreateCaseResult(Guid id)
         {
@@ -496,15 +494,13 @@ namespace WeldeFen.RFEMLink
                     return caseResult;
 
                 case LoadGroupType.LoadCombination:
+                case LoadGroupType.ResultCombination:
                     if (_importContainer.AnalysisModel.Results.LoadCombinations.ContainsKey(id))
                     { return _importContainer.AnalysisModel.Results.LoadCombinations[id]; }
 
                     caseResult = new CaseResults();
                     _importContainer.AnalysisModel.Results.LoadCombinations.Add(id, caseResult);
                     return caseResult;
-
-                case LoadGroupType.ResultCombination:
-                    return null;
 
                 default:
                     return null;
@@ -602,10 +598,28 @@ namespace WeldeFen.RFEMLink
                     }
                     break;
 
-                // Result combinations get no analysis-model objects.
+                // Result combinations become load combinations under their number, where the
+                // result display looks them up. They carry no design situation here, so the
+                // user's lists give their type.
                 case LoadGroupType.ResultCombination:
                     var rResultCombinations = rLoads.GetResultCombinations().ToList();
-                    return;
+                    foreach (var number in _importContainer.ResultImportInformation.LoadGroupNumbers)
+                    {
+                        if (!analysisModel.Loads.LoadCombinations.ContainsKey(number))
+                        {
+                            Dlubal.RFEM5.ResultCombination rRc = rResultCombinations.Find(rc => rc.Loading.No == number);
+                            if (!rRc.Equals(default(Dlubal.RFEM5.ResultCombination)))
+                            {
+                                var loadCombination = new Base.Analysis.LoadCombination
+                                {
+                                    Description = rRc.Description,
+                                    LoadCombinationType = GetLoadCombinationType(new Dlubal.RFEM5.LoadCombination { Loading = rRc.Loading })
+                                };
+                                analysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(number, loadCombination));
+                            }
+                        }
+                    }
+                    break;
 
                 default:
                     return;

@@ -76,6 +76,7 @@ namespace Dlubal.RFEM5
         private bool _modifying;
         public SortedDictionary<int, LoadCaseClass> LoadCases { get; } = new SortedDictionary<int, LoadCaseClass>();
         public SortedDictionary<int, LoadCombinationClass> LoadCombinations { get; } = new SortedDictionary<int, LoadCombinationClass>();
+        public SortedDictionary<int, ResultCombination> ResultCombinations { get; } = new SortedDictionary<int, ResultCombination>();
 
         public void PrepareModification() => _modifying = true;
         public void FinishModification() => _modifying = false;
@@ -106,7 +107,7 @@ namespace Dlubal.RFEM5
 
         public LoadCase[] GetLoadCases() => LoadCases.Values.Select(c => c.Data).ToArray();
         public LoadCombination[] GetLoadCombinations() => LoadCombinations.Values.Select(c => c.Data).ToArray();
-        public ResultCombination[] GetResultCombinations() => new ResultCombination[0];
+        public ResultCombination[] GetResultCombinations() => ResultCombinations.Values.ToArray();
     }
 
     public class Calculation : ICalculation

@@ -346,6 +346,25 @@ namespace WeldeFen.RFEMLink.Tests
         }
 
         [Fact]
+        public void GetMemberResults_ResultCombinationIsImportedAsCombination()
+        {
+            var (_, model, _) = RFEMWithSmallModel();
+            ((Loads)model.GetLoads()).ResultCombinations[1] = new ResultCombination { Loading = new Loading { No = 1, Type = LoadingType.ResultCombinationType }, Description = "Envelope" };
+            ((Calculation)model.GetCalculation()).SetMemberInternalForces(LoadingType.ResultCombinationType, 1, 1, Forces((0, -10, 15, 0), (3, -10, 0, 22.5)));
+
+            var container = ImportGeometry();
+            container.ResultImportInformation.LoadGroupType = LoadGroupType.ResultCombination;
+            container.ResultImportInformation.LCTypeNumbers.ULS.Add(1);
+            new RFEMToWeldeFen().GetMemberResultsFromActiveModel(container, null);
+
+            Assert.Empty(container.ErrorMessages);
+            var am = container.AnalysisModel;
+            var envelope = am.Loads.LoadCombinations[1].Value;
+            Assert.Equal(("Envelope", LoadCombinationType.ULS), (envelope.Description, envelope.LoadCombinationType));
+            Assert.Equal(22.5, am.Results.LoadCombinations[envelope.Id].MemberInternalForces[am.Objects.Members[1].Guid][1].My);
+        }
+
+        [Fact]
         public void GetMemberResults_LoadGroupWithoutResultsIsReported()
         {
             RFEMWithSmallModel();
