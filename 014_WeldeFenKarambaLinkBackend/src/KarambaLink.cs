@@ -456,9 +456,9 @@ namespace WeldeFen.KarambaLink.Backend
                     // if no such key exists.
                     var thickness = (shs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
                     var name = $"SHSC{Math.Round(shs.Height * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
-                    // The catalogue instance is shared and static, so setMaterial changes that
-                    // section for every model and member that uses it.
-                    karambaCrossSection = CroSecCatalogue.CroSections["SHSC"]["UK"][name];
+                    // The catalogue instance is shared and static, so each section takes its own
+                    // copy before setMaterial.
+                    karambaCrossSection = CroSecCatalogue.CroSections["SHSC"]["UK"][name].Clone();
                     karambaCrossSection.setMaterial(_kMaterials[shs.Material.Id]);
                 }
                 else if(kvp.Value.Value is CrossSectionRHS)
@@ -466,7 +466,7 @@ namespace WeldeFen.KarambaLink.Backend
                     var rhs = kvp.Value.Value as CrossSectionRHS;
                     var thickness = (rhs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
                     var name = $"RHSC{Math.Round(rhs.Height * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{Math.Round(rhs.Width * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
-                    karambaCrossSection = CroSecCatalogue.CroSections["RHSC"]["UK"][name];
+                    karambaCrossSection = CroSecCatalogue.CroSections["RHSC"]["UK"][name].Clone();
                     karambaCrossSection.setMaterial(_kMaterials[rhs.Material.Id]);
                 }
                 else if(kvp.Value.Value is CrossSectionCHS)
@@ -474,7 +474,7 @@ namespace WeldeFen.KarambaLink.Backend
                     var chs = kvp.Value.Value as CrossSectionCHS;
                     var thickness = (chs.Thickness * 1000).ToString("0.0", CultureInfo.InvariantCulture);
                     var name = $"CHSC{Math.Round(chs.Diameter * 1000, 6).ToString(CultureInfo.InvariantCulture)}x{thickness}";
-                    karambaCrossSection = CroSecCatalogue.CroSections["CHSC"]["UK"][name];
+                    karambaCrossSection = CroSecCatalogue.CroSections["CHSC"]["UK"][name].Clone();
                     karambaCrossSection.setMaterial(_kMaterials[chs.Material.Id]);
                 }
                     
@@ -483,19 +483,19 @@ namespace WeldeFen.KarambaLink.Backend
                     var name = I.Name;
                     if (name.StartsWith("IPE"))
                     {
-                        karambaCrossSection = CroSecCatalogue.CroSections["IPE"]["UK"][name];
+                        karambaCrossSection = CroSecCatalogue.CroSections["IPE"]["UK"][name].Clone();
                     }
                     else if(name.StartsWith("HEA"))
                     {
-                        karambaCrossSection = CroSecCatalogue.CroSections["HEA"]["UK"][name];
+                        karambaCrossSection = CroSecCatalogue.CroSections["HEA"]["UK"][name].Clone();
                     }
                     else if(name.StartsWith("HEB"))
                     {
-                        karambaCrossSection = CroSecCatalogue.CroSections["HEB"]["UK"][name];
+                        karambaCrossSection = CroSecCatalogue.CroSections["HEB"]["UK"][name].Clone();
                     }
                     else
                     {
-                        karambaCrossSection = CroSecCatalogue.CroSections["IPE"]["UK"]["IPE100"];
+                        karambaCrossSection = CroSecCatalogue.CroSections["IPE"]["UK"]["IPE100"].Clone();
                         _importContainer.WarningMessages.Add("CrossSection: " + kvp.Value.Value.Name + " couldn't be converted to karamba Cross section. IPE100 was used instead");
                     }
                     karambaCrossSection.setMaterial(_kMaterials[I.Material.Id]);

@@ -32,6 +32,11 @@ namespace Karamba.CrossSections
         {
             this.material = material;
         }
+
+        public CroSec Clone()
+        {
+            return (CroSec)MemberwiseClone();
+        }
     }
 
     public abstract class CroSec_Beam : CroSec
