@@ -3,6 +3,7 @@ using WeldeFen.Base.Material;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 
@@ -164,8 +165,9 @@ namespace Weldefen.TeklaLink.Backend
         {
             var tPlate = new Tekla.Structures.Model.ContourPlate();
             // Thickness is in metres and the profile string in millimetres. A steel plate 0.012
-            // thick becomes "PL12"; any other material gets the bare number "12".
-            tPlate.Profile.ProfileString = (plate.Material as MaterialSteel) == null? (plate.Thickness*1000).ToString() : $"PL{plate.Thickness * 1000}";
+            // thick becomes "PL12"; any other material gets the bare number "12". A fraction takes a
+            // point in any culture ("PL12.5").
+            tPlate.Profile.ProfileString = (plate.Material as MaterialSteel) == null? (plate.Thickness*1000).ToString(CultureInfo.InvariantCulture) : FormattableString.Invariant($"PL{plate.Thickness * 1000}");
             tPlate.Material.MaterialString = plate.Material.Name;
             tPlate.Position = ConvertPosition(plate.Position);
             // Each boundary point becomes an unchamfered contour point, scaled to millimetres.

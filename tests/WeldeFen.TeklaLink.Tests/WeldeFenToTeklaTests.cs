@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Rhino.Geometry;
 using Weldefen.TeklaLink.Backend;
@@ -156,6 +157,21 @@ namespace WeldeFen.TeklaLink.Tests
             var tPlate = TModel.Committed.OfType<Tekla.Structures.Model.ContourPlate>().Single();
             Assert.Equal("200", tPlate.Profile.ProfileString);
             Assert.Equal("C30/37", tPlate.Material.MaterialString);
+        }
+
+        [Fact]
+        public void ConvertModel_FractionalPlateThicknessTakesAPointUnderAnyCulture()
+        {
+            var bim = new BimModel();
+            var plate = SteelPlate();
+            plate.Thickness = 12.5 / 1000d;
+            bim.Plates.Add(plate);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { new WeldeFenToTekla().ConvertModel(new TransferContainer { BimModel = bim }, null); }
+            finally { CultureInfo.CurrentCulture = culture; }
+
+            Assert.Equal("PL12.5", TModel.Committed.OfType<Tekla.Structures.Model.ContourPlate>().Single().Profile.ProfileString);
         }
 
         private class Bolt : PartBase
