@@ -47,7 +47,7 @@ namespace WeldeFen.RFEMLink.Tests
         }
 
         [Fact]
-        public async Task Screen_GeometryImportWithRFEMClosedKeepsTheModel()
+        public async Task Screen_ImportsWithRFEMClosedKeepTheModelAndReportNoSuccess()
         {
             new ApplicationClass().Close();
             var vm = new RFEMLinkMainViewModel(new WeldeFenAppModel(new MainLog(false)));
@@ -55,8 +55,12 @@ namespace WeldeFen.RFEMLink.Tests
 
             vm.GetGeometryCommand.Execute(null);
             await vm.MyTaskNotifier.Task;
+            vm.GetMemberResultsCommand.Execute(null);
+            await vm.MyTaskNotifier.Task;
 
             Assert.Same(model, vm.AppModel.MainModel);
+            Assert.Contains(vm.AppModel.MainLog.LogMessages, m => m.Message == "Could not open active RFEM model.");
+            Assert.DoesNotContain(vm.AppModel.MainLog.LogMessages, m => m.Message == "Import was finished successfully");
         }
     }
 }

@@ -153,6 +153,8 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
                 // context once it ends.
                 await Task.Run(importResults);
                 ReportMessages(importContainer);
+                if (importContainer.ErrorMessages.Count > 0)
+                    return;
                 Log.Info("Import was finished successfully");
                 
             }
