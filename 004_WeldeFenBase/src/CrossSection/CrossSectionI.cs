@@ -89,21 +89,12 @@ namespace WeldeFen.Base.CrossSection;
         }
 
         /// <summary>
-        /// DeepClone copies the dimensions explicitly, so edits made after construction survive,
-        /// as with Copy; unlike Copy it clones the Material.
+        /// DeepClone is Copy with a clone of the Material, so the dimensions carry over too.
         /// </summary>
         public override object DeepClone()
         {
-            var i = new CrossSectionI(Name)
-            {
-                Material = (IMaterial)this.Material.DeepClone(),
-                Comment = this.Comment,
-                CornerRadius = CornerRadius,
-                FlangeThickness = FlangeThickness,
-                FlangeWidth = FlangeWidth,
-                WebThickness = WebThickness,
-                Height = Height
-            };
+            var i = (CrossSectionI)Copy();
+            i.Material = (IMaterial)this.Material.DeepClone();
             return i;
         }
     }
