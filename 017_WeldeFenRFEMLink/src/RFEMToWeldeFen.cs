@@ -579,7 +579,13 @@ namespace WeldeFen.RFEMLink
                     break;
 
                 case LoadGroupType.LoadCombination:
-                    var rLoadCombinations = rLoads.GetLoadCombinations().ToList();
+                // Result combinations become load combinations under their number, where the
+                // result display looks them up. They carry no design situation here, so the
+                // user's lists give their type.
+                case LoadGroupType.ResultCombination:
+                    var rLoadCombinations = _importContainer.ResultImportInformation.LoadGroupType == LoadGroupType.LoadCombination
+                        ? rLoads.GetLoadCombinations().ToList()
+                        : rLoads.GetResultCombinations().Select(rc => new Dlubal.RFEM5.LoadCombination { Loading = rc.Loading, Description = rc.Description }).ToList();
                     foreach (var number in _importContainer.ResultImportInformation.LoadGroupNumbers)
                     {
                         if (!analysisModel.Loads.LoadCombinations.ContainsKey(number))
@@ -591,29 +597,6 @@ namespace WeldeFen.RFEMLink
                                 {
                                     Description = rLc.Description,
                                     LoadCombinationType = GetLoadCombinationType(rLc)
-                                };
-                                analysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(number, loadCombination));
-                            }
-                        }
-                    }
-                    break;
-
-                // Result combinations become load combinations under their number, where the
-                // result display looks them up. They carry no design situation here, so the
-                // user's lists give their type.
-                case LoadGroupType.ResultCombination:
-                    var rResultCombinations = rLoads.GetResultCombinations().ToList();
-                    foreach (var number in _importContainer.ResultImportInformation.LoadGroupNumbers)
-                    {
-                        if (!analysisModel.Loads.LoadCombinations.ContainsKey(number))
-                        {
-                            Dlubal.RFEM5.ResultCombination rRc = rResultCombinations.Find(rc => rc.Loading.No == number);
-                            if (!rRc.Equals(default(Dlubal.RFEM5.ResultCombination)))
-                            {
-                                var loadCombination = new Base.Analysis.LoadCombination
-                                {
-                                    Description = rRc.Description,
-                                    LoadCombinationType = GetLoadCombinationType(new Dlubal.RFEM5.LoadCombination { Loading = rRc.Loading })
                                 };
                                 analysisModel.Loads.LoadCombinations.Add(new Numbered<Base.Analysis.LoadCombination>(number, loadCombination));
                             }
