@@ -894,11 +894,6 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 // LengthOverride is always set here, whether or not the member has a reference
                 // line.
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = ConcreteColumn.QualityClass;
-                newconcreteColumn.ConsiderImperfections = _considerImperfections;
-                newconcreteColumn.CalculateSecondOrderMoments = _calculateSecondOrderMoments;
-                newconcreteColumn.CreepCoefficientCalculation.CreepCoefficient = _creepCoefficient;
-                newconcreteColumn.M0Eqp_per_M0Ed = _mqp_per_med;
 
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
@@ -925,11 +920,6 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 newconcreteColumn.StirrupD = _stirrupD * 0.001;
                 newconcreteColumn.c_nom = _c_nom * 0.001;
                 newconcreteColumn.LengthOverride = _lenght * 0.001;
-                newconcreteColumn.QualityClass = ConcreteColumn.QualityClass;
-                newconcreteColumn.ConsiderImperfections = _considerImperfections;
-                newconcreteColumn.CalculateSecondOrderMoments = _calculateSecondOrderMoments;
-                newconcreteColumn.CreepCoefficientCalculation.CreepCoefficient = _creepCoefficient;
-                newconcreteColumn.M0Eqp_per_M0Ed = _mqp_per_med;
                 newconcreteColumn.Name = ConcreteColumn.Name;
 
                 concreteColumn = newconcreteColumn;
@@ -938,6 +928,12 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
             if (concreteColumn != null)
             {
+                concreteColumn.QualityClass = ConcreteColumn.QualityClass;
+                concreteColumn.ConsiderImperfections = _considerImperfections;
+                concreteColumn.CalculateSecondOrderMoments = _calculateSecondOrderMoments;
+                concreteColumn.CreepCoefficientCalculation.CreepCoefficient = _creepCoefficient;
+                concreteColumn.M0Eqp_per_M0Ed = _mqp_per_med;
+
                 // The matching design item is found by reference and swapped to the new column, so
                 // it refers to the same object as this screen.
                 for (int i = 0; i < _mainViewModel.StartViewModel.DesignItems.Count; i++)
