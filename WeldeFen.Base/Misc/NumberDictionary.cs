@@ -29,9 +29,9 @@ namespace WeldeFen.Base.Misc
             {
                 _currentNumber++;
             }
-            var num = _currentNumber;
+            var number = _currentNumber;
             _currentNumber++;
-            return num;
+            return number;
         }
 
         /// <summary>
