@@ -58,14 +58,14 @@ namespace WeldeFen.Base.Geometry;
             return GetOrCreateNode(pointCloud, numbers, point, am);
         }
 
-        private static Node? GetOrCreateNode(PointCloud pl, List<int> numbers, Point3d point, AnalysisModel am)
+        private static Node? GetOrCreateNode(PointCloud pointCloud, List<int> numbers, Point3d point, AnalysisModel am)
         {
             // ClosestPoint returns -1 for an empty cloud. In that case a node is always created.
-            var i = pl.ClosestPoint(point);
+            var i = pointCloud.ClosestPoint(point);
             Vector3d delta;
             if (i != -1)
             {
-                delta = pl[i].Location - point;
+                delta = pointCloud[i].Location - point;
                 // This is an absolute tolerance of 0.001 model units.
                 if (delta.Length < 0.001)
                     return am.Objects.Nodes[numbers[i]].Value;
@@ -77,7 +77,7 @@ namespace WeldeFen.Base.Geometry;
             };
             var number = am.Objects.Nodes.GetNextNumber();
             // Adding to the local cloud lets later points in the same batch snap to this new node.
-            pl.Add(point);
+            pointCloud.Add(point);
             numbers.Add(number);
             am.Objects.Nodes.Add(new Numbered<Node>(number, node));
             return node;
