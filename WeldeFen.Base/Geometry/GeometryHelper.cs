@@ -1,4 +1,5 @@
 using WeldeFen.Base.Analysis;
+using WeldeFen.Base.Misc;
 using Rhino.Geometry;
 using System.Collections.Generic;
 
@@ -67,7 +68,7 @@ namespace WeldeFen.Base.Geometry;
             {
                 delta = pointCloud[i].Location - point;
                 // This is an absolute tolerance of 0.001 model units.
-                if (delta.Length < 0.001)
+                if (delta.Length < Tolerance.LinearTolerance)
                     return am.Objects.Nodes[numbers[i]].Value;
             }
             
