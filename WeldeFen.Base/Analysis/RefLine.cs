@@ -36,13 +36,13 @@ namespace WeldeFen.Base.Analysis
         /// </summary>
         public Curve GetOutLine()
         {
-            Polyline l = new Polyline();
+            Polyline polyline = new Polyline();
             for (int i = 0; i < Nodes.Count; i++)
             {
-                l.Add(Nodes[i].Location);
+                polyline.Add(Nodes[i].Location);
             }
-            l.ToNurbsCurve();
-            return l.ToNurbsCurve();
+            polyline.ToNurbsCurve();
+            return polyline.ToNurbsCurve();
         }
         /// <summary>
         /// Rebuilds Nodes in the saved order; repeated calls append duplicates and a missing Guid
