@@ -45,10 +45,10 @@ namespace WeldeFen.Base.BIM
                 PartCuts.Add(newPc);
             }
             // Snapshot again, because CutPlanes grows inside the loop.
-            foreach (var pc in CutPlanes.FindAll(pc => pc.HostPart == pair.Item1).ToList())
+            foreach (var cutPlane in CutPlanes.FindAll(cp => cp.HostPart == pair.Item1).ToList())
             {
-                var newPc = pc.DeepClone(pair.Item2);
-                CutPlanes.Add(newPc);
+                var newCutPlane = cutPlane.DeepClone(pair.Item2);
+                CutPlanes.Add(newCutPlane);
             }
             return pair.Item2;
         }
