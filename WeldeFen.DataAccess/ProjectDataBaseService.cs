@@ -37,8 +37,7 @@ public  abstract class ProjectDataBaseService : BaseService<Data>, IProjectDataS
     /// </summary>
     public async Task<bool> AddProjectDataAsync(Data data)
     {
-       var Id= Guid.NewGuid();
-        data.Id = Id;
+        data.Id = Guid.NewGuid();
        return await AddAsync(data);
     }
 
