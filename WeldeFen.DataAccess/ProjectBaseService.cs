@@ -28,7 +28,7 @@ public abstract class ProjectBaseService : BaseService<Project>, IProjectService
     }
 
     /// <summary>
-    /// Empty on purpose of the shown code: this service leaves the shared connection open, unlike
+    /// Empty on purpose: this service leaves the shared connection open, unlike
     /// the user and data services.
     /// </summary>
     public void Dispose()
