@@ -12,7 +12,7 @@ namespace WeldeFen.DataAccess;
 /// </summary>
 public  abstract class ProjectDataBaseService : BaseService<Data>, IProjectDataService
 {
-    protected abstract Query GetProjectDataQuery(Guid guid);
+    protected abstract Query GetProjectDataQuery(Guid projectId);
     public ProjectDataBaseService(IDbConnection dbConnection) : base(dbConnection)
     {
     }
