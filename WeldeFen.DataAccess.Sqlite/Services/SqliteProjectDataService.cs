@@ -24,9 +24,9 @@ namespace WeldeFen.DataAccess.Sqlite.Services
             return Query.New(entity, $"INSERT INTO projectdata (Id,ProjectId, JsonData,LastUpdated,LastUpdatedBy) VALUES (@Id,@ProjectId, @JsonData,@LastUpdated,@LastUpdatedBy)");
         }
 
-        protected override Query GetProjectDataQuery(Guid guid)
+        protected override Query GetProjectDataQuery(Guid projectId)
         {
-            return Query.New(new { Id = guid }, $"select * from projectdata where projectid=@Id");
+            return Query.New(new { Id = projectId }, $"select * from projectdata where projectid=@Id");
 
         }
 
