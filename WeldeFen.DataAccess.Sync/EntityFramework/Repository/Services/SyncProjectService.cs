@@ -97,13 +97,12 @@ namespace WeldeFen.EntityFramework.Repository.Services
         }
 
         /// <summary>
-        /// Both casts throw if a service does not implement IDisposable, and the local service
-        /// stays undisposed if the first one throws.
+        /// The local service stays undisposed if the first one throws.
         /// </summary>
         public void Dispose()
         {
-            ((IDisposable)_remoteProjectService).Dispose();
-            ((IDisposable)_localProjectService).Dispose();
+            _remoteProjectService.Dispose();
+            _localProjectService.Dispose();
         }
     }
 }
