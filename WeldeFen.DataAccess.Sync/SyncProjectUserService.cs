@@ -70,13 +70,12 @@ namespace WeldeFen.DataAccess.Sync
         }
 
         /// <summary>
-        /// The casts throw InvalidCastException if either service does not implement IDisposable;
-        /// the local one is not disposed if the first call throws.
+        /// The local service is not disposed if the first call throws.
         /// </summary>
         public void Dispose()
         {
-            ((IDisposable)_remoteProjectUserService).Dispose();
-            ((IDisposable)_localProjectUserService).Dispose();
+            _remoteProjectUserService.Dispose();
+            _localProjectUserService.Dispose();
         }
 
         public async Task<IEnumerable<ProjectUser>> GetProjectUsersAsync(Guid projectId)
