@@ -30,13 +30,10 @@ namespace WeldeFen.EntityFramework.Repository.Services
 
         }
 
-        /// <summary>
-        /// The as-casts make disposal a no-op for services that do not implement IDisposable.
-        /// </summary>
         public void Dispose()
         {
-            (remoteService as IDisposable)?.Dispose();
-            (localService as IDisposable)?.Dispose();
+            remoteService?.Dispose();
+            localService?.Dispose();
         }
 
         public async Task<IEnumerable<Data>> GetProjectData(Guid Id)
