@@ -12,7 +12,7 @@ namespace WeldeFen.DataAccess;
 /// </summary>
 public  abstract class ProjectDataBaseService : BaseService<Data>, IProjectDataService
 {
-    protected abstract Query GetProjectDataQuery(Guid guid);
+    protected abstract Query GetProjectDataQuery(Guid projectId);
     public ProjectDataBaseService(IDbConnection dbConnection) : base(dbConnection)
     {
     }
@@ -37,8 +37,7 @@ public  abstract class ProjectDataBaseService : BaseService<Data>, IProjectDataS
     /// </summary>
     public async Task<bool> AddProjectDataAsync(Data data)
     {
-       var Id= Guid.NewGuid();
-        data.Id = Id;
+        data.Id = Guid.NewGuid();
        return await AddAsync(data);
     }
 
