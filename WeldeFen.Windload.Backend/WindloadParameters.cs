@@ -127,7 +127,7 @@ namespace WeldeFen.Windload.Backend
             k_r = (TerrainCategory == TerrainCategory.Zero) ? 0.18 :
                 0.19 * Math.Pow(z0 / z_0_II, 0.07);
 
-            if (z > 200)
+            if (z > zmax)
             {
                 c_r = 10e+3;
             }
@@ -189,7 +189,7 @@ namespace WeldeFen.Windload.Backend
                     return 0.01;
 
                 case TerrainCategory.II:
-                    return 0.05;
+                    return z_0_II;
 
                 case TerrainCategory.III:
                     return 0.3;
