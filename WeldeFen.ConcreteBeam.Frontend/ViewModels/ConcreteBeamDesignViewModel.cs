@@ -54,7 +54,7 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
     private double _noOfMainRebar2;
     private string _selectedQualityClass;
     private double _creepCoefficient;
-    private double _w_k_limit1;
+    private double _w_k_limit;
     private bool _TwoRowsOfMainRebar;
     private double _rebarSpacing2;
     private double _A_s_main;
@@ -502,10 +502,10 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
     }
     public double w_k_limit
     {
-        get { return _w_k_limit1; }
+        get { return _w_k_limit; }
         set
         {
-            SetProperty(ref _w_k_limit1, value);
+            SetProperty(ref _w_k_limit, value);
             // The limit is entered in millimetres, so 0.3 becomes 0.0003 in the model.
             BeamData.w_k_limit = w_k_limit * 0.001;
             CalculateAndPostProsess();
