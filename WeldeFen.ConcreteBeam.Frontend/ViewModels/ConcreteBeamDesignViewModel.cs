@@ -669,8 +669,8 @@ public class ConcreteBeamDesignViewModel : MVVM.BasicViewModel
         // 500 by 500 frame without distortion.
         double max = Math.Max(Width, Height);
 
-        ((Axis)XAxes[0]).MaxLimit = max;
-        ((Axis)YAxes[0]).MaxLimit = max;
+        XAxes[0].MaxLimit = max;
+        YAxes[0].MaxLimit = max;
     }
 
     /// <summary>
