@@ -40,9 +40,9 @@ namespace WeldeFen.ConcreteBeam.Frontend.ViewModels
                 return;
             }
             var analysisModel = ((ConcreteBeamMainViewModel)_mainViewModel).AnalysisModel;
-            var oldBeam = ((BeamModel)this.DesignItems.Last());
-            JoinCopiedMember(analysisModel, oldBeam.BeamData.Member);
-            oldBeam.BeamData.AnalysisModel = analysisModel;
+            var copiedBeam = ((BeamModel)this.DesignItems.Last());
+            JoinCopiedMember(analysisModel, copiedBeam.BeamData.Member);
+            copiedBeam.BeamData.AnalysisModel = analysisModel;
         }
 
         protected override DesignItemBaseModel CreateDefaultItem()
