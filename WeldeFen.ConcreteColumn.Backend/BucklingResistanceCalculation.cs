@@ -161,16 +161,16 @@ namespace WeldeFen.ConcreteColumn.Backend
             else
                 L = HostColumn.LengthOverride;
             
-            var lambda_bar = L * (ImperfectionDirection == ImperfectionDirection.Z ? HostColumn.Member.k_0y : HostColumn.Member.k_0z);
+            var L_0 = L * (ImperfectionDirection == ImperfectionDirection.Z ? HostColumn.Member.k_0y : HostColumn.Member.k_0z);
             var imperfectionFactor_d = 0.005;//this is 1/200, and regulates the initial imperfection of the column
-            // k_c is clamped to the range [2/3, 1]. For example, lambda_bar = 16 gives 2/4 = 0.5,
+            // k_c is clamped to the range [2/3, 1]. For example, L_0 = 16 gives 2/4 = 0.5,
             // which is raised to 2/3.
-            var k_c = Math.Min(Math.Max(2.0 / 3.0, 2 / Math.Sqrt(lambda_bar)), 1);//this factor accounts for favorable cracked reduction of bending resistance due to N 
+            var k_c = Math.Min(Math.Max(2.0 / 3.0, 2 / Math.Sqrt(L_0)), 1);//this factor accounts for favorable cracked reduction of bending resistance due to N 
             var B = 1.0;//this factor is for outer columns, that also have imperfection towards the outside. This is taken to be 1, meaning there is no difference
 
-            var column_cross_section_d = L * imperfectionFactor_d;
+            var imperfectionEccentricity = L * imperfectionFactor_d;
 
-            return column_cross_section_d * k_c * B * Math.Abs(N_Ed);//This is the worst internal moment from the imperfection of the column for the entire member
+            return imperfectionEccentricity * k_c * B * Math.Abs(N_Ed);//This is the worst internal moment from the imperfection of the column for the entire member
         }
 
         /// <summary>
