@@ -185,7 +185,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             M_Edy = MomentAroundY.M_Ed;
             M_Edz = MomentAroundZ.M_Ed;
 
-            var newUtilization = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
+            var utilizationDirectionZ = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
 
 
             //2nd
@@ -194,10 +194,10 @@ namespace WeldeFen.ConcreteColumn.Backend
             M_Edy = MomentAroundY.M_Ed;
             M_Edz = MomentAroundZ.M_Ed;
 
-            var newUtilization2 = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
+            var utilizationDirectionY = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
 
 
-            if (newUtilization > newUtilization2)
+            if (utilizationDirectionZ > utilizationDirectionY)
             {
                 // The moments are recalculated because the second trial overwrote the state of the
                 // first case.
@@ -212,7 +212,7 @@ namespace WeldeFen.ConcreteColumn.Backend
                 return;
             }
 
-            Utilization = newUtilization2;
+            Utilization = utilizationDirectionY;
             ImperfectionDirection = ImperfectionDirection.Y;
         }
 
@@ -223,11 +223,11 @@ namespace WeldeFen.ConcreteColumn.Backend
             m_Rd_z = 1e-5;
             // The line runs only from M = 0 to M = 100, so an intersection beyond 100 is not
             // found.
-            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Z, out var planePoints);
+            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Z, out var intersectionsZ);
             //Calculate M_rd
 
             //First one is the ultimate point
-            foreach (var item in planePoints)
+            foreach (var item in intersectionsZ)
             {
                 if (item.X > 0)
                 {
@@ -237,10 +237,10 @@ namespace WeldeFen.ConcreteColumn.Backend
             }
 
             m_Rd_y = 1e-5;
-            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Y, out var planePoints2);
+            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Y, out var intersectionsY);
 
 
-            foreach (var item in planePoints2)
+            foreach (var item in intersectionsY)
             {
                 if (item.X > 0)
                 {
