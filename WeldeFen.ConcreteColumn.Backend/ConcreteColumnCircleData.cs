@@ -62,9 +62,9 @@ namespace WeldeFen.ConcreteColumn.Backend
                 // Uses the bar coordinate along the bending direction, with Y for My and X for Mz.
                 var pos = direction == MomentDirection.My ? Reinforcements[i].Location.Y : Reinforcements[i].Location.X;
                 var strain = MathHelper.LinearInterpolate(-D / 2.0, D / 2.0, botStrain, topStrain, pos);
-                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
-                N += stress;
-                M += stress * (0 - pos);
+                var force = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
+                N += force;
+                M += force * (0 - pos);
             }
 
             return new Point3d(M, N, 0);

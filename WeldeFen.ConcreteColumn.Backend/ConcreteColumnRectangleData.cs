@@ -42,26 +42,26 @@ namespace WeldeFen.ConcreteColumn.Backend
                 d = CrossSection.Height;
             }
 
-            var area = l / _noOfDivisions;
-            var a = area * d;
+            var stripDepth = l / _noOfDivisions;
+            var stripArea = stripDepth * d;
             for (int i = 0; i < _noOfDivisions; i++)
             {
                 // Each strip's centroid sits at its midpoint, e.g. with l = 0.4 and 20 strips the
                 // first is at -0.19.
-                y = -l / 2 + area * (i + 0.5d);
+                y = -l / 2 + stripDepth * (i + 0.5d);
                 var strain = MathHelper.LinearInterpolate(-l / 2, l / 2, botStrain, topStrain, y);
-                var stress = CrossSection.Material.GetStress(strain, Base.Material.LimitState.ULS) * a;
-                N += stress;
-                M += stress * (0 - y);
+                var force = CrossSection.Material.GetStress(strain, Base.Material.LimitState.ULS) * stripArea;
+                N += force;
+                M += force * (0 - y);
             }
 
             for (int i = 0; i < Reinforcements.Count; i++)
             {
                 var pos = direction== MomentDirection.My ? Reinforcements[i].Location.Y : Reinforcements[i].Location.X;
                 var strain = MathHelper.LinearInterpolate(-l / 2, l / 2, botStrain, topStrain, pos);
-                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
-                N += stress;
-                M += stress * (0 - pos);
+                var force = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
+                N += force;
+                M += force * (0 - pos);
             }
 
             return new Point3d(M, N, 0);
