@@ -100,7 +100,7 @@ namespace WeldeFen.ConcreteColumn.Backend
         {
             Reinforcements.Clear();
             //This is in radians
-            double i = 0;
+            double angle = 0;
 
             // Ring radius measured to the bar centres, inside the cover and the stirrup.
             var r = CrossSection.Diameter / 2 - c_nom - StirrupD - MainD / 2;
@@ -108,13 +108,13 @@ namespace WeldeFen.ConcreteColumn.Backend
             {
                 Reinforcements.Add(new ReinforcementSimple()
                 {
-                    Location = new Point2d(Math.Cos(i) * r, Math.Sin(i) * r),
+                    Location = new Point2d(Math.Cos(angle) * r, Math.Sin(angle) * r),
                     Diameter = MainD,
                 });
 
                 // Spacing is 2 pi divided by NoOfRebar, e.g. 6 bars sit 60 degrees apart.
                 // NoOfRebar must be positive for the loop to run.
-                i += (2 * Math.PI) / NoOfRebar;
+                angle += (2 * Math.PI) / NoOfRebar;
             }
         }
     }
