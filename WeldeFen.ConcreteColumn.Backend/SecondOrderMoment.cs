@@ -83,8 +83,8 @@ namespace WeldeFen.ConcreteColumn.Backend
             // Creep never reduces curvature: the factor stays at least 1.
             var k_ef = Math.Max(1 + k_t * creepFactor, 1); //Effective creep factor
             // Length comes from the reference line when present, otherwise from the override.
-            var e = (bucklingResistanceCalculation.HostColumn.Member.RefLine != null ? bucklingResistanceCalculation.HostColumn.Member.GetLength() : bucklingResistanceCalculation.HostColumn.LengthOverride);
-            var L_0 = e * (MomentAround == MomentAround.yAxis ? bucklingResistanceCalculation.HostColumn.Member.k_0y : bucklingResistanceCalculation.HostColumn.Member.k_0z);
+            var L = (bucklingResistanceCalculation.HostColumn.Member.RefLine != null ? bucklingResistanceCalculation.HostColumn.Member.GetLength() : bucklingResistanceCalculation.HostColumn.LengthOverride);
+            var L_0 = L * (MomentAround == MomentAround.yAxis ? bucklingResistanceCalculation.HostColumn.Member.k_0y : bucklingResistanceCalculation.HostColumn.Member.k_0z);
             var e_2 = k_r * k_ef * yd_eps_h * Math.Pow(L_0, 2) / pi_sq;
 
             
@@ -98,7 +98,7 @@ namespace WeldeFen.ConcreteColumn.Backend
                 // Height reduction factor clamped to the range 2/3 to 1.
                 double α_h = Math.Min(Math.Max(2.0 / 3, 2 / Math.Sqrt(L_0)), 1);
                 double α_n = 1;
-                e_i = e * α_m * α_h * α_n; //According to EN-1992 5.2
+                e_i = L * α_m * α_h * α_n; //According to EN-1992 5.2
             }
             var M_i = e_i * Math.Abs(bucklingResistanceCalculation.N_Ed);
 
