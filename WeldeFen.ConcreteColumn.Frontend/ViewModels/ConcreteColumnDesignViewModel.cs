@@ -330,20 +330,20 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// </summary>
         private void SetCapacityCurves()
         {
-            ObservableCollection<ObservablePoint> list_1 = (ObservableCollection<ObservablePoint>)_MNCurve_y[0].Values;
-            list_1.Clear();
+            ObservableCollection<ObservablePoint> capacityPointsY = (ObservableCollection<ObservablePoint>)_MNCurve_y[0].Values;
+            capacityPointsY.Clear();
 
             foreach (Point3d point in ConcreteColumn.CapacityCurve_Y)
             {
-                list_1.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
+                capacityPointsY.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
             }
 
-            ObservableCollection<ObservablePoint> list_2 = (ObservableCollection<ObservablePoint>)_MNCurve_z[0].Values;
-            list_2.Clear();
+            ObservableCollection<ObservablePoint> capacityPointsZ = (ObservableCollection<ObservablePoint>)_MNCurve_z[0].Values;
+            capacityPointsZ.Clear();
 
             foreach (Point3d point in ConcreteColumn.CapacityCurve_Z)
             {
-                list_2.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
+                capacityPointsZ.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
             }
         }
 
@@ -407,16 +407,16 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// </summary>
         public void SetScatterSeriesPoints()
         {
-            ObservableCollection<ObservablePoint> list1 = (ObservableCollection<ObservablePoint>)_MNCurve_y[1].Values;
-            list1.Clear();
+            ObservableCollection<ObservablePoint> designPointsY = (ObservableCollection<ObservablePoint>)_MNCurve_y[1].Values;
+            designPointsY.Clear();
 
-            ObservableCollection<ObservablePoint> list2 = (ObservableCollection<ObservablePoint>)_MNCurve_z[1].Values;
-            list2.Clear();
+            ObservableCollection<ObservablePoint> designPointsZ = (ObservableCollection<ObservablePoint>)_MNCurve_z[1].Values;
+            designPointsZ.Clear();
 
             foreach (var row in ColumnInternalForces)
             {
-                list1.Add(new ObservablePoint(row.Mdy, row.N));
-                list2.Add(new ObservablePoint(row.Mdz, row.N));
+                designPointsY.Add(new ObservablePoint(row.Mdy, row.N));
+                designPointsZ.Add(new ObservablePoint(row.Mdz, row.N));
 
             }
         }
