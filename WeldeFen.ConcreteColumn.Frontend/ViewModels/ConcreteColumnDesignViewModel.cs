@@ -938,7 +938,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 // it refers to the same object as this screen.
                 for (int i = 0; i < _mainViewModel.StartViewModel.DesignItems.Count; i++)
                 {
-                    ColumnModel columnModel = (ColumnModel)(object)_mainViewModel.StartViewModel.DesignItems[i];
+                    ColumnModel columnModel = (ColumnModel)_mainViewModel.StartViewModel.DesignItems[i];
 
                     if (columnModel.ConcreteColumn == ConcreteColumn) //for some reason another than Model will be saved
                     {
