@@ -482,17 +482,17 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
 
 
-        private MvxCommand _addLoadCaseCommand;
+        private MvxCommand _addLoadCombinationCommand;
         public ICommand AddLoadCombinationCommand
         {
             get
             {
-                if (_addLoadCaseCommand == null)
+                if (_addLoadCombinationCommand == null)
                 {
-                    _addLoadCaseCommand = new MvxCommand(AddLoadCombination);
+                    _addLoadCombinationCommand = new MvxCommand(AddLoadCombination);
                 }
 
-                return _addLoadCaseCommand;
+                return _addLoadCombinationCommand;
             }
         }
 
@@ -507,14 +507,14 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         {
             AnalysisModel analysisModel = _mainViewModel.AnalysisModel; // Accessing AnalysisModel from your model
 
-            LoadCombination loadCase = FindOrCreateNewLoadCombination();
+            LoadCombination loadCombination = FindOrCreateNewLoadCombination();
 
             // This lookup needs a results entry for the combination.
             // FindOrCreateNewLoadCombination adds one whenever it creates a combination.
-            IdDictionary<Guid, MemberInternalForces> internalForcesData = analysisModel.Results.LoadCombinations[loadCase.Id].MemberInternalForces;
+            IdDictionary<Guid, MemberInternalForces> internalForcesData = analysisModel.Results.LoadCombinations[loadCombination.Id].MemberInternalForces;
             Guid memberGuid = ConcreteColumn.Member.Id;
 
-            MemberInternalForces internalForces = new MemberInternalForces( ConcreteColumn.Member, loadCase);
+            MemberInternalForces internalForces = new MemberInternalForces( ConcreteColumn.Member, loadCombination);
             internalForces.Add(new MemberInternalForce(0, 0, 0, 0, 0, 0, 0));
             internalForces.Add(new MemberInternalForce(0, 0, 0, 0, 0, 0, 1));
 
@@ -554,12 +554,12 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
             if (newLoadCombination == null) //if there isn't, create a new one
             {
-                int numberLoadCase = _mainViewModel.AnalysisModel.Loads.LoadCombinations.GetNextNumber();
+                int loadCombinationNumber = _mainViewModel.AnalysisModel.Loads.LoadCombinations.GetNextNumber();
 
                 newLoadCombination = new LoadCombination() { LoadCombinationType = LoadCombinationType.ULS };
 
                 _mainViewModel.AnalysisModel.Loads.LoadCombinations.Add
-                    (new Numbered<LoadCombination>(numberLoadCase, newLoadCombination));
+                    (new Numbered<LoadCombination>(loadCombinationNumber, newLoadCombination));
 
                 _mainViewModel.AnalysisModel.Results.LoadCombinations.Add(newLoadCombination.Id, new CaseResults());
             }
@@ -567,17 +567,17 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             return newLoadCombination;
         }
 
-        private MvxCommand _removeLoadCaseCommand;
+        private MvxCommand _removeLoadCombinationCommand;
         public ICommand RemoveLoadCombinationCommand
         {
             get
             {
-                if (_removeLoadCaseCommand == null)
+                if (_removeLoadCombinationCommand == null)
                 {
-                    _removeLoadCaseCommand = new MvxCommand(RemoveLoadCombination);
+                    _removeLoadCombinationCommand = new MvxCommand(RemoveLoadCombination);
                 }
 
-                return _removeLoadCaseCommand;
+                return _removeLoadCombinationCommand;
             }
         }
         private ColumnInternalForcesViewModel _selectedInternalForces;
