@@ -139,8 +139,8 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     {
                         ReinforcementMaterial = new MaterialSteel(500 * Math.Pow(10, 6), "B500B"),
                         QualityClass = optParams.QualityClass,
-                        NoOfRebarH = optParams.NoOfRebarH.Item1,
-                        NoOfRebarW = optParams.NoOfRebarW.Item1,
+                        NoOfRebarH = optParams.NoOfRebarH.min,
+                        NoOfRebarW = optParams.NoOfRebarW.min,
                         MainD = optParams.RebarSizes[0],
                         StirrupD = optParams.StirrupDiameter,
                         c_nom = optParams.C_nom,
@@ -154,11 +154,11 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     {
                         // Both counts grow by RecStep together until both reach their maxima; a
                         // count may overshoot the maximum when the step does not divide the range.
-                        if (recSection.NoOfRebarH < optParams.NoOfRebarH.Item2 || recSection.NoOfRebarW < optParams.NoOfRebarW.Item2)
+                        if (recSection.NoOfRebarH < optParams.NoOfRebarH.max || recSection.NoOfRebarW < optParams.NoOfRebarW.max)
                         {
-                            if (recSection.NoOfRebarH < optParams.NoOfRebarH.Item2)
+                            if (recSection.NoOfRebarH < optParams.NoOfRebarH.max)
                                 recSection.NoOfRebarH += optParams.RecStep;
-                            if (recSection.NoOfRebarW < optParams.NoOfRebarW.Item2)
+                            if (recSection.NoOfRebarW < optParams.NoOfRebarW.max)
                                 recSection.NoOfRebarW += optParams.RecStep;
                         }
                         else
@@ -171,8 +171,8 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                             recSection.MainD = optParams.RebarSizes[i];
                             // A larger bar size restarts counts at their minima, e.g. 20 mm bars
                             // exhausted at 12x12 moves to 25 mm at 4x4.
-                            recSection.NoOfRebarW = optParams.NoOfRebarW.Item1;
-                            recSection.NoOfRebarH = optParams.NoOfRebarH.Item1;
+                            recSection.NoOfRebarW = optParams.NoOfRebarW.min;
+                            recSection.NoOfRebarH = optParams.NoOfRebarH.min;
                         }
                         recSection.Calculate();
                     }
@@ -184,7 +184,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     {
                         ReinforcementMaterial = new MaterialSteel(500 * Math.Pow(10, 6), "B500B"),
                         QualityClass = optParams.QualityClass,
-                        NoOfRebar = optParams.NoOfRebar.Item1,
+                        NoOfRebar = optParams.NoOfRebar.min,
                         MainD = optParams.RebarSizes[0],
                         StirrupD = optParams.StirrupDiameter,
                         c_nom = optParams.C_nom,
@@ -194,7 +194,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                     var i = 0;
                     while (circSection.DesignCalculations.Utilization > optParams.UtilizationLimit)
                     {
-                        if (circSection.NoOfRebar < optParams.NoOfRebar.Item2)
+                        if (circSection.NoOfRebar < optParams.NoOfRebar.max)
                         {
                             circSection.NoOfRebar += optParams.CircleStep;
                         }
@@ -204,7 +204,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                                 break;
                             i += 1;
                             circSection.MainD = optParams.RebarSizes[i];
-                            circSection.NoOfRebar = optParams.NoOfRebar.Item1;
+                            circSection.NoOfRebar = optParams.NoOfRebar.min;
                         }
                         circSection.Calculate();
                     }
