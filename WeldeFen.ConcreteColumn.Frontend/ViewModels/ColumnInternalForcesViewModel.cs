@@ -18,10 +18,10 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// The calculation object is held by reference, so edits here change the design calculation
         /// in place.
         /// </summary>
-        public ColumnInternalForcesViewModel(ConcreteColumnDesignViewModel concreteColumnDesignViewModel, DesignCalculationULS dcULS)
+        public ColumnInternalForcesViewModel(ConcreteColumnDesignViewModel concreteColumnDesignViewModel, DesignCalculationULS designCalculationULS)
         {
             _concreteColumnDesignViewModel = concreteColumnDesignViewModel;
-            _designCalculationULS = dcULS;
+            _designCalculationULS = designCalculationULS;
         }
         int _number;
         public int Number
