@@ -283,14 +283,14 @@ namespace WeldeFen.Footing.Frontend.ViewModels
         }
 
 
-        private double _w_k_limit1;
+        private double _w_k_limit;
 
         public double w_k_limit
         {
-            get { return _w_k_limit1; }
+            get { return _w_k_limit; }
             set
             {
-                SetProperty(ref _w_k_limit1, value);
+                SetProperty(ref _w_k_limit, value);
                 // Crack width is entered in mm and kept in metres, e.g. 0.3 mm becomes 0.0003.
                 FootingData.w_k_limit = w_k_limit * 0.001;
                 DoCalculationAndPostProsessing();
