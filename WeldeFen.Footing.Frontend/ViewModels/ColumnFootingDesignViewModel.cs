@@ -388,12 +388,12 @@ namespace WeldeFen.Footing.Frontend.ViewModels
         {
             SetUpCrossSectionShape();
             FootingData.Calculate();
-            var designculationULS = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
-            var designculationSLS_QP = (DesignCalculationHolderFootingSLS_QP)FootingData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP];
+            var designCalculationULS = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
+            var designCalculationSLS_QP = (DesignCalculationHolderFootingSLS_QP)FootingData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP];
 
 
 
-            Splitting_Utilization.Utilization = designculationULS.CalculationSplitting.Utilization * 100;
+            Splitting_Utilization.Utilization = designCalculationULS.CalculationSplitting.Utilization * 100;
 
             // Convert hx and hy from metres back to millimetres for display.
             DesignInformationViewModel.Hx = FootingData.hx * 1000;
