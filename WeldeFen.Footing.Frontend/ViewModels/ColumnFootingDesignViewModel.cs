@@ -374,10 +374,10 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
             // Both axes share the larger side so the plan keeps its proportions, e.g. 1600 by 1200
             // gives 1600 on each axis.
-            double a = Math.Max(_lx, _ly);
+            double largerSide = Math.Max(_lx, _ly);
 
-            XAxes[0].MaxLimit = a;
-            YAxes[0].MaxLimit = a;
+            XAxes[0].MaxLimit = largerSide;
+            YAxes[0].MaxLimit = largerSide;
         }
 
         /// <summary>
