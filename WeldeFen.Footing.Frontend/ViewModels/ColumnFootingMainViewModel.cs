@@ -222,11 +222,11 @@ namespace WeldeFen.Footing.Frontend.ViewModels
             var loadCombinationULS = analysisModel.Loads.LoadCombinations[1].Value;
             var loadCombinationSLS_QP = analysisModel.Loads.LoadCombinations[2].Value;
 
-            var loadCase = analysisModel.Results;
+            var results = analysisModel.Results;
             // Zero support forces are added under the new node for both combinations, so the
             // design view's load setters find an entry to write to.
-            loadCase.LoadCombinations[loadCombinationULS.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
-            loadCase.LoadCombinations[loadCombinationSLS_QP.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
+            results.LoadCombinations[loadCombinationULS.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
+            results.LoadCombinations[loadCombinationSLS_QP.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
 
             var footingData = new ColumnFootingData(columnFooting, analysisModel)
             {
