@@ -209,8 +209,7 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
             Base.Material.IMaterial concrete = new MaterialConcrete("C30/37");
             objects.Materials.Add(new Numbered<IMaterial>(objects.Materials.GetNextNumber(), concrete));
-            var crossSectionRectangle = new CrossSectionRectangle() { Width = 0.5, Height = 0.5, Material = concrete };
-            ICrossSection crossSection =crossSectionRectangle;
+            ICrossSection crossSection = new CrossSectionRectangle() { Width = 0.5, Height = 0.5, Material = concrete };
             objects.CrossSections.Add(new Numbered<ICrossSection>(objects.CrossSections.GetNextNumber(), crossSection));
 
             var location = new Base.Analysis.Node();
