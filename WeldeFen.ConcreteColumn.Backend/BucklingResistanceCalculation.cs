@@ -161,16 +161,16 @@ namespace WeldeFen.ConcreteColumn.Backend
             else
                 L = HostColumn.LengthOverride;
             
-            var lambda_bar = L * (ImperfectionDirection == ImperfectionDirection.Z ? HostColumn.Member.k_0y : HostColumn.Member.k_0z);
+            var L_0 = L * (ImperfectionDirection == ImperfectionDirection.Z ? HostColumn.Member.k_0y : HostColumn.Member.k_0z);
             var imperfectionFactor_d = 0.005;//this is 1/200, and regulates the initial imperfection of the column
-            // k_c is clamped to the range [2/3, 1]. For example, lambda_bar = 16 gives 2/4 = 0.5,
+            // k_c is clamped to the range [2/3, 1]. For example, L_0 = 16 gives 2/4 = 0.5,
             // which is raised to 2/3.
-            var k_c = Math.Min(Math.Max(2.0 / 3.0, 2 / Math.Sqrt(lambda_bar)), 1);//this factor accounts for favorable cracked reduction of bending resistance due to N 
+            var k_c = Math.Min(Math.Max(2.0 / 3.0, 2 / Math.Sqrt(L_0)), 1);//this factor accounts for favorable cracked reduction of bending resistance due to N 
             var B = 1.0;//this factor is for outer columns, that also have imperfection towards the outside. This is taken to be 1, meaning there is no difference
 
-            var column_cross_section_d = L * imperfectionFactor_d;
+            var imperfectionEccentricity = L * imperfectionFactor_d;
 
-            return column_cross_section_d * k_c * B * Math.Abs(N_Ed);//This is the worst internal moment from the imperfection of the column for the entire member
+            return imperfectionEccentricity * k_c * B * Math.Abs(N_Ed);//This is the worst internal moment from the imperfection of the column for the entire member
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace WeldeFen.ConcreteColumn.Backend
             M_Edy = MomentAroundY.M_Ed;
             M_Edz = MomentAroundZ.M_Ed;
 
-            var newUtilization = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
+            var utilizationDirectionZ = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
 
 
             //2nd
@@ -194,10 +194,10 @@ namespace WeldeFen.ConcreteColumn.Backend
             M_Edy = MomentAroundY.M_Ed;
             M_Edz = MomentAroundZ.M_Ed;
 
-            var newUtilization2 = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
+            var utilizationDirectionY = Math.Pow(M_Edz / m_Rd_z, a) + Math.Pow(M_Edy / m_Rd_y, a);
 
 
-            if (newUtilization > newUtilization2)
+            if (utilizationDirectionZ > utilizationDirectionY)
             {
                 // The moments are recalculated because the second trial overwrote the state of the
                 // first case.
@@ -212,7 +212,7 @@ namespace WeldeFen.ConcreteColumn.Backend
                 return;
             }
 
-            Utilization = newUtilization2;
+            Utilization = utilizationDirectionY;
             ImperfectionDirection = ImperfectionDirection.Y;
         }
 
@@ -223,11 +223,11 @@ namespace WeldeFen.ConcreteColumn.Backend
             m_Rd_z = 1e-5;
             // The line runs only from M = 0 to M = 100, so an intersection beyond 100 is not
             // found.
-            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Z, out var planePoints);
+            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Z, out var intersectionsZ);
             //Calculate M_rd
 
             //First one is the ultimate point
-            foreach (var item in planePoints)
+            foreach (var item in intersectionsZ)
             {
                 if (item.X > 0)
                 {
@@ -237,10 +237,10 @@ namespace WeldeFen.ConcreteColumn.Backend
             }
 
             m_Rd_y = 1e-5;
-            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Y, out var planePoints2);
+            GeometryExtensions.GetIntersectionPoints(new Line(new Point3d(0, N_Ed, 0), new Point3d(100, N_Ed, 0)), HostColumn.CapacityCurve_Y, out var intersectionsY);
 
 
-            foreach (var item in planePoints2)
+            foreach (var item in intersectionsY)
             {
                 if (item.X > 0)
                 {

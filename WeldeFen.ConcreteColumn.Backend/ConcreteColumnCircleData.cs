@@ -62,9 +62,9 @@ namespace WeldeFen.ConcreteColumn.Backend
                 // Uses the bar coordinate along the bending direction, with Y for My and X for Mz.
                 var pos = direction == MomentDirection.My ? Reinforcements[i].Location.Y : Reinforcements[i].Location.X;
                 var strain = MathHelper.LinearInterpolate(-D / 2.0, D / 2.0, botStrain, topStrain, pos);
-                var stress = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
-                N += stress;
-                M += stress * (0 - pos);
+                var force = ReinforcementMaterial.GetStress(strain, Base.Material.LimitState.ULS, Base.Material.steelPartialSafetyFactor.gamma_r) * Reinforcements[i].Area;
+                N += force;
+                M += force * (0 - pos);
             }
 
             return new Point3d(M, N, 0);
@@ -100,7 +100,7 @@ namespace WeldeFen.ConcreteColumn.Backend
         {
             Reinforcements.Clear();
             //This is in radians
-            double i = 0;
+            double angle = 0;
 
             // Ring radius measured to the bar centres, inside the cover and the stirrup.
             var r = CrossSection.Diameter / 2 - c_nom - StirrupD - MainD / 2;
@@ -108,13 +108,13 @@ namespace WeldeFen.ConcreteColumn.Backend
             {
                 Reinforcements.Add(new ReinforcementSimple()
                 {
-                    Location = new Point2d(Math.Cos(i) * r, Math.Sin(i) * r),
+                    Location = new Point2d(Math.Cos(angle) * r, Math.Sin(angle) * r),
                     Diameter = MainD,
                 });
 
                 // Spacing is 2 pi divided by NoOfRebar, e.g. 6 bars sit 60 degrees apart.
                 // NoOfRebar must be positive for the loop to run.
-                i += (2 * Math.PI) / NoOfRebar;
+                angle += (2 * Math.PI) / NoOfRebar;
             }
         }
     }

@@ -330,20 +330,20 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// </summary>
         private void SetCapacityCurves()
         {
-            ObservableCollection<ObservablePoint> list_1 = (ObservableCollection<ObservablePoint>)_MNCurve_y[0].Values;
-            list_1.Clear();
+            ObservableCollection<ObservablePoint> capacityPointsY = (ObservableCollection<ObservablePoint>)_MNCurve_y[0].Values;
+            capacityPointsY.Clear();
 
             foreach (Point3d point in ConcreteColumn.CapacityCurve_Y)
             {
-                list_1.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
+                capacityPointsY.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
             }
 
-            ObservableCollection<ObservablePoint> list_2 = (ObservableCollection<ObservablePoint>)_MNCurve_z[0].Values;
-            list_2.Clear();
+            ObservableCollection<ObservablePoint> capacityPointsZ = (ObservableCollection<ObservablePoint>)_MNCurve_z[0].Values;
+            capacityPointsZ.Clear();
 
             foreach (Point3d point in ConcreteColumn.CapacityCurve_Z)
             {
-                list_2.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
+                capacityPointsZ.Add(new ObservablePoint(point.X * 0.001, point.Y * 0.001));
             }
         }
 
@@ -407,16 +407,16 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         /// </summary>
         public void SetScatterSeriesPoints()
         {
-            ObservableCollection<ObservablePoint> list1 = (ObservableCollection<ObservablePoint>)_MNCurve_y[1].Values;
-            list1.Clear();
+            ObservableCollection<ObservablePoint> designPointsY = (ObservableCollection<ObservablePoint>)_MNCurve_y[1].Values;
+            designPointsY.Clear();
 
-            ObservableCollection<ObservablePoint> list2 = (ObservableCollection<ObservablePoint>)_MNCurve_z[1].Values;
-            list2.Clear();
+            ObservableCollection<ObservablePoint> designPointsZ = (ObservableCollection<ObservablePoint>)_MNCurve_z[1].Values;
+            designPointsZ.Clear();
 
             foreach (var row in ColumnInternalForces)
             {
-                list1.Add(new ObservablePoint(row.Mdy, row.N));
-                list2.Add(new ObservablePoint(row.Mdz, row.N));
+                designPointsY.Add(new ObservablePoint(row.Mdy, row.N));
+                designPointsZ.Add(new ObservablePoint(row.Mdz, row.N));
 
             }
         }
@@ -482,17 +482,17 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
 
 
-        private MvxCommand _addLoadCaseCommand;
+        private MvxCommand _addLoadCombinationCommand;
         public ICommand AddLoadCombinationCommand
         {
             get
             {
-                if (_addLoadCaseCommand == null)
+                if (_addLoadCombinationCommand == null)
                 {
-                    _addLoadCaseCommand = new MvxCommand(AddLoadCombination);
+                    _addLoadCombinationCommand = new MvxCommand(AddLoadCombination);
                 }
 
-                return _addLoadCaseCommand;
+                return _addLoadCombinationCommand;
             }
         }
 
@@ -507,14 +507,14 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
         {
             AnalysisModel analysisModel = _mainViewModel.AnalysisModel; // Accessing AnalysisModel from your model
 
-            LoadCombination loadCase = FindOrCreateNewLoadCombination();
+            LoadCombination loadCombination = FindOrCreateNewLoadCombination();
 
             // This lookup needs a results entry for the combination.
             // FindOrCreateNewLoadCombination adds one whenever it creates a combination.
-            IdDictionary<Guid, MemberInternalForces> internalForcesData = analysisModel.Results.LoadCombinations[loadCase.Id].MemberInternalForces;
+            IdDictionary<Guid, MemberInternalForces> internalForcesData = analysisModel.Results.LoadCombinations[loadCombination.Id].MemberInternalForces;
             Guid memberGuid = ConcreteColumn.Member.Id;
 
-            MemberInternalForces internalForces = new MemberInternalForces( ConcreteColumn.Member, loadCase);
+            MemberInternalForces internalForces = new MemberInternalForces( ConcreteColumn.Member, loadCombination);
             internalForces.Add(new MemberInternalForce(0, 0, 0, 0, 0, 0, 0));
             internalForces.Add(new MemberInternalForce(0, 0, 0, 0, 0, 0, 1));
 
@@ -554,12 +554,12 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
 
             if (newLoadCombination == null) //if there isn't, create a new one
             {
-                int numberLoadCase = _mainViewModel.AnalysisModel.Loads.LoadCombinations.GetNextNumber();
+                int loadCombinationNumber = _mainViewModel.AnalysisModel.Loads.LoadCombinations.GetNextNumber();
 
                 newLoadCombination = new LoadCombination() { LoadCombinationType = LoadCombinationType.ULS };
 
                 _mainViewModel.AnalysisModel.Loads.LoadCombinations.Add
-                    (new Numbered<LoadCombination>(numberLoadCase, newLoadCombination));
+                    (new Numbered<LoadCombination>(loadCombinationNumber, newLoadCombination));
 
                 _mainViewModel.AnalysisModel.Results.LoadCombinations.Add(newLoadCombination.Id, new CaseResults());
             }
@@ -567,17 +567,17 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
             return newLoadCombination;
         }
 
-        private MvxCommand _removeLoadCaseCommand;
+        private MvxCommand _removeLoadCombinationCommand;
         public ICommand RemoveLoadCombinationCommand
         {
             get
             {
-                if (_removeLoadCaseCommand == null)
+                if (_removeLoadCombinationCommand == null)
                 {
-                    _removeLoadCaseCommand = new MvxCommand(RemoveLoadCombination);
+                    _removeLoadCombinationCommand = new MvxCommand(RemoveLoadCombination);
                 }
 
-                return _removeLoadCaseCommand;
+                return _removeLoadCombinationCommand;
             }
         }
         private ColumnInternalForcesViewModel _selectedInternalForces;
@@ -938,7 +938,7 @@ namespace WeldeFen.ConcreteColumn.Frontend.ViewModels
                 // it refers to the same object as this screen.
                 for (int i = 0; i < _mainViewModel.StartViewModel.DesignItems.Count; i++)
                 {
-                    ColumnModel columnModel = (ColumnModel)(object)_mainViewModel.StartViewModel.DesignItems[i];
+                    ColumnModel columnModel = (ColumnModel)_mainViewModel.StartViewModel.DesignItems[i];
 
                     if (columnModel.ConcreteColumn == ConcreteColumn) //for some reason another than Model will be saved
                     {

@@ -283,14 +283,14 @@ namespace WeldeFen.Footing.Frontend.ViewModels
         }
 
 
-        private double _w_k_limit1;
+        private double _w_k_limit;
 
         public double w_k_limit
         {
-            get { return _w_k_limit1; }
+            get { return _w_k_limit; }
             set
             {
-                SetProperty(ref _w_k_limit1, value);
+                SetProperty(ref _w_k_limit, value);
                 // Crack width is entered in mm and kept in metres, e.g. 0.3 mm becomes 0.0003.
                 FootingData.w_k_limit = w_k_limit * 0.001;
                 DoCalculationAndPostProsessing();
@@ -374,10 +374,10 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
             // Both axes share the larger side so the plan keeps its proportions, e.g. 1600 by 1200
             // gives 1600 on each axis.
-            double a = Math.Max(_lx, _ly);
+            double largerSide = Math.Max(_lx, _ly);
 
-            XAxes[0].MaxLimit = a;
-            YAxes[0].MaxLimit = a;
+            XAxes[0].MaxLimit = largerSide;
+            YAxes[0].MaxLimit = largerSide;
         }
 
         /// <summary>
@@ -388,12 +388,12 @@ namespace WeldeFen.Footing.Frontend.ViewModels
         {
             SetUpCrossSectionShape();
             FootingData.Calculate();
-            var designculationULS = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
-            var designculationSLS_QP = (DesignCalculationHolderFootingSLS_QP)FootingData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP];
+            var designCalculationULS = (DesignCalculationHolderFootingULS)FootingData.DesignCalculations.DesignCalculationsULS[SelectedLoadGroup_ULS];
+            var designCalculationSLS_QP = (DesignCalculationHolderFootingSLS_QP)FootingData.DesignCalculations.DesignCalculationsSLS_QP[SelectedLoadGroup_SLS_QP];
 
 
 
-            Splitting_Utilization.Utilization = designculationULS.CalculationSplitting.Utilization * 100;
+            Splitting_Utilization.Utilization = designCalculationULS.CalculationSplitting.Utilization * 100;
 
             // Convert hx and hy from metres back to millimetres for display.
             DesignInformationViewModel.Hx = FootingData.hx * 1000;

@@ -209,8 +209,7 @@ namespace WeldeFen.Footing.Frontend.ViewModels
 
             Base.Material.IMaterial concrete = new MaterialConcrete("C30/37");
             objects.Materials.Add(new Numbered<IMaterial>(objects.Materials.GetNextNumber(), concrete));
-            var crossSectionRectangle = new CrossSectionRectangle() { Width = 0.5, Height = 0.5, Material = concrete };
-            ICrossSection crossSection =crossSectionRectangle;
+            ICrossSection crossSection = new CrossSectionRectangle() { Width = 0.5, Height = 0.5, Material = concrete };
             objects.CrossSections.Add(new Numbered<ICrossSection>(objects.CrossSections.GetNextNumber(), crossSection));
 
             var location = new Base.Analysis.Node();
@@ -222,11 +221,11 @@ namespace WeldeFen.Footing.Frontend.ViewModels
             var loadCombinationULS = analysisModel.Loads.LoadCombinations[1].Value;
             var loadCombinationSLS_QP = analysisModel.Loads.LoadCombinations[2].Value;
 
-            var loadCase = analysisModel.Results;
+            var results = analysisModel.Results;
             // Zero support forces are added under the new node for both combinations, so the
             // design view's load setters find an entry to write to.
-            loadCase.LoadCombinations[loadCombinationULS.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
-            loadCase.LoadCombinations[loadCombinationSLS_QP.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
+            results.LoadCombinations[loadCombinationULS.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
+            results.LoadCombinations[loadCombinationSLS_QP.Id].SupportForces.Add(location.Id, new SupportForce(0, 0, 0, 0, 0, 0));
 
             var footingData = new ColumnFootingData(columnFooting, analysisModel)
             {
