@@ -871,7 +871,7 @@ namespace WeldeFen.KarambaLink.Backend
                     {
                         j++;
                     }
-                    width = (double)KarambaModelWithResults.elems[j].crosec.dims[2].Value;
+                    width = KarambaModelWithResults.elems[j].crosec.dims[2].Value;
                     break;
                 }
             }
