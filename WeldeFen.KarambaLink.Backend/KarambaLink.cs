@@ -778,10 +778,9 @@ namespace WeldeFen.KarambaLink.Backend
         {
             foreach (var croSec in croSecs)
             {
-                CroSec cs = croSec;
                 // Every candidate gets the first material added, whatever material the members
                 // actually use.
-                cs.setMaterial(_kMaterials.First().Value);
+                croSec.setMaterial(_kMaterials.First().Value);
             }
         }
 
