@@ -784,10 +784,10 @@ namespace WeldeFen.KarambaLink.Backend
             }
         }
 
-        private void NormalizeCrossSections(List<string> topChordIds, Model karambaModel)
+        private void NormalizeCrossSections(List<string> chordIds, Model karambaModel)
         {
             // Make sure that all top chord crossSections are same size properties (profiles might dissipate)
-            double width = 0;
+            double largestArea = 0;
             CroSec croSec = null;
             foreach (var elem in karambaModel.elems)
             {
@@ -795,15 +795,15 @@ namespace WeldeFen.KarambaLink.Backend
                 // element, so all of them end up sharing one instance. The cast through CroSec_I
                 // requires every listed section to be of that type. If no element matches, the
                 // croSec written back is null.
-                if (topChordIds.Contains(elem.id) && ((CroSec_Beam)(CroSec_I)elem.crosec).A > width)
+                if (chordIds.Contains(elem.id) && ((CroSec_Beam)(CroSec_I)elem.crosec).A > largestArea)
                 {
-                    width = ((CroSec_Beam)(CroSec_I)elem.crosec).A;
+                    largestArea = ((CroSec_Beam)(CroSec_I)elem.crosec).A;
                     croSec = elem.crosec;
                 }
             }
             foreach (var elem in karambaModel.elems)
             {
-                if (topChordIds.Contains(elem.id))
+                if (chordIds.Contains(elem.id))
                 {
                     elem.crosec = croSec;
                 }
