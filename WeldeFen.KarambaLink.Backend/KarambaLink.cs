@@ -795,9 +795,9 @@ namespace WeldeFen.KarambaLink.Backend
                 // element, so all of them end up sharing one instance. The cast through CroSec_I
                 // requires every listed section to be of that type. If no element matches, the
                 // croSec written back is null.
-                if (chordIds.Contains(elem.id) && ((CroSec_Beam)(CroSec_I)elem.crosec).A > largestArea)
+                if (chordIds.Contains(elem.id) && ((CroSec_I)elem.crosec).A > largestArea)
                 {
-                    largestArea = ((CroSec_Beam)(CroSec_I)elem.crosec).A;
+                    largestArea = ((CroSec_I)elem.crosec).A;
                     croSec = elem.crosec;
                 }
             }
