@@ -812,15 +812,15 @@ namespace WeldeFen.KarambaLink.Backend
 
         private List<string> GetMemberIdsWithComment(string comment)
         {
-            var topChordIds = new List<string>();
+            var memberIds = new List<string>();
             foreach (var member in _importContainer.AnalysisModel.Objects.Members.Values)
             {
                 if (member.Value.Comment == comment)
                 {
-                    topChordIds.Add($"no.{member.Number}");
+                    memberIds.Add($"no.{member.Number}");
                 }
             }
-            return topChordIds;
+            return memberIds;
         }
 
         private List<CroSec> GetCroSecsWithWidth(List<CroSec> croSecs, double Width,double minFactor, double maxFactor)
