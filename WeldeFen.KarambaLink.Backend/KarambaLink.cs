@@ -260,7 +260,7 @@ namespace WeldeFen.KarambaLink.Backend
                 List<List<List<List<double>>>> results = new List<List<List<List<double>>>>();
                 // Only results[0] is read below, meaning the first entry of the outer list.
                 BeamForces.solve(KarambaModelWithResults, _kBeams.Select(b => b.Item1).ToList(), ld.Item1, 100, d, out results);
-                CaseResults ir = GetOrCreateCaseResult(ld.Item2.Id, loadGroupType);
+                CaseResults caseResults = GetOrCreateCaseResult(ld.Item2.Id, loadGroupType);
 
                 for (int i = 0; i < _kBeams.Count; i++)
                 {
@@ -287,7 +287,7 @@ namespace WeldeFen.KarambaLink.Backend
                     // This overwrites any earlier forces stored for the same member under the same
                     // load group, so running it again replaces the results rather than appending
                     // to them.
-                    ir.MemberInternalForces[member.Id] = memberInternalForces;
+                    caseResults.MemberInternalForces[member.Id] = memberInternalForces;
                 }
             }
             License.unload();
