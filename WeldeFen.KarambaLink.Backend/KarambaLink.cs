@@ -825,7 +825,7 @@ namespace WeldeFen.KarambaLink.Backend
 
         private List<CroSec> GetCroSecsWithWidth(List<CroSec> croSecs, double Width,double minFactor, double maxFactor)
         {
-            var selectedChordCroSec = new List<CroSec>();
+            var selectedCroSecs = new List<CroSec>();
             foreach (var croSec in croSecs)
             {
                 if (croSec is CroSec_Box croSecBox)
@@ -833,11 +833,11 @@ namespace WeldeFen.KarambaLink.Backend
                     if ((croSecBox.uf_width >= Width * minFactor && croSecBox.uf_width <= Width * maxFactor) ||
                        (croSecBox._height >= Width * minFactor && croSecBox._height <= Width * maxFactor))
                     {
-                        selectedChordCroSec.Add(croSec);
+                        selectedCroSecs.Add(croSec);
                     }
                 }
             }
-            return selectedChordCroSec;
+            return selectedCroSecs;
         }
 
         private List<CroSec> GetCroSecsWithSameWidth(List<CroSec> croSecs, double width)
