@@ -517,9 +517,9 @@ namespace WeldeFen.KarambaLink.Backend
         public void GetCrossSectionFromKarambaModel(AnalysisModel am)
         {
             Dictionary<string, ICrossSection> crossSections = new Dictionary<string, ICrossSection>();
-            foreach (var kvp in am.Objects.CrossSections.Values)
+            foreach (var crossSection in am.Objects.CrossSections.Values)
             {
-                crossSections.Add(kvp.Value.Name, kvp.Value);
+                crossSections.Add(crossSection.Value.Name, crossSection.Value);
             }
             // Does not check whether beams were used in group of members, which are not considered
             // Doesn't assume that the original chosen cross section for a member was removed,
