@@ -16,7 +16,6 @@ namespace WeldeFen.KarambaLink.Backend
             // Clearing first makes repeated imports replace the catalogue instead of merging into
             // it.
             CroSections.Clear();
-            var count = 0;
             foreach (var crosec in crosecs)
             {
                 // Inner dictionaries are created lazily, so a family or country only appears once
@@ -26,7 +25,6 @@ namespace WeldeFen.KarambaLink.Backend
                 if (!CroSections[crosec.family].ContainsKey(crosec.country_))
                     CroSections[crosec.family].Add(crosec.country_, new Dictionary<string, Karamba.CrossSections.CroSec>());
                 CroSections[crosec.family][crosec.country_][crosec.name] = crosec;
-                count++;
             }
         }
         /// <summary>The cross-sections by family, country and name.</summary>
