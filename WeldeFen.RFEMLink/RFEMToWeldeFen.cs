@@ -812,7 +812,7 @@ namespace WeldeFen.RFEMLink
             try
             {
                 _rApplication = Marshal.GetActiveObject("RFEM5.Application") as IApplication;
-                _rModel = (IModel)_rApplication.GetActiveModel();
+                _rModel = _rApplication.GetActiveModel();
             }
             catch (Exception)
             { }
