@@ -285,15 +285,15 @@ namespace WeldeFen.RFEMLink.Backend
             return allMemberNosString;
         }
 
-        private void SetLoads(ILoadCase lc, LoadCase lc1)
+        private void SetLoads(ILoadCase iLoadCase, LoadCase rLoadCase)
         {
             // A load case with no member loads has no dictionary entry, and is then written
             // without loads.
-            if (_rMemberLoads.ContainsKey(lc1))
+            if (_rMemberLoads.ContainsKey(rLoadCase))
             {
-                for (int i = 0; i < _rMemberLoads[lc1].Count; i++)
+                for (int i = 0; i < _rMemberLoads[rLoadCase].Count; i++)
                 {
-                    lc.SetMemberLoad(_rMemberLoads[lc1][i]);
+                    iLoadCase.SetMemberLoad(_rMemberLoads[rLoadCase][i]);
                 }
             }
         }
