@@ -207,9 +207,9 @@ namespace Weldefen.TeklaLink.Backend
             return new Tekla.Structures.Model.Plane() {Origin = ToTeklaPoint(plane.Origin), AxisX = ToTeklaVector(plane.XAxis), AxisY = ToTeklaVector(plane.YAxis) };
         }
 
-        private Tekla.Structures.Geometry3d.Vector ToTeklaVector(Vector3d xAxis)
+        private Tekla.Structures.Geometry3d.Vector ToTeklaVector(Vector3d vector)
         {
-            return new Tekla.Structures.Geometry3d.Vector(xAxis.X, xAxis.Y, xAxis.Z);
+            return new Tekla.Structures.Geometry3d.Vector(vector.X, vector.Y, vector.Z);
         }
 
         private void ConvertBeams()
