@@ -348,9 +348,9 @@ namespace Weldefen.TeklaLink.Backend
         /// <summary>
         /// Converts metres to millimetres, so 1.5 becomes 1500.
         /// </summary>
-        private Tekla.Structures.Geometry3d.Point ToTeklaPoint(Point3d startPoint)
+        private Tekla.Structures.Geometry3d.Point ToTeklaPoint(Point3d point)
         {
-            return new Tekla.Structures.Geometry3d.Point(startPoint.X * 1000, startPoint.Y * 1000, startPoint.Z * 1000);
+            return new Tekla.Structures.Geometry3d.Point(point.X * 1000, point.Y * 1000, point.Z * 1000);
         }
     }
 }
