@@ -137,7 +137,7 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
             CanExecute = false;
             try
             {
-                RFEMToWeldeFen r = new RFEMToWeldeFen();
+                RFEMToWeldeFen rfemToWeldeFen = new RFEMToWeldeFen();
                 // Results are written into the model from the last geometry import, so geometry
                 // must be fetched first.
                 var importContainer = new ImportContainer { AnalysisModel = AppModel.MainModel };
@@ -148,7 +148,7 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
                 // On a format error the error is logged and nothing is imported.
                 if (!GetResultImportSettings(importContainer))
                     return;
-                void importResults() => r.GetMemberResultsFromActiveModel(importContainer, progress);
+                void importResults() => rfemToWeldeFen.GetMemberResultsFromActiveModel(importContainer, progress);
                 // The import runs off the UI thread; the lines after it run back on the calling
                 // context once it ends.
                 await Task.Run(importResults);
@@ -199,14 +199,14 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
             CanExecute = false;
             try
             {
-                RFEMToWeldeFen r = new RFEMToWeldeFen();
+                RFEMToWeldeFen rfemToWeldeFen = new RFEMToWeldeFen();
                 // Geometry goes into a new model so a failed import leaves the current MainModel
                 // untouched; it is swapped in only after the import returns.
                 var analysisModel = new AnalysisModel();
                 var importContainer = new ImportContainer { AnalysisModel = analysisModel };
                 var progress = new Progress<ProgressReport>();
                 progress.ProgressChanged += ReportProgress;
-                void importGeometry() => r.GetGeometryFromActiveModel(importContainer, progress);
+                void importGeometry() => rfemToWeldeFen.GetGeometryFromActiveModel(importContainer, progress);
                 await Task.Run(importGeometry);
                 ReportMessages(importContainer);
                 if (importContainer.ErrorMessages.Count > 0)
