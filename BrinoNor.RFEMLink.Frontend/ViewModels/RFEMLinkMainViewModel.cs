@@ -277,10 +277,10 @@ namespace BrinoNor.RFEMLink.Frontend.ViewModels
         {
             // Starts non-null so messages can be read below even when there is no model to bake.
             List<string> logMessages = new List<string>();
-            var appModel = AppModel.MainModel;
-            if (appModel != null)
+            var mainModel = AppModel.MainModel;
+            if (mainModel != null)
             {
-                GeometryMethods.BakeGeometry(appModel, DocHolder.RhinoDoc, out logMessages);
+                GeometryMethods.BakeGeometry(mainModel, DocHolder.RhinoDoc, out logMessages);
             }
             foreach (string message in logMessages)
             {
