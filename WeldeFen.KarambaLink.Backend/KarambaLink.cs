@@ -260,7 +260,7 @@ namespace WeldeFen.KarambaLink.Backend
                 List<List<List<List<double>>>> results = new List<List<List<List<double>>>>();
                 // Only results[0] is read below, meaning the first entry of the outer list.
                 BeamForces.solve(KarambaModelWithResults, _kBeams.Select(b => b.Item1).ToList(), ld.Item1, 100, d, out results);
-                CaseResults ir = GetOrCreateCaseResult(ld.Item2.Id, loadGroupType);
+                CaseResults caseResults = GetOrCreateCaseResult(ld.Item2.Id, loadGroupType);
 
                 for (int i = 0; i < _kBeams.Count; i++)
                 {
@@ -287,7 +287,7 @@ namespace WeldeFen.KarambaLink.Backend
                     // This overwrites any earlier forces stored for the same member under the same
                     // load group, so running it again replaces the results rather than appending
                     // to them.
-                    ir.MemberInternalForces[member.Id] = memberInternalForces;
+                    caseResults.MemberInternalForces[member.Id] = memberInternalForces;
                 }
             }
             License.unload();
@@ -517,9 +517,9 @@ namespace WeldeFen.KarambaLink.Backend
         public void GetCrossSectionFromKarambaModel(AnalysisModel am)
         {
             Dictionary<string, ICrossSection> crossSections = new Dictionary<string, ICrossSection>();
-            foreach (var kvp in am.Objects.CrossSections.Values)
+            foreach (var crossSection in am.Objects.CrossSections.Values)
             {
-                crossSections.Add(kvp.Value.Name, kvp.Value);
+                crossSections.Add(crossSection.Value.Name, crossSection.Value);
             }
             // Does not check whether beams were used in group of members, which are not considered
             // Doesn't assume that the original chosen cross section for a member was removed,
@@ -778,17 +778,16 @@ namespace WeldeFen.KarambaLink.Backend
         {
             foreach (var croSec in croSecs)
             {
-                CroSec cs = croSec;
                 // Every candidate gets the first material added, whatever material the members
                 // actually use.
-                cs.setMaterial(_kMaterials.First().Value);
+                croSec.setMaterial(_kMaterials.First().Value);
             }
         }
 
-        private void NormalizeCrossSections(List<string> topChordIds, Model karambaModel)
+        private void NormalizeCrossSections(List<string> chordIds, Model karambaModel)
         {
             // Make sure that all top chord crossSections are same size properties (profiles might dissipate)
-            double width = 0;
+            double largestArea = 0;
             CroSec croSec = null;
             foreach (var elem in karambaModel.elems)
             {
@@ -796,15 +795,15 @@ namespace WeldeFen.KarambaLink.Backend
                 // element, so all of them end up sharing one instance. The cast through CroSec_I
                 // requires every listed section to be of that type. If no element matches, the
                 // croSec written back is null.
-                if (topChordIds.Contains(elem.id) && ((CroSec_Beam)(CroSec_I)elem.crosec).A > width)
+                if (chordIds.Contains(elem.id) && ((CroSec_I)elem.crosec).A > largestArea)
                 {
-                    width = ((CroSec_Beam)(CroSec_I)elem.crosec).A;
+                    largestArea = ((CroSec_I)elem.crosec).A;
                     croSec = elem.crosec;
                 }
             }
             foreach (var elem in karambaModel.elems)
             {
-                if (topChordIds.Contains(elem.id))
+                if (chordIds.Contains(elem.id))
                 {
                     elem.crosec = croSec;
                 }
@@ -813,20 +812,20 @@ namespace WeldeFen.KarambaLink.Backend
 
         private List<string> GetMemberIdsWithComment(string comment)
         {
-            var topChordIds = new List<string>();
+            var memberIds = new List<string>();
             foreach (var member in _importContainer.AnalysisModel.Objects.Members.Values)
             {
                 if (member.Value.Comment == comment)
                 {
-                    topChordIds.Add($"no.{member.Number}");
+                    memberIds.Add($"no.{member.Number}");
                 }
             }
-            return topChordIds;
+            return memberIds;
         }
 
         private List<CroSec> GetCroSecsWithWidth(List<CroSec> croSecs, double Width,double minFactor, double maxFactor)
         {
-            var selectedChordCroSec = new List<CroSec>();
+            var selectedCroSecs = new List<CroSec>();
             foreach (var croSec in croSecs)
             {
                 if (croSec is CroSec_Box croSecBox)
@@ -834,11 +833,11 @@ namespace WeldeFen.KarambaLink.Backend
                     if ((croSecBox.uf_width >= Width * minFactor && croSecBox.uf_width <= Width * maxFactor) ||
                        (croSecBox._height >= Width * minFactor && croSecBox._height <= Width * maxFactor))
                     {
-                        selectedChordCroSec.Add(croSec);
+                        selectedCroSecs.Add(croSec);
                     }
                 }
             }
-            return selectedChordCroSec;
+            return selectedCroSecs;
         }
 
         private List<CroSec> GetCroSecsWithSameWidth(List<CroSec> croSecs, double width)
@@ -871,7 +870,7 @@ namespace WeldeFen.KarambaLink.Backend
                     {
                         j++;
                     }
-                    width = (double)KarambaModelWithResults.elems[j].crosec.dims[2].Value;
+                    width = KarambaModelWithResults.elems[j].crosec.dims[2].Value;
                     break;
                 }
             }
