@@ -92,7 +92,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                         ("Created Date", beam.CreationDate.ToString(), ""),
 
-                        ("Quality Class", ((RCCalculationBase)beam.BeamData).QualityClass.ToString(), ""),
+                        ("Quality Class", beam.BeamData.QualityClass.ToString(), ""),
 
                         ("Width",(beam.BeamData.CrossSection.Width * 1000).ToString(),"mm" ),
 
@@ -100,7 +100,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
                         ("Material",beam.BeamData.CrossSection.Material.Name,"" ),
 
-                        ("Creep Coefficient", ((RCCalculationBase)beam.BeamData).CreepCoefficientCalculation.CreepCoefficient.ToString(),"" ),
+                        ("Creep Coefficient", beam.BeamData.CreepCoefficientCalculation.CreepCoefficient.ToString(),"" ),
 
                         ("Crack Width Limit",(beam.BeamData.w_k_limit * 1000).ToString(),"mm" ),
 
