@@ -141,9 +141,7 @@ namespace Export
                 // Plugins are drawn in list order, each in its own column item below the table.
                 foreach (var reportDesign in this.pluginReportDesigns)
                 {
-                    var cartesianChartContainer = c.Item();
-
-                    reportDesign.ShowOnPDF(cartesianChartContainer);
+                    reportDesign.ShowOnPDF(c.Item());
                 }
             });
         }
