@@ -202,7 +202,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
         {
             // Values use the default ToString with the current culture and no fixed decimals,
             // unlike the "n2" format in the beam report.
-            var fields = _concreteColumnDesignViewModel.ColumnInternalForces
+            return _concreteColumnDesignViewModel.ColumnInternalForces
                 .SelectMany(internalForce => new List<(string Field, string Value)>
                 {
                         ("Number",internalForce.Number.ToString()),
@@ -216,8 +216,6 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                         ("Utilization",internalForce.Utilization.ToString()),
                 })
                 .ToList();
-
-            return fields;
         }
 
         void ComposeChartZ(IContainer container)
