@@ -187,7 +187,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
 
                     table.Cell().ColumnSpan(4)
-                          .Element(ComposeChartZ);
+                          .Element(ComposeCharts);
                 }
                 _concreteColumnDesignViewModel.ConcreteColumn = shown;
 
@@ -218,14 +218,14 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                 .ToList();
         }
 
-        void ComposeChartZ(IContainer container)
+        void ComposeCharts(IContainer container)
         {
             // The charts are stacked vertically, each one at 900×600.
             container.Column(c =>
             {
-                foreach (var item in cartesianCharts)
+                foreach (var chart in cartesianCharts)
                 {
-                    c.Item().DrawChart(item, 900, 600);
+                    c.Item().DrawChart(chart, 900, 600);
                 }
 
             });
