@@ -184,45 +184,45 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
         private void GetMaxAndMinValueFromLoadCasesOrCombinations(MemberInternalForces intfList)
         {
-            var val = 1.0;
+            var value = 1.0;
             foreach (var intf in intfList)
             {
 
                 switch (_shownResult)
                 {
                     case ResultType.N:
-                        val = intf.N;
+                        value = intf.N;
                         break;
                     case ResultType.Vy:
-                        val = intf.Vy;
+                        value = intf.Vy;
                         break;
                     case ResultType.Vz:
-                        val = intf.Vz;
+                        value = intf.Vz;
                         break;
                     case ResultType.Mx:
-                        val = intf.Mx;
+                        value = intf.Mx;
                         break;
                     case ResultType.My:
-                        val = intf.My;
+                        value = intf.My;
                         break;
                     case ResultType.Mz:
-                        val = intf.Mz;
+                        value = intf.Mz;
                         break;
                 }
 
-                if (MaxValue.Value < val)
+                if (MaxValue.Value < value)
                 {
                     var outline = intfList.Member.RefLine.GetOutLine();
                     // Location divided by member length is used as a normalised parameter, e.g.
                     // Location 3 on a 6-long line gives 0.5, the midpoint.
-                    MaxValue = new(outline.PointAt(intf.Location / outline.GetLength()), val);
+                    MaxValue = new(outline.PointAt(intf.Location / outline.GetLength()), value);
 
                 }
 
-                if (MinValue.Value > val)
+                if (MinValue.Value > value)
                 {
                     var outline = intfList.Member.RefLine.GetOutLine();
-                    MinValue = new(outline.PointAt(intf.Location / outline.GetLength()), val);
+                    MinValue = new(outline.PointAt(intf.Location / outline.GetLength()), value);
                 }
             }
         }
