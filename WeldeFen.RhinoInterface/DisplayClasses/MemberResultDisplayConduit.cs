@@ -280,8 +280,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
             // vertex of the previous station's pair.
             for (var i = 0; i < vals.Count - 1; i++)
             {
-                var temp = Point3d.Origin;
-                var tempPoint2 = Point3d.Origin;
+                var startTopPoint = Point3d.Origin;
+                var endTopPoint = Point3d.Origin;
                 var values = Tuple.Create(vals[i], vals[i + 1]);
 
                 if (i == 0)
@@ -293,8 +293,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
                     mesh.Vertices.Add(new Point3d(intfList[i].Location, 0, 0));
                     mesh.VertexColors.Add(color);
-                    temp = new Point3d(intfList[i].Location, 0, values.Item1 / ScaleFactor);
-                    mesh.Vertices.Add(temp);
+                    startTopPoint = new Point3d(intfList[i].Location, 0, values.Item1 / ScaleFactor);
+                    mesh.Vertices.Add(startTopPoint);
                     mesh.VertexColors.Add(color);
                     // A sign change splits the strip into two triangles meeting at the zero
                     // crossing, so the filled area never crosses the axis.
@@ -316,8 +316,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                                                     range),
                             1,
                             0.5);
-                        tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
-                        mesh.Vertices.Add(tempPoint2);
+                        endTopPoint = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
+                        mesh.Vertices.Add(endTopPoint);
                         mesh.VertexColors.Add(color);
                         mesh.Vertices.Add(new Point3d(intfList[i + 1].Location, 0, 0));
                         mesh.VertexColors.Add(color);
@@ -332,8 +332,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                                                     range),
                             1,
                             0.5);
-                        tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
-                        mesh.Vertices.Add(tempPoint2);
+                        endTopPoint = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
+                        mesh.Vertices.Add(endTopPoint);
                         mesh.VertexColors.Add(color);
                         mesh.Vertices.Add(new Point3d(intfList[i + 1].Location, 0, 0));
                         mesh.VertexColors.Add(color);
@@ -354,8 +354,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                     color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / range),
                         1,
                         0.5);
-                    tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
-                    mesh.Vertices.Add(tempPoint2);
+                    endTopPoint = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
+                    mesh.Vertices.Add(endTopPoint);
                     mesh.VertexColors.Add(color);
                     mesh.Vertices.Add(new Point3d(intfList[i + 1].Location, 0, 0));
                     mesh.VertexColors.Add(color);
@@ -367,8 +367,8 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                     color = new ColorHSL(0.7 - 0.7 * ((values.Item2 - MinValue.Value) / range),
                         1,
                         0.5);
-                    tempPoint2 = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
-                    mesh.Vertices.Add(tempPoint2);
+                    endTopPoint = new Point3d(intfList[i + 1].Location, 0, values.Item2 / ScaleFactor);
+                    mesh.Vertices.Add(endTopPoint);
                     mesh.Vertices.Add(new Point3d(intfList[i + 1].Location, 0, 0));
                     mesh.VertexColors.Add(color);
                     mesh.VertexColors.Add(color);
@@ -384,39 +384,39 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
                 {
                     if (values.Item1 < resultMinValue.Item2)
                     {
-                        resultMinValue = (temp, values.Item1);
+                        resultMinValue = (startTopPoint, values.Item1);
                     }
 
                     if (values.Item1 > resultMaxValue.Item2)
                     {
-                        resultMaxValue = (temp, values.Item1);
+                        resultMaxValue = (startTopPoint, values.Item1);
                     }
                 }
 
                 if (values.Item2 < resultMinValue.Item2)
                 {
-                    resultMinValue = (tempPoint2, values.Item2);
+                    resultMinValue = (endTopPoint, values.Item2);
                 }
 
                 if (values.Item2 > resultMaxValue.Item2)
                 {
-                    resultMaxValue = (tempPoint2, values.Item2);
+                    resultMaxValue = (endTopPoint, values.Item2);
                 }
             }
 
-            var tempPointForCalc = resultMaxValue.Item1;
+            var labelPoint = resultMaxValue.Item1;
             // Moves the label point 0.2 further from the axis on the side of its value so the text
             // clears the diagram edge; a zero value stays on the axis.
-            tempPointForCalc.Z = tempPointForCalc.Z + System.Math.Sign(tempPointForCalc.Z) * 0.2;
-            tempPointForCalc.Transform(
+            labelPoint.Z = labelPoint.Z + System.Math.Sign(labelPoint.Z) * 0.2;
+            labelPoint.Transform(
                 Transform.PlaneToPlane(Plane.WorldXY, intfList.Member.StartPlane));
-            resultMaxValue = new(tempPointForCalc, resultMaxValue.Item2);
+            resultMaxValue = new(labelPoint, resultMaxValue.Item2);
 
-            tempPointForCalc = resultMinValue.Item1;
-            tempPointForCalc.Z = tempPointForCalc.Z + System.Math.Sign(tempPointForCalc.Z) * 0.2;
-            tempPointForCalc.Transform(
+            labelPoint = resultMinValue.Item1;
+            labelPoint.Z = labelPoint.Z + System.Math.Sign(labelPoint.Z) * 0.2;
+            labelPoint.Transform(
                 Transform.PlaneToPlane(Plane.WorldXY, intfList.Member.StartPlane));
-            resultMinValue = new(tempPointForCalc, resultMinValue.Item2);
+            resultMinValue = new(labelPoint, resultMinValue.Item2);
 
 
 
