@@ -441,13 +441,13 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
             for (var i = 0; i < m.TopologyEdges.Count; i++)
             {
                 var edge = m.TopologyEdges.GetTopologyVertices(i);
-                var tempLine = m.TopologyEdges.EdgeLine(i);
-                var indIndex = m.TopologyVertices.MeshVertexIndices(edge.I)[0];
-                var indJndex = m.TopologyVertices.MeshVertexIndices(edge.J)[0];
+                var edgeLine = m.TopologyEdges.EdgeLine(i);
+                var vertexIndexI = m.TopologyVertices.MeshVertexIndices(edge.I)[0];
+                var vertexIndexJ = m.TopologyVertices.MeshVertexIndices(edge.J)[0];
 
                 //for every line segment we create two lines, one before half the length of the full line and up until the end
-                lines.Add((new Line(tempLine.From, tempLine.PointAt(0.5)), m.VertexColors[indIndex]));
-                lines.Add((new Line(tempLine.PointAt(0.5), tempLine.To), m.VertexColors[indJndex]));
+                lines.Add((new Line(edgeLine.From, edgeLine.PointAt(0.5)), m.VertexColors[vertexIndexI]));
+                lines.Add((new Line(edgeLine.PointAt(0.5), edgeLine.To), m.VertexColors[vertexIndexJ]));
             }
 
             return lines;
