@@ -37,13 +37,13 @@ namespace WeldeFen.RhinoInterface
 
         public static List<(string, Point3d)> CreateMemberTexts(List<(double value, MemberBase member)> members, int precision)
         {
-            List<(string, Point3d)> crossSectionTexts = new List<(string, Point3d)>();
+            List<(string, Point3d)> memberTexts = new List<(string, Point3d)>();
 
             foreach (var member in members)
             {
-                crossSectionTexts.Add((Math.Round(member.value, precision).ToString(), member.member.RefLine.GetOutLine().PointAtNormalizedLength(0.5)));
+                memberTexts.Add((Math.Round(member.value, precision).ToString(), member.member.RefLine.GetOutLine().PointAtNormalizedLength(0.5)));
             }
-            return crossSectionTexts;
+            return memberTexts;
 
 
         }
