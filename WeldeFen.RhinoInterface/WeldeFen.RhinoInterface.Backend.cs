@@ -117,25 +117,25 @@ namespace WeldeFen.RhinoInterface
             // Keyed by RefLine, so Add throws if two members share the same RefLine. Each list
             // starts with its member, so item.Value[0] is always the member and any surfaces on
             // that line follow it.
-            Dictionary<RefLine, List<AnalysisObjectBase>> _CoupledObjects = new Dictionary<RefLine, List<AnalysisObjectBase>>();
+            Dictionary<RefLine, List<AnalysisObjectBase>> coupledObjects = new Dictionary<RefLine, List<AnalysisObjectBase>>();
 
             foreach (var m in analysisModel.Objects.Members.Values)
             {
-                _CoupledObjects.Add(m.Value.RefLine, new List<AnalysisObjectBase>() { m.Value });
+                coupledObjects.Add(m.Value.RefLine, new List<AnalysisObjectBase>() { m.Value });
             }
 
             foreach (var s in analysisModel.Objects.Surfaces.Values)
             {
                 for (int i = 0; i < s.Value.RefLines.Count; i++)
                 {
-                    if (_CoupledObjects.ContainsKey(s.Value.RefLines[i]))
+                    if (coupledObjects.ContainsKey(s.Value.RefLines[i]))
                     {
-                        _CoupledObjects[s.Value.RefLines[i]].Add(s.Value);
+                        coupledObjects[s.Value.RefLines[i]].Add(s.Value);
                     }
                 }
             }
 
-            foreach (var item in _CoupledObjects)
+            foreach (var item in coupledObjects)
             {
                 // A count other than 1 means at least one surface edge lies on the member's line.
                 // Only the first such surface, at index 1, sets the offset.
