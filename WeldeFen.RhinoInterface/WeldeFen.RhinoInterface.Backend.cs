@@ -441,13 +441,13 @@ namespace WeldeFen.RhinoInterface
                 geometry.Flip();
             }
 
-            var x = Brep.CreateBooleanDifference(geometry, cutter, 0.0001);
+            var differences = Brep.CreateBooleanDifference(geometry, cutter, 0.0001);
             // If the Boolean fails, the part is returned uncut rather than null.
-            if (x == null || x.Length == 0)
+            if (differences == null || differences.Length == 0)
             {
                 return geometry;
             }
-            return x[0];
+            return differences[0];
         }
         public static void Transform(this Beam beam, Transform transform)
         {
