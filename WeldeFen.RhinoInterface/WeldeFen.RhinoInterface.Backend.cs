@@ -425,8 +425,7 @@ namespace WeldeFen.RhinoInterface
 
             // Only the first trimmed piece is kept. Capping closes the open cut face so the result
             // is solid again.
-            Brep loft = brepsTrim[0];
-            return loft.CapPlanarHoles(0.0001);
+            return brepsTrim[0].CapPlanarHoles(0.0001);
         }
         public static Brep CreatePartCut(Brep cutter, Brep geometry)
         {
