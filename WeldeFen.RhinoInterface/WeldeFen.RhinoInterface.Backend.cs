@@ -600,12 +600,12 @@ namespace WeldeFen.RhinoInterface
                 Circle cInner = new Circle(Plane.WorldYZ, (pipe.Diameter - pipe.Thickness * 2) / 2);
                 Curve curveInner = cInner.ToNurbsCurve();
 
-                Brep breptOuter = Brep.CreatePlanarBreps(curveOuter, 0.0001)[0];
-                Brep breptInner = Brep.CreatePlanarBreps(curveInner, 0.0001)[0];
+                Brep brepOuter = Brep.CreatePlanarBreps(curveOuter, 0.0001)[0];
+                Brep brepInner = Brep.CreatePlanarBreps(curveInner, 0.0001)[0];
 
                 // Taking [0] assumes the Boolean succeeds. If t is 0 or more than D/2, the hole is
                 // degenerate and this can throw.
-                return Brep.CreateBooleanDifference(breptOuter, breptInner, 0.0001)[0];
+                return Brep.CreateBooleanDifference(brepOuter, brepInner, 0.0001)[0];
             }
 
             if (crossSection is CrossSectionRHS rhs)
