@@ -70,8 +70,8 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0y = 0.9*(inputInformation.HorizontalSupportSpacing/topChordLines[counter].Length);
         member.k_0z = 0.9;
         memberTopChord.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
         counter++;
       }
       SetOfMembers sOmTopChord = new SetOfMembers() { Name = "Top Chord", Members = memberTopChord };
@@ -86,9 +86,9 @@ namespace WeldeFen.SteelTruss.Backend
           CrossSection = crossSectionChords,
           Comment = "Bottom Chord"
         };
-        var myIntKey = model.Objects.Members.GetNextNumber();
+        var memberNumber = model.Objects.Members.GetNextNumber();
         memberBottomChord.Add(member);
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
       // The top-chord variable is reused here for the bottom-chord set; the set object added
       // before is not changed.
@@ -107,8 +107,8 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0z = 0.8;
         member.k_0y = 0.8;
         memberDiagonalTension.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
 
@@ -124,8 +124,8 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0z = 0.8;
         member.k_0y = 0.8;
         membersBottomDiagonalCompression.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
       List<MemberBase> memberVertical = new List<MemberBase>();
@@ -140,8 +140,8 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0z = 0.8;
         member.k_0y = 0.8;
         memberVertical.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
       // Add Nodal Supports
