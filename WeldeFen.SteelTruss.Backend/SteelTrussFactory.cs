@@ -74,8 +74,8 @@ namespace WeldeFen.SteelTruss.Backend
         model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
         counter++;
       }
-      SetOfMembers sOmTopChord = new SetOfMembers() { Name = "Top Chord", Members = memberTopChord };
-      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), sOmTopChord));
+      SetOfMembers setOfMembers = new SetOfMembers() { Name = "Top Chord", Members = memberTopChord };
+      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), setOfMembers));
 
       List<MemberBase> memberBottomChord = new List<MemberBase>();
       foreach (RefLine refLine in refLinesBottomChord)
@@ -90,10 +90,10 @@ namespace WeldeFen.SteelTruss.Backend
         memberBottomChord.Add(member);
         model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
-      // The top-chord variable is reused here for the bottom-chord set; the set object added
-      // before is not changed.
-      sOmTopChord = new SetOfMembers() { Name = "Bottom Chord", Members = memberBottomChord };
-      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), sOmTopChord));
+      // The variable of the top-chord set is reused here for the bottom-chord set; the set object
+      // added before is not changed.
+      setOfMembers = new SetOfMembers() { Name = "Bottom Chord", Members = memberBottomChord };
+      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), setOfMembers));
 
       List<MemberBase> memberDiagonalTension = new List<MemberBase>();
       foreach (RefLine refLine in refLinesDiagonalsTension)
