@@ -112,7 +112,7 @@ namespace WeldeFen.SteelTruss.Backend
       }
 
 
-      List<MemberBase> membersBottomDiagonalCompression = new List<MemberBase>();
+      List<MemberBase> memberDiagonalCompression = new List<MemberBase>();
       foreach (RefLine refLine in refLinesDiagonalsCompression)
       {
         Member member = new Member()
@@ -123,7 +123,7 @@ namespace WeldeFen.SteelTruss.Backend
         };
         member.k_0z = 0.8;
         member.k_0y = 0.8;
-        membersBottomDiagonalCompression.Add(member);
+        memberDiagonalCompression.Add(member);
         var memberNumber = model.Objects.Members.GetNextNumber();
         model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
