@@ -219,9 +219,8 @@ namespace WeldeFen.SteelTruss.Backend
       }));
     }
 
-    private static void CreateKTTrussDiagonals(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression, out List<Line> verticalLines)
+    private static void CreateKTTrussDiagonals(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression, out List<Line> verticalLines)
     {
-      var input = inputInformation;
       // Half of one top-chord panel: with Span 20 and Divisions 4 the offset is 20/2/4/2 = 1.25,
       // so the bottom chord runs from x = 1.25 to 18.75.
       var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
@@ -297,9 +296,8 @@ namespace WeldeFen.SteelTruss.Backend
       }
     }
 
-    private static void CreateNTrussDiagonals(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
+    private static void CreateNTrussDiagonals(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
     {
-      var input = inputInformation;
       // With Span 20 and Divisions 4 this gives 20/4/2 = 2.5, which is half of one top panel
       // measured along the span.
       var heightVertical = input.Span / input.Divisions / 2;
@@ -351,9 +349,8 @@ namespace WeldeFen.SteelTruss.Backend
       }
     }
 
-    private static void CreateKTruss(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
+    private static void CreateKTruss(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
     {
-      var input = inputInformation;
       var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
 
       Line topChordFirstHelf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
