@@ -225,8 +225,8 @@ namespace WeldeFen.SteelTruss.Backend
       // so the bottom chord runs from x = 1.25 to 18.75.
       var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
 
-      Line topChordFirstHelf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0, input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0, input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
       // The bottom chord starts and ends one offset inside the supports and sits MinHeight below
       // them, so the chords meet only through the end diagonals.
@@ -235,8 +235,8 @@ namespace WeldeFen.SteelTruss.Backend
       topChordLines = new List<Line>();
       // Each half of the top chord gets Divisions*2 panels, against Divisions*2-1 bottom panels
       // for the full span; the web loop below depends on this ratio.
-      AddChordLines(topChordFirstHelf, topChordLines, input.Divisions*2);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions * 2);
+      AddChordLines(topChordFirstHalf, topChordLines, input.Divisions*2);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions * 2);
 
       botChordLines = new List<Line>();
       AddChordLines(botChordFull, botChordLines, input.Divisions*2-1);
@@ -302,14 +302,14 @@ namespace WeldeFen.SteelTruss.Backend
       // measured along the span.
       var heightVertical = input.Span / input.Divisions / 2;
 
-      Line topChordFirstHelf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0,input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0,input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
       Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span - heightVertical, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
-      AddChordLines(topChordFirstHelf, topChordLines, input.Divisions);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions);
+      AddChordLines(topChordFirstHalf, topChordLines, input.Divisions);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions);
 
       botChordLines = new List<Line>();
       // Divisions*2-2 bottom panels let the panel at the ridge and the last panel reuse bottom
@@ -353,14 +353,14 @@ namespace WeldeFen.SteelTruss.Backend
     {
       var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
 
-      Line topChordFirstHelf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
       Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span-heightVertical, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
-      AddChordLines(topChordFirstHelf, topChordLines,input.Divisions);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions);
+      AddChordLines(topChordFirstHalf, topChordLines,input.Divisions);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions);
 
       botChordLines = new List<Line>();
       // The bottom chord has one panel fewer than the whole top chord (Divisions*2), so bottom
