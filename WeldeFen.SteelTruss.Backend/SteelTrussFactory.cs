@@ -223,14 +223,14 @@ namespace WeldeFen.SteelTruss.Backend
     {
       // Half of one top-chord panel: with Span 20 and Divisions 4 the offset is 20/2/4/2 = 1.25,
       // so the bottom chord runs from x = 1.25 to 18.75.
-      var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
+      var bottomChordOffset = input.Span / 2.0 / input.Divisions / 2.0;
 
       Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0, input.RidgeExtraHeight));
       Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
       // The bottom chord starts and ends one offset inside the supports and sits MinHeight below
       // them, so the chords meet only through the end diagonals.
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span - heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span - bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
       // Each half of the top chord gets Divisions*2 panels, against Divisions*2-1 bottom panels
@@ -300,12 +300,12 @@ namespace WeldeFen.SteelTruss.Backend
     {
       // With Span 20 and Divisions 4 this gives 20/4/2 = 2.5, which is half of one top panel
       // measured along the span.
-      var heightVertical = input.Span / input.Divisions / 2;
+      var bottomChordOffset = input.Span / input.Divisions / 2;
 
       Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0,input.RidgeExtraHeight));
       Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span - heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span - bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
       AddChordLines(topChordFirstHalf, topChordLines, input.Divisions);
@@ -351,12 +351,12 @@ namespace WeldeFen.SteelTruss.Backend
 
     private static void CreateKTruss(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
     {
-      var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
+      var bottomChordOffset = input.Span / 2.0 / input.Divisions / 2.0;
 
       Line topChordFirstHalf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
       Line topChordSecondHalf = new Line(new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span-heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span-bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
       AddChordLines(topChordFirstHalf, topChordLines,input.Divisions);
