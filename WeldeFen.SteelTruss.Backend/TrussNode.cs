@@ -182,45 +182,45 @@ namespace WeldeFen.SteelTruss.Backend
         }
         private void GetBraceAngles()
         {
-            Vector3d vector;
+            Vector3d brace1Vector;
             double angle;
 
             // Each vector points from the node along the member, so the angles are measured from
             // the joint.
             if (Brace1.Item1 == MemberEnd.Start)
             {
-                vector = Brace1.Item3.RefLine.Nodes.Last().Location - Brace1.Item3.RefLine.Nodes[0].Location;
+                brace1Vector = Brace1.Item3.RefLine.Nodes.Last().Location - Brace1.Item3.RefLine.Nodes[0].Location;
             }
             else
             {
-                vector = Brace1.Item3.RefLine.Nodes[0].Location - Brace1.Item3.RefLine.Nodes.Last().Location;
+                brace1Vector = Brace1.Item3.RefLine.Nodes[0].Location - Brace1.Item3.RefLine.Nodes.Last().Location;
             }
 
-            Vector3d vector2;
+            Vector3d brace2Vector;
             if (Brace2.Item1 == MemberEnd.Start)
             {
-                vector2 = Brace2.Item3.RefLine.Nodes.Last().Location - Brace2.Item3.RefLine.Nodes[0].Location;
+                brace2Vector = Brace2.Item3.RefLine.Nodes.Last().Location - Brace2.Item3.RefLine.Nodes[0].Location;
             }
             else
             {
-                vector2 = Brace2.Item3.RefLine.Nodes[0].Location - Brace2.Item3.RefLine.Nodes.Last().Location;
+                brace2Vector = Brace2.Item3.RefLine.Nodes[0].Location - Brace2.Item3.RefLine.Nodes.Last().Location;
             }
 
-            Vector3d vector3;
+            Vector3d chordVector;
             if (ChordMembers[0].Item1 == MemberEnd.Start)
             {
-                vector3 = ChordMembers[0].Item3.RefLine.Nodes.Last().Location - ChordMembers[0].Item3.RefLine.Nodes[0].Location;
+                chordVector = ChordMembers[0].Item3.RefLine.Nodes.Last().Location - ChordMembers[0].Item3.RefLine.Nodes[0].Location;
             }
             else
             {
-                vector3 = ChordMembers[0].Item3.RefLine.Nodes[0].Location - ChordMembers[0].Item3.RefLine.Nodes.Last().Location;
+                chordVector = ChordMembers[0].Item3.RefLine.Nodes[0].Location - ChordMembers[0].Item3.RefLine.Nodes.Last().Location;
             }
 
-            angle = Vector3d.VectorAngle(vector3, vector);
+            angle = Vector3d.VectorAngle(chordVector, brace1Vector);
             // Folding angles above 90° keeps Delta between 0 and π/2, so the brace angle to the
             // chord does not depend on which way the chord runs.
             Delta_1 = angle > Math.PI / 2 ? Math.PI - angle : angle;
-            angle = Vector3d.VectorAngle(vector3, vector2);
+            angle = Vector3d.VectorAngle(chordVector, brace2Vector);
             Delta_2 = angle > Math.PI / 2 ? Math.PI - angle : angle;
         }
         private void GetCrossSectionValues(Plane plane, MemberBase member, out double h, out double b, out double t, out MemberRotation memberRotation)
