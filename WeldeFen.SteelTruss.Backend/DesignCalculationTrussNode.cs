@@ -44,27 +44,27 @@ namespace WeldeFen.SteelTruss.Backend
         /// </summary>
         private static void GetMemberForces(TrussNode hostNode, KeyValuePair<Guid, CaseResults> result, out MemberInternalForce chordForce, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force)
         {
-            MemberInternalForce chord1ForceStart = hostNode.ChordMembers[0].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
+            MemberInternalForce firstChordForce = hostNode.ChordMembers[0].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
                 result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].Last();
 
-            MemberInternalForce chord1Force2End = null;
+            MemberInternalForce secondChordForce = null;
             if (hostNode.ChordMembers.Count > 1)
             {
-                chord1Force2End = hostNode.ChordMembers[1].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
+                secondChordForce = hostNode.ChordMembers[1].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
                     result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].Last();
             }
             // With a single chord member its force is used directly.
-            if (chord1Force2End == null)
+            if (secondChordForce == null)
             {
-                chordForce = chord1ForceStart;
+                chordForce = firstChordForce;
             }
-            else if (Math.Abs(chord1ForceStart.N) > Math.Abs(chord1Force2End.N))
+            else if (Math.Abs(firstChordForce.N) > Math.Abs(secondChordForce.N))
             {
-                chordForce = chord1ForceStart;
+                chordForce = firstChordForce;
             }
             else
             {
-                chordForce = chord1Force2End;
+                chordForce = secondChordForce;
             }
 
             brace1Force = hostNode.Brace1.Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].First() :
