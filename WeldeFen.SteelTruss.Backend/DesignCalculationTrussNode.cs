@@ -83,13 +83,13 @@ namespace WeldeFen.SteelTruss.Backend
         {
 
         }
-        public DesignCalculationULS(TrussNode trussNode, MemberInternalForce Chord1Force, MemberInternalForce Brace1Force, MemberInternalForce brace2Force)
+        public DesignCalculationULS(TrussNode trussNode, MemberInternalForce chord1Force, MemberInternalForce brace1Force, MemberInternalForce brace2Force)
             : base()
         {
-            ChordPunching = new ChordPunching(trussNode, Chord1Force, Brace1Force, brace2Force);
-            BraceShearing = new BraceShearing(trussNode, Chord1Force, Brace1Force, brace2Force);
-            BraceYielding = new BraceYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
-            ChordYielding = new ChordYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
+            ChordPunching = new ChordPunching(trussNode, chord1Force, brace1Force, brace2Force);
+            BraceShearing = new BraceShearing(trussNode, chord1Force, brace1Force, brace2Force);
+            BraceYielding = new BraceYielding(trussNode, chord1Force, brace1Force, brace2Force);
+            ChordYielding = new ChordYielding(trussNode, chord1Force, brace1Force, brace2Force);
             // All four checks share the same force objects, so they are assessed for one
             // consistent force state.
             DesignCalculations.AddRange(new ICalculation[] { ChordPunching, BraceShearing, BraceYielding, ChordYielding });
