@@ -411,7 +411,7 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
             CanExecute = false;
             try
             {
-                WeldefenToRFEM rFEMToWeldeFen = new WeldefenToRFEM();
+                WeldefenToRFEM weldefenToRFEM = new WeldefenToRFEM();
                 RFEMLink.ImportContainer importContainer = new RFEMLink.ImportContainer
                 {
                     AnalysisModel = _selectedSteelTruss.AnalysisModel
@@ -421,7 +421,7 @@ namespace WeldeFen.SteelTruss.Frontend.ViewModels
                 // The export runs on a worker thread. Progress<T> captures the UI context at
                 // construction, so ReportProgress still runs on the UI thread and can set bound
                 // properties.
-                await Task.Run(() => rFEMToWeldeFen.SendGeometryToRFEMModel(importContainer, RFEMModelType.ActiveApplicationNewModel, progress));
+                await Task.Run(() => weldefenToRFEM.SendGeometryToRFEMModel(importContainer, RFEMModelType.ActiveApplicationNewModel, progress));
 
                 ReportMessages(importContainer);
                 Log.Info("Export was finished successfully");
