@@ -71,8 +71,7 @@ namespace WeldeFen.SteelTruss.Frontend.Models
             {
                 if (trussNode.DesignCalculations != null)
                 {
-                    // The cast throws if a node holds a different design-calculation type.
-                    result.Add((Math.Round(((DesignCalculations)trussNode.DesignCalculations).Utilization, 2).ToString(), trussNode.Node.Location));
+                    result.Add((Math.Round(trussNode.DesignCalculations.Utilization, 2).ToString(), trussNode.Node.Location));
                 }
             }
 
