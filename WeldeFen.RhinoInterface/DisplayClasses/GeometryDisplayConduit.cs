@@ -22,14 +22,14 @@ namespace WeldeFen.RhinoInterface.DisplayClasses
 
             // Colours are looked up per cross-section below, so every member's cross-section must
             // be a key in this dictionary.
-            var crosSectionColors = GeometryMethods.CreateCrossSectionColors(analysisModel);
+            var crossSectionColors = GeometryMethods.CreateCrossSectionColors(analysisModel);
             foreach (var memberDictEntry in analysisModel.Objects.Members.Values)
             {
                 // Members that yield no brep are left out of the display.
                 if (GeometryMethods.CreateBrepGeometry(memberDictEntry.Value, out var breps))
                 {
                     _displayGeometries.Add(new DisplayGeometry(breps, breps.GetBoundingBox(false),
-                        crosSectionColors[memberDictEntry.Value.CrossSection]));
+                        crossSectionColors[memberDictEntry.Value.CrossSection]));
                 }
             }
 
