@@ -37,13 +37,13 @@ namespace WeldeFen.RhinoInterface
 
         public static List<(string, Point3d)> CreateMemberTexts(List<(double value, MemberBase member)> members, int precision)
         {
-            List<(string, Point3d)> crossSectionTexts = new List<(string, Point3d)>();
+            List<(string, Point3d)> memberTexts = new List<(string, Point3d)>();
 
             foreach (var member in members)
             {
-                crossSectionTexts.Add((Math.Round(member.value, precision).ToString(), member.member.RefLine.GetOutLine().PointAtNormalizedLength(0.5)));
+                memberTexts.Add((Math.Round(member.value, precision).ToString(), member.member.RefLine.GetOutLine().PointAtNormalizedLength(0.5)));
             }
-            return crossSectionTexts;
+            return memberTexts;
 
 
         }
@@ -117,25 +117,25 @@ namespace WeldeFen.RhinoInterface
             // Keyed by RefLine, so Add throws if two members share the same RefLine. Each list
             // starts with its member, so item.Value[0] is always the member and any surfaces on
             // that line follow it.
-            Dictionary<RefLine, List<AnalysisObjectBase>> _CoupledObjects = new Dictionary<RefLine, List<AnalysisObjectBase>>();
+            Dictionary<RefLine, List<AnalysisObjectBase>> coupledObjects = new Dictionary<RefLine, List<AnalysisObjectBase>>();
 
             foreach (var m in analysisModel.Objects.Members.Values)
             {
-                _CoupledObjects.Add(m.Value.RefLine, new List<AnalysisObjectBase>() { m.Value });
+                coupledObjects.Add(m.Value.RefLine, new List<AnalysisObjectBase>() { m.Value });
             }
 
             foreach (var s in analysisModel.Objects.Surfaces.Values)
             {
                 for (int i = 0; i < s.Value.RefLines.Count; i++)
                 {
-                    if (_CoupledObjects.ContainsKey(s.Value.RefLines[i]))
+                    if (coupledObjects.ContainsKey(s.Value.RefLines[i]))
                     {
-                        _CoupledObjects[s.Value.RefLines[i]].Add(s.Value);
+                        coupledObjects[s.Value.RefLines[i]].Add(s.Value);
                     }
                 }
             }
 
-            foreach (var item in _CoupledObjects)
+            foreach (var item in coupledObjects)
             {
                 // A count other than 1 means at least one surface edge lies on the member's line.
                 // Only the first such surface, at index 1, sets the offset.
@@ -425,8 +425,7 @@ namespace WeldeFen.RhinoInterface
 
             // Only the first trimmed piece is kept. Capping closes the open cut face so the result
             // is solid again.
-            Brep loft = brepsTrim[0];
-            return loft.CapPlanarHoles(0.0001);
+            return brepsTrim[0].CapPlanarHoles(0.0001);
         }
         public static Brep CreatePartCut(Brep cutter, Brep geometry)
         {
@@ -441,13 +440,13 @@ namespace WeldeFen.RhinoInterface
                 geometry.Flip();
             }
 
-            var x = Brep.CreateBooleanDifference(geometry, cutter, 0.0001);
+            var differences = Brep.CreateBooleanDifference(geometry, cutter, 0.0001);
             // If the Boolean fails, the part is returned uncut rather than null.
-            if (x == null || x.Length == 0)
+            if (differences == null || differences.Length == 0)
             {
                 return geometry;
             }
-            return x[0];
+            return differences[0];
         }
         public static void Transform(this Beam beam, Transform transform)
         {
@@ -601,12 +600,12 @@ namespace WeldeFen.RhinoInterface
                 Circle cInner = new Circle(Plane.WorldYZ, (pipe.Diameter - pipe.Thickness * 2) / 2);
                 Curve curveInner = cInner.ToNurbsCurve();
 
-                Brep breptOuter = Brep.CreatePlanarBreps(curveOuter, 0.0001)[0];
-                Brep breptInner = Brep.CreatePlanarBreps(curveInner, 0.0001)[0];
+                Brep brepOuter = Brep.CreatePlanarBreps(curveOuter, 0.0001)[0];
+                Brep brepInner = Brep.CreatePlanarBreps(curveInner, 0.0001)[0];
 
                 // Taking [0] assumes the Boolean succeeds. If t is 0 or more than D/2, the hole is
                 // degenerate and this can throw.
-                return Brep.CreateBooleanDifference(breptOuter, breptInner, 0.0001)[0];
+                return Brep.CreateBooleanDifference(brepOuter, brepInner, 0.0001)[0];
             }
 
             if (crossSection is CrossSectionRHS rhs)

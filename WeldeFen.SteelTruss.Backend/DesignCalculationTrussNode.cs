@@ -44,27 +44,27 @@ namespace WeldeFen.SteelTruss.Backend
         /// </summary>
         private static void GetMemberForces(TrussNode hostNode, KeyValuePair<Guid, CaseResults> result, out MemberInternalForce chordForce, out MemberInternalForce brace1Force, out MemberInternalForce brace2Force)
         {
-            MemberInternalForce chord1ForceStart = hostNode.ChordMembers[0].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
+            MemberInternalForce firstChordForce = hostNode.ChordMembers[0].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].First() :
                 result.Value.MemberInternalForces[hostNode.ChordMembers[0].Item3.Id].Last();
 
-            MemberInternalForce chord1Force2End = null;
+            MemberInternalForce secondChordForce = null;
             if (hostNode.ChordMembers.Count > 1)
             {
-                chord1Force2End = hostNode.ChordMembers[1].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
+                secondChordForce = hostNode.ChordMembers[1].Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].First() :
                     result.Value.MemberInternalForces[hostNode.ChordMembers[1].Item3.Id].Last();
             }
             // With a single chord member its force is used directly.
-            if (chord1Force2End == null)
+            if (secondChordForce == null)
             {
-                chordForce = chord1ForceStart;
+                chordForce = firstChordForce;
             }
-            else if (Math.Abs(chord1ForceStart.N) > Math.Abs(chord1Force2End.N))
+            else if (Math.Abs(firstChordForce.N) > Math.Abs(secondChordForce.N))
             {
-                chordForce = chord1ForceStart;
+                chordForce = firstChordForce;
             }
             else
             {
-                chordForce = chord1Force2End;
+                chordForce = secondChordForce;
             }
 
             brace1Force = hostNode.Brace1.Item1 == MemberEnd.Start ? result.Value.MemberInternalForces[hostNode.Brace1.Item3.Id].First() :
@@ -83,13 +83,13 @@ namespace WeldeFen.SteelTruss.Backend
         {
 
         }
-        public DesignCalculationULS(TrussNode trussNode, MemberInternalForce Chord1Force, MemberInternalForce Brace1Force, MemberInternalForce brace2Force)
+        public DesignCalculationULS(TrussNode trussNode, MemberInternalForce chord1Force, MemberInternalForce brace1Force, MemberInternalForce brace2Force)
             : base()
         {
-            ChordPunching = new ChordPunching(trussNode, Chord1Force, Brace1Force, brace2Force);
-            BraceShearing = new BraceShearing(trussNode, Chord1Force, Brace1Force, brace2Force);
-            BraceYielding = new BraceYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
-            ChordYielding = new ChordYielding(trussNode, Chord1Force, Brace1Force, brace2Force);
+            ChordPunching = new ChordPunching(trussNode, chord1Force, brace1Force, brace2Force);
+            BraceShearing = new BraceShearing(trussNode, chord1Force, brace1Force, brace2Force);
+            BraceYielding = new BraceYielding(trussNode, chord1Force, brace1Force, brace2Force);
+            ChordYielding = new ChordYielding(trussNode, chord1Force, brace1Force, brace2Force);
             // All four checks share the same force objects, so they are assessed for one
             // consistent force state.
             DesignCalculations.AddRange(new ICalculation[] { ChordPunching, BraceShearing, BraceYielding, ChordYielding });

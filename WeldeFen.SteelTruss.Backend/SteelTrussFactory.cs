@@ -70,12 +70,12 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0y = 0.9*(inputInformation.HorizontalSupportSpacing/topChordLines[counter].Length);
         member.k_0z = 0.9;
         memberTopChord.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
         counter++;
       }
-      SetOfMembers sOmTopChord = new SetOfMembers() { Name = "Top Chord", Members = memberTopChord };
-      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), sOmTopChord));
+      SetOfMembers setOfMembers = new SetOfMembers() { Name = "Top Chord", Members = memberTopChord };
+      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), setOfMembers));
 
       List<MemberBase> memberBottomChord = new List<MemberBase>();
       foreach (RefLine refLine in refLinesBottomChord)
@@ -86,14 +86,14 @@ namespace WeldeFen.SteelTruss.Backend
           CrossSection = crossSectionChords,
           Comment = "Bottom Chord"
         };
-        var myIntKey = model.Objects.Members.GetNextNumber();
+        var memberNumber = model.Objects.Members.GetNextNumber();
         memberBottomChord.Add(member);
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
-      // The top-chord variable is reused here for the bottom-chord set; the set object added
-      // before is not changed.
-      sOmTopChord = new SetOfMembers() { Name = "Bottom Chord", Members = memberBottomChord };
-      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), sOmTopChord));
+      // The variable of the top-chord set is reused here for the bottom-chord set; the set object
+      // added before is not changed.
+      setOfMembers = new SetOfMembers() { Name = "Bottom Chord", Members = memberBottomChord };
+      model.Objects.SetsOfMembers.Add(new Numbered<SetOfMembers>(model.Objects.SetsOfMembers.GetNextNumber(), setOfMembers));
 
       List<MemberBase> memberDiagonalTension = new List<MemberBase>();
       foreach (RefLine refLine in refLinesDiagonalsTension)
@@ -107,12 +107,12 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0z = 0.8;
         member.k_0y = 0.8;
         memberDiagonalTension.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
 
-      List<MemberBase> membersBottomDiagonalCompression = new List<MemberBase>();
+      List<MemberBase> memberDiagonalCompression = new List<MemberBase>();
       foreach (RefLine refLine in refLinesDiagonalsCompression)
       {
         Member member = new Member()
@@ -123,9 +123,9 @@ namespace WeldeFen.SteelTruss.Backend
         };
         member.k_0z = 0.8;
         member.k_0y = 0.8;
-        membersBottomDiagonalCompression.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        memberDiagonalCompression.Add(member);
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
       List<MemberBase> memberVertical = new List<MemberBase>();
@@ -140,8 +140,8 @@ namespace WeldeFen.SteelTruss.Backend
         member.k_0z = 0.8;
         member.k_0y = 0.8;
         memberVertical.Add(member);
-        var myIntKey = model.Objects.Members.GetNextNumber();
-        model.Objects.Members.Add(new Numbered<MemberBase>(myIntKey, member));
+        var memberNumber = model.Objects.Members.GetNextNumber();
+        model.Objects.Members.Add(new Numbered<MemberBase>(memberNumber, member));
       }
 
       // Add Nodal Supports
@@ -219,25 +219,24 @@ namespace WeldeFen.SteelTruss.Backend
       }));
     }
 
-    private static void CreateKTTrussDiagonals(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression, out List<Line> verticalLines)
+    private static void CreateKTTrussDiagonals(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression, out List<Line> verticalLines)
     {
-      var input = inputInformation;
       // Half of one top-chord panel: with Span 20 and Divisions 4 the offset is 20/2/4/2 = 1.25,
       // so the bottom chord runs from x = 1.25 to 18.75.
-      var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
+      var bottomChordOffset = input.Span / 2.0 / input.Divisions / 2.0;
 
-      Line topChordFirstHelf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0, input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0, input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
       // The bottom chord starts and ends one offset inside the supports and sits MinHeight below
       // them, so the chords meet only through the end diagonals.
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span - heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span - bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
       // Each half of the top chord gets Divisions*2 panels, against Divisions*2-1 bottom panels
       // for the full span; the web loop below depends on this ratio.
-      AddChordLines(topChordFirstHelf, topChordLines, input.Divisions*2);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions * 2);
+      AddChordLines(topChordFirstHalf, topChordLines, input.Divisions*2);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions * 2);
 
       botChordLines = new List<Line>();
       AddChordLines(botChordFull, botChordLines, input.Divisions*2-1);
@@ -297,21 +296,20 @@ namespace WeldeFen.SteelTruss.Backend
       }
     }
 
-    private static void CreateNTrussDiagonals(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
+    private static void CreateNTrussDiagonals(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
     {
-      var input = inputInformation;
       // With Span 20 and Divisions 4 this gives 20/4/2 = 2.5, which is half of one top panel
       // measured along the span.
-      var heightVertical = input.Span / input.Divisions / 2;
+      var bottomChordOffset = input.Span / input.Divisions / 2;
 
-      Line topChordFirstHelf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0,input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf = new Line(new Point3d(0, 0, 0), new Point3d(input.Span / 2, 0,input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span / 2, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span - heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span - bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
-      AddChordLines(topChordFirstHelf, topChordLines, input.Divisions);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions);
+      AddChordLines(topChordFirstHalf, topChordLines, input.Divisions);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions);
 
       botChordLines = new List<Line>();
       // Divisions*2-2 bottom panels let the panel at the ridge and the last panel reuse bottom
@@ -351,19 +349,18 @@ namespace WeldeFen.SteelTruss.Backend
       }
     }
 
-    private static void CreateKTruss(InputInformation inputInformation, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
+    private static void CreateKTruss(InputInformation input, out List<Line> topChordLines, out List<Line> botChordLines, out List<Line> diagonalLinesTension, out List<Line> diagonalLinesCompression)
     {
-      var input = inputInformation;
-      var heightVertical = input.Span / 2.0 / input.Divisions / 2.0;
+      var bottomChordOffset = input.Span / 2.0 / input.Divisions / 2.0;
 
-      Line topChordFirstHelf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
-      Line topChordSecondHelf = new Line(new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
+      Line topChordFirstHalf= new Line(new Point3d(0, 0, 0), new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight));
+      Line topChordSecondHalf = new Line(new Point3d(input.Span * 0.5, 0, input.RidgeExtraHeight), new Point3d(input.Span, 0, 0));
 
-      Line botChordFull = new Line(new Point3d(heightVertical, 0, -input.MinHeight), new Point3d(input.Span-heightVertical, 0, -input.MinHeight));
+      Line botChordFull = new Line(new Point3d(bottomChordOffset, 0, -input.MinHeight), new Point3d(input.Span-bottomChordOffset, 0, -input.MinHeight));
 
       topChordLines = new List<Line>();
-      AddChordLines(topChordFirstHelf, topChordLines,input.Divisions);
-      AddChordLines(topChordSecondHelf, topChordLines, input.Divisions);
+      AddChordLines(topChordFirstHalf, topChordLines,input.Divisions);
+      AddChordLines(topChordSecondHalf, topChordLines, input.Divisions);
 
       botChordLines = new List<Line>();
       // The bottom chord has one panel fewer than the whole top chord (Divisions*2), so bottom

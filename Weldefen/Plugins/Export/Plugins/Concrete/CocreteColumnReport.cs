@@ -187,7 +187,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
 
 
                     table.Cell().ColumnSpan(4)
-                          .Element(ComposeChartZ);
+                          .Element(ComposeCharts);
                 }
                 _concreteColumnDesignViewModel.ConcreteColumn = shown;
 
@@ -202,7 +202,7 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
         {
             // Values use the default ToString with the current culture and no fixed decimals,
             // unlike the "n2" format in the beam report.
-            var fields = _concreteColumnDesignViewModel.ColumnInternalForces
+            return _concreteColumnDesignViewModel.ColumnInternalForces
                 .SelectMany(internalForce => new List<(string Field, string Value)>
                 {
                         ("Number",internalForce.Number.ToString()),
@@ -216,18 +216,16 @@ namespace Weldefen.Plugins.Export.Plugins.Concrete
                         ("Utilization",internalForce.Utilization.ToString()),
                 })
                 .ToList();
-
-            return fields;
         }
 
-        void ComposeChartZ(IContainer container)
+        void ComposeCharts(IContainer container)
         {
             // The charts are stacked vertically, each one at 900×600.
             container.Column(c =>
             {
-                foreach (var item in cartesianCharts)
+                foreach (var chart in cartesianCharts)
                 {
-                    c.Item().DrawChart(item, 900, 600);
+                    c.Item().DrawChart(chart, 900, 600);
                 }
 
             });
