@@ -44,7 +44,6 @@ namespace WeldeFen.MVVM.Logging
         {
             if (!IsConfigured)
             {
-                var type = typeof(MainLog);
                 string configLoc = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ConfigFileName);
                 FileInfo logCfg = new FileInfo(configLoc);
 
@@ -55,7 +54,7 @@ namespace WeldeFen.MVVM.Logging
 
                 // The file is watched, so edits to it are applied while the program runs.
                 XmlConfigurator.ConfigureAndWatch(logCfg);
-                LogManager.GetLogger(type).ToString();
+                LogManager.GetLogger(typeof(MainLog)).ToString();
                 IsConfigured = true;
             }
         }
