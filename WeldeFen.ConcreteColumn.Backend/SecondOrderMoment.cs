@@ -68,7 +68,7 @@ namespace WeldeFen.ConcreteColumn.Backend
 
 
             // Curvature reduction for axial load, capped at 1; it is not floored at zero here.
-            var k_r = Math.Min((omega_1 - NdBal_per_NdTot) / (omega_1 - omega_0), 1); ;
+            var k_r = Math.Min((omega_1 - NdBal_per_NdTot) / (omega_1 - omega_0), 1);
 
 
 
