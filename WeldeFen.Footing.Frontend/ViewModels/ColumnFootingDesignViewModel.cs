@@ -230,7 +230,7 @@ namespace WeldeFen.Footing.Frontend.ViewModels
                 {
                     // Builds a new material from its name on each selection instead of sharing one
                     // instance.
-                    FootingData.ColumnFooting.Material = new MaterialConcrete(_selectedMaterial); ;
+                    FootingData.ColumnFooting.Material = new MaterialConcrete(_selectedMaterial);
                     DoCalculationAndPostProsessing();
                 }
             }
